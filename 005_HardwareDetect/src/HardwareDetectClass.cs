@@ -1,16 +1,15 @@
-using Win32Api;
+using IXVEVO.Libraries.Win32Api;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;
 using System.Security;
-using SetupApi;
-using LogClassLibrary;
+using IXVEVO.Libraries.TextLog;
 
 #pragma warning disable
 
-namespace HardwareDetect {
+namespace IXVEVO.Libraries.HardwareDetect {
     /// <summary>
     /// Enumerates present devices through SetupAPI and reports each one as a
     /// "hardwareID,friendlyName,description" string, logging every step to the supplied log.
@@ -102,19 +101,44 @@ namespace HardwareDetect {
             return ReturnValue;
         }
 
+        /// <summary>
+        /// Lists the Plug and Play devices through WMI (Win32_PnPEntity) as "deviceID,name,description"
+        /// strings. Returns null when WMI can't be queried.
+        /// </summary>
+        public string[] DetectHardwareDevicesWMI() {
+            string routineName = "DetectHardwareDevicesWMI()";
+            m_logClass.LogRoutineIn(routineName);
+            string[] ReturnValue = null;
+
+            try {
+                List<string> devicesFound = new List<string>();
+                using(System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("SELECT DeviceID, Name, Description FROM Win32_PnPEntity")) {
+                    foreach(System.Management.ManagementBaseObject device in searcher.Get()) {
+                        devicesFound.Add(string.Format("{0},{1},{2}", device["DeviceID"], device["Name"], device["Description"]));
+                    }
+                }
+                ReturnValue = devicesFound.ToArray();
+            } catch(Exception ex) {
+                m_logClass.LogException(string.Format("[{0:s}] - {1:s}", routineName, ex.Message));
+            }
+
+            m_logClass.LogRoutineOut(routineName);
+            return ReturnValue;
+        }
+
         private string GetDeviceFriendlyName(IntPtr hDevInfo, ref SP_DEVINFO_DATA spDevInfoData) {
             return GetDeviceProperty(hDevInfo, ref spDevInfoData, 
-                    (uint)(SetupApi.DiGetClassPropertiesEnum.FriendlyName));
+                    (uint)(DiGetClassPropertiesEnum.FriendlyName));
         }
         
         private string GetDeviceDescription(IntPtr hDevInfo, ref SP_DEVINFO_DATA spDevInfoData) {
             return GetDeviceProperty(hDevInfo, ref spDevInfoData,
-                    (uint)(SetupApi.DiGetClassPropertiesEnum.DeviceDescription));
+                    (uint)(DiGetClassPropertiesEnum.DeviceDescription));
         }
 
         private string GetDeviceHardwareID(IntPtr hDevInfo, ref SP_DEVINFO_DATA spDevInfoData) {
             return GetDeviceProperty(hDevInfo, ref spDevInfoData,
-                (uint)(SetupApi.DiGetClassPropertiesEnum.DeviceHardwareIDs));
+                (uint)(DiGetClassPropertiesEnum.DeviceHardwareIDs));
         }
 
         private string GetDeviceProperty(IntPtr hDevInfo, ref SP_DEVINFO_DATA spDevInfoData, uint iDeviceRegistryProperty) {

@@ -32,7 +32,26 @@ namespace IXVEVO.Libraries.Cva
             OlderVersionInstalled = 3,
             SameVersionInstalled = 4,
             NewerVersionInstalled = 5,
-            DownloadOnly = 6
+            DownloadOnly = 6,
+
+            // The names that formMain's update lists and install status use for the codes above
+            ERROR = ErrorGeneral,
+            NO_FILE_FOUND = ErrorNoExtCvaFile,
+            NO_INSTALL = ErrorSilentInstall,
+            NO_INFO = ErrorNoDetailInfo,
+            NOT_APPLICABLE = NotApplicable,
+            NEW_QUARATIX = NotInstalled,
+            UPDATE_NEEDED = OlderVersionInstalled,
+            UP_TO_DATE = SameVersionInstalled,
+            NEWER_VERSION = NewerVersionInstalled,
+            MANUAL_INSTALL_ONLY = DownloadOnly,
+            IC_Unknown = ErrorGeneral,
+            IC_FileNotFound = ErrorNoExtCvaFile,
+            IC_NotApplicable = NotApplicable,
+            IC_NotInstalled = NotInstalled,
+            IC_InstallError = OlderVersionInstalled,
+            IC_Installed = SameVersionInstalled,
+            IC_InstalledAsPartOfACollection = NewerVersionInstalled
         }
 
         /// <summary>
