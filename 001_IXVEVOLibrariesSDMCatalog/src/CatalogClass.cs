@@ -31,11 +31,13 @@ namespace IXVEVO.Libraries.SDMCatalog
 		private const string constSchemaVersion_IsSplitCatalog			= @"1.0.0.7";
 		private const string constFtpString					= "ftp://";
 		private const string constHttpString					= "http://";
+		private const string constHttpsString				= "https://";
 
 		private string			m_strAppDirectory				= "";
 		string					m_strCatalogVersion			= "";
 		string					m_strSchemaVersion			= "";
 		string					m_strCatalogFilename			= "";
+		string					m_strOriginalCatalogFilename	= "";
 		string					m_strSampleCatalogFilename	= "";
 		string					m_strLatestCatalogFilename	= "";
 		string					m_strModelCatalogDirectory	= "";
@@ -48,6 +50,8 @@ namespace IXVEVO.Libraries.SDMCatalog
 		private bool			m_bIsSplitCatalog;
 		private bool			m_bHasSsmCompliantField;
 		private bool			m_bReplaceFtpWithHttp;
+		private bool			m_bReplaceFtpWithHttps;
+		private bool			m_bDebugSimulateDpbCompliance;
 
 		public string CatalogVersion
 		{
@@ -124,6 +128,18 @@ namespace IXVEVO.Libraries.SDMCatalog
 			}
 		}
 
+		/// <summary>
+		/// The catalog filename given by the constructor. OverrideCatalogFilename and
+		/// AdjustForSplitCatalog change CatalogFilename, never this one.
+		/// </summary>
+		public string OriginalCatalogFilename
+		{
+			get
+			{
+				return m_strOriginalCatalogFilename;
+			}
+		}
+
 		public string SampleCatalogFilename
 		{
 			get
@@ -192,6 +208,43 @@ namespace IXVEVO.Libraries.SDMCatalog
 			}
 		}
 
+		public bool ReplaceFtpWithHttps
+		{
+			get
+			{
+				return m_bReplaceFtpWithHttps;
+			}
+			set
+			{
+				m_bReplaceFtpWithHttps = value;
+			}
+		}
+
+		/// <summary>
+		/// True when the loaded ProductModel table has a DPBCompliant column, or when DPB
+		/// compliance is simulated.
+		/// </summary>
+		public bool HasModelDpbCompliantField
+		{
+			get
+			{
+				return m_bDebugSimulateDpbCompliance
+						|| (m_bCatalogLoaded && m_dsProducts.Tables["ProductModel"].Columns.Contains("DPBCompliant"));
+			}
+		}
+
+		public bool DebugSimulateDpbCompliance
+		{
+			get
+			{
+				return m_bDebugSimulateDpbCompliance;
+			}
+			set
+			{
+				m_bDebugSimulateDpbCompliance = value;
+			}
+		}
+
 
 		/// <summary>
 		/// All paths are built with a backslash separator under the given directory. For example,
@@ -206,6 +259,7 @@ namespace IXVEVO.Libraries.SDMCatalog
 			m_strCatalogFilename = string.Format(@"{0:s}\{1:s}",
 													strAppDataDirectory,
 													CatalogClass.constCatalogFilename);
+			m_strOriginalCatalogFilename = m_strCatalogFilename;
 			m_strSampleCatalogFilename = string.Format(@"{0:s}\{1:s}",
 														strAppDataDirectory,
 														CatalogClass.constSampleCatalogFilename);
@@ -360,6 +414,20 @@ namespace IXVEVO.Libraries.SDMCatalog
 			m_logClass.LogRoutineOut(strRoutineName);
 
 			return bCatalogLoaded;
+		}
+
+		/// <summary>
+		/// Called after ReadCatalogFromFile has loaded a catalog. Model details read from the
+		/// previous catalog are dropped, so that LoadModelDetailDatabase reads them again from the
+		/// files of the catalog now loaded.
+		/// </summary>
+		public void Reload_ProductCatalogXML()
+		{
+			string strRoutineName = "Reload_ProductCatalogXML()";
+
+			m_logClass.LogRoutineIn(strRoutineName);
+			m_mdcModelDetailsCollection = new ModelDetailsCollection(m_logClass);
+			m_logClass.LogRoutineOut(strRoutineName);
 		}
 
 		/// <summary>
@@ -521,7 +589,7 @@ namespace IXVEVO.Libraries.SDMCatalog
 			return bComparisonDone;
 		}
 
-		private bool IsNewerOrEqualVersion(string strVersion1, string strVersion2)
+		public bool IsNewerOrEqualVersion(string strVersion1, string strVersion2)
 		{
 			string strRoutineName = @"IsNewerOrEqualVersion()";
 			bool bIsNewerOrEqual = false;
@@ -546,6 +614,10 @@ namespace IXVEVO.Libraries.SDMCatalog
 								if (iArr1 > iArr2)
 								{
 									bIsNewerOrEqual = true;
+									break;
+								}
+								else if (iArr1 < iArr2)
+								{
 									break;
 								}
 							}
@@ -671,6 +743,10 @@ namespace IXVEVO.Libraries.SDMCatalog
 					{
 						strUrl = strUrl.Replace(constFtpString, constHttpString);
 					}
+					if (m_bReplaceFtpWithHttps)
+					{
+						strUrl = strUrl.Replace(constFtpString, constHttpsString);
+					}
 				}
 			}
 			catch (Exception ex)
@@ -704,6 +780,10 @@ namespace IXVEVO.Libraries.SDMCatalog
 					{
 						strUrl = strUrl.Replace(constFtpString, constHttpString);
 					}
+					if (m_bReplaceFtpWithHttps)
+					{
+						strUrl = strUrl.Replace(constFtpString, constHttpsString);
+					}
 				}
 			}
 			catch (Exception ex)
@@ -734,6 +814,10 @@ namespace IXVEVO.Libraries.SDMCatalog
 					if (m_bReplaceFtpWithHttp)
 					{
 						strUrl = strUrl.Replace(constFtpString, constHttpString);
+					}
+					if (m_bReplaceFtpWithHttps)
+					{
+						strUrl = strUrl.Replace(constFtpString, constHttpsString);
 					}
 				}
 			}
@@ -792,6 +876,10 @@ namespace IXVEVO.Libraries.SDMCatalog
 					{
 						strUrl = strUrl.Replace(constFtpString, constHttpString);
 					}
+					if (m_bReplaceFtpWithHttps)
+					{
+						strUrl = strUrl.Replace(constFtpString, constHttpsString);
+					}
 					bRecordFound = true;
 				}
 			}
@@ -803,7 +891,64 @@ namespace IXVEVO.Libraries.SDMCatalog
 			return bRecordFound;
 		}
 
-		
+		/// <summary>
+		/// The form with a long size used by the download, history and install code. It adds the
+		/// package's DPBCompliant flag ("true" in any case) and Md5 value, where the catalog has
+		/// those columns, to the fields of the form above.
+		/// </summary>
+		public bool GetQuaraTixRecordFromId(string strQuaraTixId, out string strName, out string strVersion, out string strPurpose, out string strCategory,
+											out long lSize, out string strSupportedOS, out string strSupportedLanguages,
+											out DateTime dtDateReleased, out bool bSSMCompliant, out bool bDPBCompliant, out string strUrl, out string strMd5)
+		{
+			int iSize;
+			bool bRecordFound = GetQuaraTixRecordFromId(strQuaraTixId, out strName, out strVersion, out strPurpose, out strCategory,
+														out iSize, out strSupportedOS, out strSupportedLanguages,
+														out dtDateReleased, out bSSMCompliant, out strUrl);
+			lSize = iSize;
+			bDPBCompliant = (string.Compare(GetFieldFromKey("Quaratix", "Id", strQuaraTixId, "DPBCompliant"), "true", StringComparison.OrdinalIgnoreCase) == 0);
+			strMd5 = GetFieldFromKey("Quaratix", "Id", strQuaraTixId, "Md5");
+
+			return bRecordFound;
+		}
+
+		/// <summary>
+		/// The COLID list (comma separated) of the QuaraTix, or "" when the Id is absent.
+		/// </summary>
+		public string GetQuaraTixColidFromId(string strQuaraTixId)
+		{
+			return GetFieldFromKey("Quaratix", "Id", strQuaraTixId, "COLID");
+		}
+
+		/// <summary>
+		/// The field of the table row whose key column holds strKey. Returns "" when no row has
+		/// that key or the table has no such field.
+		/// </summary>
+		private string GetFieldFromKey(string strTable, string strKeyColumn, string strKey, string strField)
+		{
+			string strRoutineName = "GetFieldFromKey()";
+			string strValue = "";
+
+			try
+			{
+				DataView dv = new DataView(m_dsProducts.Tables[strTable],
+											"",
+											strKeyColumn,
+											DataViewRowState.CurrentRows);
+
+				int iIdx;
+				if (dv.Table.Columns.Contains(strField) && ((iIdx = dv.Find(strKey)) >= 0))
+				{
+					strValue = dv[iIdx][strField].ToString();
+				}
+			}
+			catch (Exception ex)
+			{
+				m_logClass.LogException(string.Format(@"[{0:s}] - {1:s}", strRoutineName, ex.Message));
+			}
+
+			return strValue;
+		}
+
 		public string GetShortNameFromModelName(string strModelName)
 		{
 			string strRoutineName = "GetShortNameFromModelName()";
@@ -1450,6 +1595,14 @@ namespace IXVEVO.Libraries.SDMCatalog
 			}
 
 			return strName;
+		}
+
+		/// <summary>
+		/// The OSBase (such as "wt64") of the OperatingSystem row with this Name, or "".
+		/// </summary>
+		public string GetOSBaseFromOSName(string strOSName)
+		{
+			return GetFieldFromKey("OperatingSystem", "Name", strOSName, "OSBase");
 		}
 
 		public string GetSSMOSNameFromOSMSName(string strMSOSName)
