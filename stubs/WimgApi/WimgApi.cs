@@ -21,7 +21,10 @@ namespace Microsoft.WimgApi
 
         private readonly string m_strFilename;
 
+        // Never raised: nothing is captured here
+#pragma warning disable 0067
         public event EventHandler<DefaultImageEventArgs> ProgressEvent;
+#pragma warning restore 0067
 
         public WindowsImageContainer(string strFilename, CreateFileMode mode, CreateFileAccess access)
         {
