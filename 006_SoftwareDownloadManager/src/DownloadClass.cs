@@ -3,12 +3,11 @@ using System.ComponentModel;
 using System.IO;
 using System.Net;
 using System.Windows.Forms;
-using LogClassLibrary;
-using iniFile;
-using Win32Api;
+using IXVEVO.Libraries.TextLog;
+using IXVEVO.Libraries.Win32Api;
 
 
-namespace SoftwareDownloadManager
+namespace IXVEVO.Libraries.Download
 {
     /// <summary>
     /// Checks and downloads vendor packages over FTP or HTTP through a configurable proxy,
@@ -22,7 +21,7 @@ namespace SoftwareDownloadManager
 
         private const int constNumberOfRetries = 3;
 
-        public enum eProxyOption { NoProxy, DefaultProxy, CustomProxy }
+        public enum eProxyOption { Direct, SystemDefault, ManualProxy }
 
 
         #endregion ** EnumerationAndFlags                       						
@@ -38,7 +37,7 @@ namespace SoftwareDownloadManager
 
         private bool m_bFtpWebRequestHttpProxyLimitationDetected = false;
 
-        private eProxyOption m_eProxyOption = eProxyOption.DefaultProxy;
+        private eProxyOption m_eProxyOption = eProxyOption.SystemDefault;
 
         private string m_strProxyServer = "";
 
@@ -49,6 +48,14 @@ namespace SoftwareDownloadManager
         private string m_strProxyUserPassword = "";
 
         private string m_strExceptionMessage = "";
+
+        private bool m_bUseCredentials = false;
+
+        private string m_strUsername = "";
+
+        private string m_strPassword = "";
+
+        private bool m_bKeepConnectionAlive = true;
 
         #endregion ** Members
 
@@ -157,6 +164,59 @@ namespace SoftwareDownloadManager
             set
             {
                 m_strExceptionMessage = value;
+            }
+        }
+
+
+        // The server logon (ConfigurationClass LogonType 1); applied to each request when set.
+        public bool UseCredentials
+        {
+            get
+            {
+                return m_bUseCredentials;
+            }
+            set
+            {
+                m_bUseCredentials = value;
+            }
+        }
+
+
+        public string Username
+        {
+            get
+            {
+                return m_strUsername;
+            }
+            set
+            {
+                m_strUsername = value;
+            }
+        }
+
+
+        public string Password
+        {
+            get
+            {
+                return m_strPassword;
+            }
+            set
+            {
+                m_strPassword = value;
+            }
+        }
+
+
+        public bool KeepConnectionAlive
+        {
+            get
+            {
+                return m_bKeepConnectionAlive;
+            }
+            set
+            {
+                m_bKeepConnectionAlive = value;
             }
         }
 
@@ -323,9 +383,9 @@ namespace SoftwareDownloadManager
                     LogServerIPAddresses(strFilename);
 
 
-                    // HTTP sources are not probed; they always count as existing and as a
-                    // successful request, so the retry loop ends at once.
-                    if (strFilename.ToUpper().IndexOf("HTTP://") >= 0)
+                    // HTTP and HTTPS sources are not probed; they always count as existing and as
+                    // a successful request, so the retry loop ends at once.
+                    if ((strFilename.ToUpper().IndexOf("HTTP://") >= 0) || (strFilename.ToUpper().IndexOf("HTTPS://") >= 0))
                     {
                         // We're assuming that HTTP source files exists
                         bWebRequestSuccess = true;
@@ -337,6 +397,11 @@ namespace SoftwareDownloadManager
                         Uri targetUri = new Uri(strFilename);
                         request = (FtpWebRequest)WebRequest.Create(targetUri);
                         request.Method = WebRequestMethods.Ftp.GetFileSize;
+                        request.KeepAlive = m_bKeepConnectionAlive;
+                        if (m_bUseCredentials)
+                        {
+                            request.Credentials = new NetworkCredential(m_strUsername, m_strPassword);
+                        }
 
                         // Once the limitation is flagged, the configured proxy is ignored for FTP
                         // size checks; FtpDownloadFile still applies the configured proxy.
@@ -344,17 +409,17 @@ namespace SoftwareDownloadManager
                         {
                             switch (m_eProxyOption)
                             {
-                                case eProxyOption.NoProxy:
+                                case eProxyOption.Direct:
                                     m_logClass.LogStatus(string.Format("Proxy is set to null"));
                                     request.Proxy = null;
                                     break;
 
-                                case eProxyOption.DefaultProxy:
+                                case eProxyOption.SystemDefault:
                                     m_logClass.LogStatus(string.Format("Proxy is set to DefaultWebProxy"));
                                     request.Proxy = WebRequest.DefaultWebProxy;
                                     break;
 
-                                case eProxyOption.CustomProxy:
+                                case eProxyOption.ManualProxy:
                                     request.Proxy = GetWebProxy();
                                     break;
                             }
@@ -518,20 +583,24 @@ namespace SoftwareDownloadManager
 
                         Uri targetUri = new Uri(strSourceFilename);
                         WebClient ftpClient = new WebClient();
+                        if (m_bUseCredentials)
+                        {
+                            ftpClient.Credentials = new NetworkCredential(m_strUsername, m_strPassword);
+                        }
 
                         switch (m_eProxyOption)
                         {
-                            case eProxyOption.NoProxy:
+                            case eProxyOption.Direct:
                                 m_logClass.LogStatus(string.Format("Proxy is set to null"));
                                 ftpClient.Proxy = null;
                                 break;
 
-                            case eProxyOption.DefaultProxy:
+                            case eProxyOption.SystemDefault:
                                 m_logClass.LogStatus(string.Format("Proxy is set to DefaultWebProxy"));
                                 ftpClient.Proxy = WebRequest.DefaultWebProxy;
                                 break;
 
-                            case eProxyOption.CustomProxy:
+                            case eProxyOption.ManualProxy:
                                 m_logClass.LogStatus(string.Format("Proxy is set to Custom"));
                                 ftpClient.Proxy = GetWebProxy();
                                 break;
@@ -587,11 +656,10 @@ namespace SoftwareDownloadManager
             bool bInitial = true;
             
 
-            string strFullComputerName = strFilename.Substring(0, strFilename.LastIndexOf(".com") + 4);
-            strFullComputerName = strFullComputerName.Substring(strFullComputerName.IndexOf("//") + 2);
-
             try
             {
+                string strFullComputerName = new Uri(strFilename).Host;
+
                 int i = 0;
                 // Lookups repeat until one returns at least one address or NumberOfRetries
                 // failures have occurred. A lookup that succeeds with an empty address list

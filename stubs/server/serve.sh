@@ -1,0 +1,57 @@
+#!/usr/bin/env bash
+# Stand-in for the vendor's download server (not the real one): serves the folder files/ on
+# localhost, HTTP on port 80 (python3 http.server) and FTP on port 21 (Debian's python3-pyftpdlib,
+# anonymous read-only, plus the read-only user quaratix/quaratix for the logon option).
+# "start" first builds what is not tracked: files/pub/ProductCatalog.zip from catalog/ProductCatalog/
+# and each package sp<id>.exe (a zip of package/) beside its sp<id>.cva. "stop" ends what start began.
+# Usage: stubs/server/serve.sh start|stop
+set -euo pipefail
+cd "$(dirname "$0")"
+PIDS=.pids
+
+case "${1:-}" in
+start)
+    if [ -d catalog/ProductCatalog ]; then
+        rm -f files/pub/ProductCatalog.zip
+        (cd catalog && python3 -m zipfile -c ../files/pub/ProductCatalog.zip ProductCatalog)
+    fi
+    for cva in files/pub/quaratix/sp*.cva files/pub/caps-quaratix/quaratix/sp*.cva; do
+        [ -e "$cva" ] || continue
+        rm -f "${cva%.cva}.exe"
+        (cd package && python3 -m zipfile -c "../${cva%.cva}.exe" *)
+    done
+    nohup python3 -m http.server 80 --bind localhost --directory files >http.log 2>&1 &
+    echo $! >"$PIDS"
+    nohup /usr/bin/python3 -c '
+from pyftpdlib.authorizers import DummyAuthorizer
+from pyftpdlib.handlers import FTPHandler
+from pyftpdlib.servers import FTPServer
+class Handler(FTPHandler):
+    # answers SIZE in ASCII mode too, the mode FtpWebRequest asks it in
+    def ftp_SIZE(self, path):
+        self._current_type, mode = "i", self._current_type
+        try:
+            FTPHandler.ftp_SIZE(self, path)
+        finally:
+            self._current_type = mode
+Handler.authorizer = DummyAuthorizer()
+Handler.authorizer.add_anonymous("files")
+Handler.authorizer.add_user("quaratix", "quaratix", "files")
+FTPServer(("localhost", 21), Handler).serve_forever()' >ftp.log 2>&1 &
+    echo $! >>"$PIDS"
+    for i in $(seq 50); do
+        if (echo >/dev/tcp/localhost/80) 2>/dev/null && (echo >/dev/tcp/localhost/21) 2>/dev/null; then
+            echo "download server on http://localhost/ and ftp://localhost/"; exit 0
+        fi
+        sleep 0.2
+    done
+    echo "the download server did not start (see stubs/server/http.log, ftp.log)" >&2; exit 1
+    ;;
+stop)
+    [ -f "$PIDS" ] && kill $(cat "$PIDS") 2>/dev/null || true
+    rm -f "$PIDS"
+    ;;
+*)
+    echo "usage: $0 start|stop" >&2; exit 2
+    ;;
+esac
