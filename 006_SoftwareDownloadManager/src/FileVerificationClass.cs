@@ -7,7 +7,6 @@ using System.Diagnostics;
 using IXVEVO.Libraries.TextLog;
 using IXVEVO.Libraries.Download;
 using IXVEVO.Libraries.SDMCatalog;
-using IXVEVO.Libraries.SDMDatabase;
 
 namespace SoftwareDownloadManager
 {

@@ -2249,8 +2249,7 @@ namespace SoftwareDownloadManager
                             }
 
                             string strUrl = m_ccCatalogClass.GetQuaraTixUrlFromId(strQuaraTixNumber);
-                            string strHostName = strUrl.Substring(0, strUrl.LastIndexOf(".com") + 4);
-                            strHostName = strHostName.Substring(strHostName.IndexOf("//") + 2);
+                            string strHostName = new Uri(strUrl).Host;
 
                             IPHostEntry hostEntry = Dns.GetHostEntry(strHostName);
                             m_logClass.LogStatus(string.Format("IP Addresses for: {0:s}", strHostName));

@@ -9,7 +9,6 @@ using System.Data;
 using System.Threading;
 using System.Windows.Forms;
 
-using DownloadClass;
 
 namespace SoftwareDownloadManager
 {
@@ -28,7 +27,7 @@ namespace SoftwareDownloadManager
         private ListServerStatusWorkers ParentList;
 
         /// <summary>
-        /// Not assigned in the code shown; DoWork calls it for every QuaraTix.
+        /// Verifies the files of each QuaraTix; built on the parent list's catalog and server status.
         /// </summary>
         private FileVerificationClass m_fvcFileVerificationClass;
 
@@ -41,6 +40,8 @@ namespace SoftwareDownloadManager
         public ServerStatusWorker(ListServerStatusWorkers lbw)
         {
             ParentList = lbw;
+            m_fvcFileVerificationClass = new FileVerificationClass(lbw.m_logClass, lbw.m_ccCatalogClass,
+                lbw.m_ssServerStatus, lbw.m_strDownloadDirectory, m_strGenericServerUrl);
 
             // Created on the UI thread, so ProgressChanged and RunWorkerCompleted are raised back
             // on that thread.

@@ -1,7 +1,9 @@
 using System.IO;
+using System.IO.Compression;
 using System.Threading;
 using ClassXcopy;
 using IXVEVO.Libraries.Download;
+using IXVEVO.Libraries.SDMCatalog;
 using IXVEVO.Libraries.TextLog;
 using Xunit;
 
@@ -137,20 +139,66 @@ namespace SoftwareDownloadManager.Tests
                 Assert.True(download.FtpDownloadFile(update.UpdateUrl, update.UpdateFilename));
                 Assert.True(update.ReadUpdateFromFile());
 
-                Assert.Equal("2.0.0.1", update.UpdateCatalogVersion);
+                Assert.Equal("2.1.0.3", update.UpdateCatalogVersion);
                 Assert.Equal("1.0.0.11", update.UpdateSchemaVersion);
                 Assert.Equal("http://localhost/pub/ProductCatalog.zip", update.CatalogUrl);
                 Assert.Equal(UpdateClass.eCatalogCompression.Zip, update.CatalogCompression);
                 Assert.Equal("", update.CatalogMd5);
                 Assert.Equal(60, update.Timeout);
                 Assert.True(update.CheckCatalogUpdatesAtStartup);
-                Assert.Equal("COL10001", update.m_delQuaraTixs["10001"]);
+                Assert.Equal("COL90000", update.m_delQuaraTixs["89999"]);
 
                 // An update file can switch BITS off but not back on
                 update.DownloadWithBITS = false;
                 Assert.True(update.ReadUpdateFromFile());
                 Assert.False(update.DownloadWithBITS);
             }
+        }
+
+        [Fact]
+        public void ServerVerificationListsTheFtpFoldersAndRecordsFoundAndMissingFiles()
+        {
+            using (TempFolder tmp = new TempFolder())
+            {
+                // The catalog as the program fetches it, unpacked into its application folder
+                LogClass log = OpenLog(tmp);
+                DownloadClass download = new DownloadClass(log, new IpListClass(log));
+                Assert.True(download.FtpDownloadFile(ServerFixture.Http + "ProductCatalog.zip", tmp.Combine("ProductCatalog.zip")));
+                ZipFile.ExtractToDirectory(tmp.Combine("ProductCatalog.zip"), tmp.Path);
+                CatalogClass cc = new CatalogClass(tmp.Path, log);
+                cc.AdjustForSplitCatalog("1.0.0.11");
+                Assert.True(cc.ReadCatalogFromFile());
+
+                ServerStatus ss = new ServerStatus(null, tmp.Combine("ServerStatus.xml"), log);
+                ss.CreateServerStatusDataSet();
+                int iServers_Id;
+                Assert.True(ss.InsertServersRecord("localhost", false));
+                Assert.True(ss.GetServers_Id("localhost", out iServers_Id));
+
+                // One QuaraTix as Verify checks it: exe, cva and notes each 3 found, 2 failsafe only, 1 missing, 4 no URL
+                FileVerificationClass fvc = new FileVerificationClass(log, cc, ss, tmp.Combine("SWVerify"), "");
+                string strList = "", strListFailSafe = "";
+                Assert.Equal(0x333, fvc.VerifyQuaraTixFilesExistence("localhost", "90000", ref strList, ref strListFailSafe));
+
+                // The background scan records each QuaraTix in the Link table
+                ListServerStatusWorkers workers = new ListServerStatusWorkers(log, cc, ss, tmp.Combine("SWVerify"));
+                Assert.True(workers.AddWorker(iServers_Id, "localhost", new string[] { "90000", "90004", "90006" }));
+                for (int i = 0; (i < 300) && (workers.RunningWorkersCount > 0); i++)
+                {
+                    Thread.Sleep(100);
+                }
+                Assert.Equal(0x333, LinkStatus(ss, iServers_Id, "90000"));
+                Assert.Equal(0x334, LinkStatus(ss, iServers_Id, "90004"));
+                Assert.Equal(0x111, LinkStatus(ss, iServers_Id, "90006"));
+            }
+        }
+
+        static int LinkStatus(ServerStatus ss, int iServers_Id, string strQuaraTix)
+        {
+            int iQuaraTixs_Id, iStatus;
+            Assert.True(ss.GetQuaraTixs_Id(strQuaraTix, out iQuaraTixs_Id));
+            Assert.True(ss.GetLinkStatus(iServers_Id, iQuaraTixs_Id, out iStatus));
+            return iStatus;
         }
     }
 }
