@@ -12,6 +12,7 @@ PIDS=.pids
 
 case "${1:-}" in
 start)
+    if (echo >/dev/tcp/localhost/80) 2>/dev/null; then echo "localhost:80 is in use already" >&2; exit 1; fi
     if [ -d catalog/ProductCatalog ]; then
         rm -f files/pub/ProductCatalog.zip
         (cd catalog && python3 -m zipfile -c ../files/pub/ProductCatalog.zip ProductCatalog)
