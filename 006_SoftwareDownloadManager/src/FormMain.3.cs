@@ -17,16 +17,8 @@ using Microsoft.Deployment.Compression;
 using Microsoft.Deployment.Compression.Cab;
 using Microsoft.Deployment.Compression.Zip;
 
-using HWDetect;
-using Win32Api;
 using ClassXcopy;
-using HP.Client.CompressedFileAccess;
 
-using global::LogClassLibrary;
-using global::Catalog;
-using global::DriverPackBuilder;
-using global::DownloadClass;
-using global::TriStateTreeView;
 
 namespace SoftwareDownloadManager
 {

@@ -11,7 +11,6 @@ using System.Reflection;
 using IXVEVO.Libraries.Download;
 using IXVEVO.Libraries.SDMCatalog;
 using IXVEVO.Libraries.TextLog;
-using IXVEVO.Libraries.Utility;
 
 namespace SoftwareDownloadManager {
    public partial class formMain : System.Windows.Forms.Form {

@@ -12,11 +12,8 @@ using System.Collections.Generic;
 //
 using IXVEVO.Libraries.SDMCatalog;
 using IXVEVO.Libraries.Download;
-using IXVEVO.Libraries.HWDetect;
-using IXVEVO.Libraries.CompressedFileAccess;
 using IXVEVO.Libraries.TextLog;
 using IXVEVO.Libraries.DriverPackBuilder;
-using IXVEVO.Libraries.TriStateTreeView;
 using IXVEVO.Libraries.Cva;
 
 namespace SoftwareDownloadManager

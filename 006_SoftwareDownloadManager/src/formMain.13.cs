@@ -7,13 +7,10 @@ using System.IO;
 using System.Net;
 using System.Runtime.CompilerServices;
 
-using TriStateTreeViewDemo;
 
 using IXVEVO.Libraries.SDMCatalog;
 using IXVEVO.Libraries.TextLog;
 
-using KB.OsInfo;
-using BenSchmitt.CvaFile;
 
 using Microsoft.Deployment.Compression;
 using Microsoft.Deployment.Compression.Cab;

@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using System.IO;
 using IXVEVO.Libraries.TextLog;
 using IXVEVO.Libraries.SDMCatalog;
-using IXVEVO.Libraries.QuaraTix.Download.ConsoleApp;
-using IXVEVO.Libraries.QuaraTix.Download.Utility;
 using IXVEVO.Libraries.Win32Api;
 using IXVEVO.Libraries.DriverPackBuilder;
 using IXVEVO.Libraries.Cva;
@@ -1060,7 +1058,7 @@ namespace SoftwareDownloadManager
                             // return without waiting for the user to close it.
                             Thread thdGetPackInfo = new Thread(new ThreadStart(delegate
                             {
-                                this.MessageThread(strMessage);
+                                MessageThread(strMessage);
                             }));
                             thdGetPackInfo.Start();
                         }

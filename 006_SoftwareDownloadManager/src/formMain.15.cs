@@ -8,10 +8,8 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 
 using IXVEVO.Libraries.Download;
-using IXVEVO.HardwareWMI;
 using IXVEVO.Libraries.TextLog;
 using IXVEVO.Libraries.DriverPackBuilder;
-using IXVEVO.Client.CompressedFileAccess;
 using SolutionsFrameworkService.HPDIA.Bits;
 using System.Runtime.InteropServices;
 

@@ -8,32 +8,10 @@ using System.Diagnostics.CodeAnalysis;
 using System.Management;
 
 using Microsoft.Win32;
-using IXVEVO.Quaratix;
-using IXVEVO.Quaratix.Enums;
 
-using IXVEVO.ServiceManager;
 using IXVEVO.Libraries.TriStateTreeViewComponent;
 
-using IniFile;
-using LogClassLibrary;
-using CatalogClass;
-using CvaFileClass;
-using CompressedFileAccessClass;
-using DownloadClass;
-using DriverPackBuilder;
-using SemanticVersionClass;
-using ModelNameComparer;
-using SettingsClass;
-using AppStateClass;
-using ConfigurationClass;
-using OverrideClass;
-using ProductOptionIdentificationClass;
-using ProcAlive;
-using SSMSilentInstallClass;
-using ScriptingBridgeClass;
-using BuildInfoClass;
 using System.Linq;
-using HPIAClass;
 
 
 //

@@ -11,7 +11,6 @@ using System.Xml.Schema;
 
 using System.Management;
 
-using IXVEVO.Libraries.Cab;
 using IXVEVO.Libraries.SDMCatalog;
 using IXVEVO.Libraries.TextLog;
 using IXVEVO.Libraries.Download;

@@ -390,6 +390,10 @@ namespace SoftwareDownloadManager
 					{
 						DownloadUpdateFromInternet();
 					}
+					else
+					{
+						ContinueCatalogRead(true);
+					}
 				}
 				else
 				{

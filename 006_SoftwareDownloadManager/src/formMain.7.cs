@@ -5,13 +5,9 @@ using System.Runtime.InteropServices;
 using System.Diagnostics;
 using System.Windows.Forms;
 using System.Reflection;
-using IXVEVO.Libraries.Device;
-using IXVEVO.Libraries.Utility;
-using IXVEVO.Libraries.FileManipulation;
 using IXVEVO.Libraries.SDMCatalog;
 using IXVEVO.Libraries.Download;
 using IXVEVO.Libraries.TextLog;
-using IXVEVO.Libraries.Win32;
 using IXVEVO.Libraries;
 using IXVEVO.Libraries.DriverPackBuilder;
 

@@ -9,11 +9,8 @@ using System.Threading;
 using System.Windows.Forms;
 using IXVEVO.Libraries.Download;
 using IXVEVO.Libraries.DriverPackBuilder;
-using IXVEVO.Libraries.IniFile;
 using IXVEVO.Libraries.SDMCatalog;
 using IXVEVO.Libraries.TextLog;
-using IXVEVO.Libraries.TriStateTreeView;
-using IXVEVO.Libraries.WindowsVersion;
 
 namespace SoftwareDownloadManager
 {

@@ -16,7 +16,10 @@ namespace SoftwareDownloadManager
     partial class formMain
         : Form
     {
-
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
 
         /// <summary>
         /// Required method for Designer support.<para />
@@ -1219,5 +1222,140 @@ namespace SoftwareDownloadManager
             this.PerformLayout();
 
         }
+
+        private System.Windows.Forms.SplitContainer splitContainer1;
+        private System.Windows.Forms.TreeView treeView_QuaraTixsForMyPC;
+        internal IXVEVO.Libraries.TriStateTreeViewComponent.TriStateTreeView triStateTreeView_QuaraTixs;
+        private System.Windows.Forms.ToolStrip toolStrip_Catalog;
+        private System.Windows.Forms.ToolStripLabel toolStripLabel_ProductCatalog;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator12;
+        private System.Windows.Forms.ToolStripButton toolStripButton_Apply;
+        private System.Windows.Forms.ToolStripButton toolStripButton_CancelApply;
+        private System.Windows.Forms.ToolStripButton toolStripButton_ClearAll;
+        private System.Windows.Forms.ToolStripButton toolStripButton_FindModel;
+        private System.Windows.Forms.ToolStripButton toolStripButton_Wizard;
+        private System.Windows.Forms.ToolStrip toolStrip_CatalogTitle;
+        private System.Windows.Forms.ToolStripLabel toolStripLabel_ProductCatalog2;
+        private System.Windows.Forms.SplitContainer splitContainer2;
+        internal System.Windows.Forms.ListView listView_RemoteQuaraTixs;
+        private System.Windows.Forms.ContextMenuStrip contextMenuStrip_RemoteQuaratixs;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_ViewRemoteQuaraTixReleaseNotes;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_ViewRemoteQuaratixCVA;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_HideRemoteQuaraTix;
+        private System.Windows.Forms.ToolStrip toolStrip_RemoteQuaraTixs;
+        private System.Windows.Forms.ToolStripLabel toolStripLabel_AvailableQuaraTixs;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator13;
+        private System.Windows.Forms.ToolStripButton toolStripButton_ShowLatestQuaraTixs;
+        private System.Windows.Forms.ToolStripDropDownButton toolStripDropDownButton_Select;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_SelectLatest;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_SelectCritical;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_SelectRecommended;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_SelectAllQuaraTixs;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_SSMCompliant;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_Supersede;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_SelectNoQuaraTixs;
+        private System.Windows.Forms.ToolStripTextBox toolStripTextBox_HardwareId;
+        private System.Windows.Forms.ToolStripButton toolStripButton_FindHardwareId;
+        private System.Windows.Forms.ToolStrip toolStrip_RemoteQuaraTixsTitle;
+        private System.Windows.Forms.ToolStripLabel toolStripLabel_AvailableQuaraTixs2;
+        internal System.Windows.Forms.ListView listView_LocalQuaraTixs;
+        private System.Windows.Forms.ContextMenuStrip contextMenuStrip_LocalQuaraTixs;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_ViewLocalQuaraTixReleaseNotes;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_ViewLocalQuaraTixCVA;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_InstallManually;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_CopyQuaraTixToDirectory;
+        private System.Windows.Forms.ToolStrip toolStrip_LocalQuaraTixs;
+        private System.Windows.Forms.ToolStripLabel toolStripLabel_DownloadedQuaraTixs;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator14;
+        private System.Windows.Forms.ToolStripButton toolStripButton_Download;
+        private System.Windows.Forms.ToolStripButton toolStripButton_CancelDownload;
+        private System.Windows.Forms.ToolStripComboBox toolStripComboBox_DownloadAction;
+        private System.Windows.Forms.ToolStripButton toolStripButton_OpenDownloadDirectory;
+        private System.Windows.Forms.ToolStripSplitButton toolStripSplitButton_Explore;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_DownloadDirectory;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_UnpackDirectory;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_GenerateReport;
+        private System.Windows.Forms.ToolStripButton toolStripButton_UpdateCVAFiles;
+        private System.Windows.Forms.ToolStrip toolStrip_LocalQuaraTixsTitle;
+        private System.Windows.Forms.ToolStripLabel toolStripLabel_DownloadedQuaraTixs2;
+        private System.Windows.Forms.SplitContainer splitContainer3;
+        private System.Windows.Forms.ListView listView_AvailableQuaraTixs;
+        private System.Windows.Forms.ContextMenuStrip contextMenuStrip_AvailableQuaraTixs;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_ViewAvailableQuaraTixReleaseNotes;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_ViewAvailableQuaraTixCVAFile;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_HideAvailableQuaraTix;
+        private System.Windows.Forms.ToolStrip toolStrip_AvailableQuaraTixs;
+        private System.Windows.Forms.ToolStripButton toolStripButton_Install;
+        private System.Windows.Forms.ToolStripSplitButton toolStripSplitButton_Select;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_SelectAll;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_SelectNewerVersions;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_SelectNotInstalled;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_SelectNone;
+        private System.Windows.Forms.ToolStrip toolStrip_AvailableQuaraTixsTitle;
+        private System.Windows.Forms.ToolStripLabel toolStripLabel_AvailableQuaraTixs3;
+        private System.Windows.Forms.ListView listView_InstalledQuaraTixs;
+        private System.Windows.Forms.ContextMenuStrip contextMenuStrip_InstalledQuaraTixs;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_ViewInstalledQuaraTixReleaseNotes;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_ViewInstalledQuaraTixCVA;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_UnhideInstalledQuaraTix;
+        private System.Windows.Forms.ToolStrip toolStrip_InstalledQuaraTixs;
+        private System.Windows.Forms.ToolStrip toolStrip_InstalledQuaraTixsTitle;
+        private System.Windows.Forms.ToolStripLabel toolStripLabel_InstalledQuaraTixs;
+        private System.Windows.Forms.MenuStrip menuStrip_Main;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_File;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_Open;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_Save;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_SaveAs;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_RecentConfigurationFiles;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_OpenCatalogZip;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_OpenCatalog;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_CheckForUpdate;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_CatalogInformation;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_Exit;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_Tools;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_History;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_ConfigurationOptions;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_RestoreDefaultConfiguration;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_Help;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_GeneralInformationGuide;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_ContactHP;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_SupportForum;
+        private System.Windows.Forms.ToolStripMenuItem checkNewVersionToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem_About;
+        private System.Windows.Forms.ToolStrip toolStrip_Main;
+        private System.Windows.Forms.ToolStripButton toolStripButton_Open;
+        private System.Windows.Forms.ToolStripButton toolStripButton_Save;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator7;
+        private System.Windows.Forms.ToolStripButton toolStripButton_History;
+        private System.Windows.Forms.ToolStripButton toolStripButton_ConfigurationOptions;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator5;
+        private System.Windows.Forms.ToolStripButton toolStripButton_Help;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator6;
+        private System.Windows.Forms.ToolStripButton toolStripButton_UpdateMode;
+        private System.Windows.Forms.ToolStripButton toolStripButton_PersonalMode;
+        private System.Windows.Forms.ToolStripButton toolStripButton_EnterpriseMode;
+        private System.Windows.Forms.ToolStripLabel toolStripLabel_Date;
+        private System.Windows.Forms.ToolStripButton toolStripButton_DriverPackMode;
+        private System.Windows.Forms.StatusStrip statusStrip1;
+        private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel1;
+        private System.Windows.Forms.ToolStripProgressBar toolStripProgressBar1;
+        private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel2;
+        private System.Windows.Forms.ToolStripProgressBar toolStripProgressBar2;
+        private System.Windows.Forms.ImageList imageList_LocalQuaraTixs;
+        private System.Windows.Forms.OpenFileDialog openFileDialog1;
+        private System.Windows.Forms.Timer timer1;
+        private System.Windows.Forms.SaveFileDialog saveFileDialog1;
+        private System.IO.FileSystemWatcher fileSystemWatcher1;
+        private System.Windows.Forms.ToolStripLabel toolStripLabel1;
+        private System.Windows.Forms.Timer timer2;
+        private System.Windows.Forms.ImageList imageList_CommonPlatforms;
+        private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog_CopyQuaraTix;
+        private System.ComponentModel.BackgroundWorker backgroundWorker_Analyze;
+        private System.ComponentModel.BackgroundWorker backgroundWorker_Build;
+        private System.ComponentModel.BackgroundWorker backgroundWorker_Compress;
+        private System.Windows.Forms.Timer BCM_Timer;
     }
 }

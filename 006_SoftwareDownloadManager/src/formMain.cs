@@ -1,19 +1,551 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
+using System.Diagnostics;
 using System.Drawing.Printing;
 using System.IO;
+using System.Net;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using ClassXcopy;
+using IXVEVO.Libraries.Download;
+using IXVEVO.Libraries.DriverPackBuilder;
+using IXVEVO.Libraries.SDMCatalog;
+using IXVEVO.Libraries.TextLog;
+using SolutionsFrameworkService.HPDIA.Bits;
 
 namespace SoftwareDownloadManager
 {
     public partial class formMain : Form
     {
+        #region Types
+
+        // The states follow the constState_ texts of MessageBoxStrings one for one, so that a
+        // state indexes its own text in constApplicationStateMessage.
+        public enum enumApplicationState
+        {
+            CatalogDownloadCanceled,
+            CatalogDownloadComplete,
+            CatalogDownloadError,
+            CatalogDownloading,
+            CatalogLoaded,
+            CatalogLoading,
+            CatalogNotLoaded,
+            CatalogRead,
+            CheckingInstalledQuaraTixs,
+            ConfigurationRead,
+            CvaDownloadCanceled,
+            CvaDownloadComplete,
+            CvaDownloadError,
+            CvaDownloading,
+            DriverPackAnalyzeCanceled,
+            DriverPackAnalyzeComplete,
+            DriverPackAnalyzeError,
+            DriverPackAnalyzing,
+            DriverPackBuildCanceled,
+            DriverPackBuildComplete,
+            DriverPackBuildError,
+            DriverPackBuilding,
+            DriverPackCompressCanceled,
+            DriverPackCompressComplete,
+            DriverPackCompressError,
+            DriverPackCompressing,
+            DriverPackUnpackCanceled,
+            DriverPackUnpackComplete,
+            DriverPackUnpackError,
+            DriverPackUnpacking,
+            ReadyForDownload,
+            QuaraTixDownloadCanceled,
+            QuaraTixDownloadComplete,
+            QuaraTixDownloadError,
+            QuaraTixDownloading,
+            QuaraTixLoading,
+            StagingForInstallation,
+            Start,
+            ToolDownloadCanceled,
+            ToolDownloadComplete,
+            ToolDownloadError,
+            ToolDownloading,
+            Unknown,
+            UpdateDownloadCanceled,
+            UpdateDownloadComplete,
+            UpdateDownloadError,
+            UpdateDownloading
+        }
+
+        public enum enumMessageBoxTypes
+        {
+            Information = 0,
+            Warning = 1,
+            Error = 2
+        }
+
+        public delegate void SetApplicationStateDelegate(enumApplicationState eState);
+        public delegate void ShowProgressUIDelegate(bool bVisible);
+        public delegate void UpdateProgressUIDelegate(bool bIsDataLoaded);
+        public delegate void ShowAndLogMessageDelegate(string strMessage, string strCaption, int iMessageType);
+        public delegate void SleepForSecondsDelegate(int iSeconds);
+
+        #endregion
+
+        #region Members
+
+        private readonly string[] constApplicationStateMessage = new string[]
+        {
+            MessageBoxStrings.constState_CatalogDownloadCanceled,
+            MessageBoxStrings.constState_CatalogDownloadComplete,
+            MessageBoxStrings.constState_CatalogDownloadError,
+            MessageBoxStrings.constState_CatalogDownloading,
+            MessageBoxStrings.constState_CatalogLoaded,
+            MessageBoxStrings.constState_CatalogLoading,
+            MessageBoxStrings.constState_CatalogNotLoaded,
+            MessageBoxStrings.constState_CatalogRead,
+            MessageBoxStrings.constState_CheckingInstalledQuaraTixs,
+            MessageBoxStrings.constState_ConfigurationRead,
+            MessageBoxStrings.constState_CvaDownloadCanceled,
+            MessageBoxStrings.constState_CvaDownloadComplete,
+            MessageBoxStrings.constState_CvaDownloadError,
+            MessageBoxStrings.constState_CvaDownloading,
+            MessageBoxStrings.constState_DriverPackAnalyzeCanceled,
+            MessageBoxStrings.constState_DriverPackAnalyzeComplete,
+            MessageBoxStrings.constState_DriverPackAnalyzeError,
+            MessageBoxStrings.constState_DriverPackAnalyzing,
+            MessageBoxStrings.constState_DriverPackBuildCanceled,
+            MessageBoxStrings.constState_DriverPackBuildComplete,
+            MessageBoxStrings.constState_DriverPackBuildError,
+            MessageBoxStrings.constState_DriverPackBuilding,
+            MessageBoxStrings.constState_DriverPackCompressCanceled,
+            MessageBoxStrings.constState_DriverPackCompressComplete,
+            MessageBoxStrings.constState_DriverPackCompressError,
+            MessageBoxStrings.constState_DriverPackCompressing,
+            MessageBoxStrings.constState_DriverPackUnpackCanceled,
+            MessageBoxStrings.constState_DriverPackUnpackComplete,
+            MessageBoxStrings.constState_DriverPackUnpackError,
+            MessageBoxStrings.constState_DriverPackUnpacking,
+            MessageBoxStrings.constState_ReadyForDownload,
+            MessageBoxStrings.constState_QuaraTixDownloadCanceled,
+            MessageBoxStrings.constState_QuaraTixDownloadComplete,
+            MessageBoxStrings.constState_QuaraTixDownloadError,
+            MessageBoxStrings.constState_QuaraTixDownloading,
+            MessageBoxStrings.constState_QuaraTixLoading,
+            MessageBoxStrings.constState_StagingForInstallation,
+            MessageBoxStrings.constState_Start,
+            MessageBoxStrings.constState_ToolDownloadCanceled,
+            MessageBoxStrings.constState_ToolDownloadComplete,
+            MessageBoxStrings.constState_ToolDownloadError,
+            MessageBoxStrings.constState_ToolDownloading,
+            MessageBoxStrings.constState_Unknown,
+            MessageBoxStrings.constState_UpdateDownloadCanceled,
+            MessageBoxStrings.constState_UpdateDownloadComplete,
+            MessageBoxStrings.constState_UpdateDownloadError,
+            MessageBoxStrings.constState_UpdateDownloading
+        };
+
+        private const string constHPCaption = "HP";
+        private const string constApplicationName = "HP QuaraTix Download Manager";
+        public const string constExplorerFilename = "explorer.exe";
+        public const string constNotepadFilename = "notepad.exe";
+        private const string constFtpString = "ftp://";
+        private const string constHttpString = "http://";
+        private const string constHttpsString = "https://";
+        private const string constDateFormat = "yyyy-MM-dd";
+        private const string constDownloadOnly = "Download only";
+        private const string constManualInstall = "Manual install";
+        private const string constSDMStatus_Hidden = "Hidden";
+        private const string constSDMStatus_Installed = "Installed";
+        private const string constSDMStatus_NotInstalled = "Not installed";
+        private const string constSDMStatus_RebootNeeded = "Reboot needed";
+        private const string constSDMStatus_InstallError = "Install error";
+        private const string constSDMStatus_NotApplicable = "Not applicable";
+        private const string constQuaraTixListFilename = "QuaraTixList.csv";
+        private const string constInstalledStatusFilename = "QuaraTixInstalledStatus.csv";
+        private const string constQuaraTixDevicesFilename = "QuaraTixDevices.csv";
+        private const string constLogFilename = "SDM.log";
+        private const string constLogMessage_HttpFtpProxyBugDetected = "FTP command HTTP proxy limitation detected";
+        private const string constLogMessage_QuaraTixFailsafeOff = "QuaraTix failsafe location is not checked";
+
+        // Command-line switches, each given as /<switch>; File and QuaraTixList are followed by
+        // their file name, e.g. /File:C:\Configurations\Fleet.sdm
+        private const string constArg_Auto = "Auto";
+        private const string constArg_AutoMyPC = "AutoMyPC";
+        private const string constArg_AutoAll = "AutoAll";
+        private const string constArg_AutoBuild = "AutoBuild";
+        private const string constArg_File = "File:";
+        private const string constArg_DownOnly = "DownOnly";
+        private const string constArg_DownUnpack = "DownUnpack";
+        private const string constArg_DownInstall = "DownInstall";
+        private const string constArg_SelectRecomm = "SelectRecomm";
+        private const string constArg_SelectCritical = "SelectCritical";
+        private const string constArg_SelectSSMComp = "SelectSSMComp";
+        private const string constArg_SelectUpdate = "SelectUpdate";
+        private const string constArg_SelectLatest = "SelectLatest";
+        private const string constArg_ForceHttp = "ForceHttp";
+        private const string constArg_ForceHttps = "ForceHttps";
+        private const string constArg_ForceFtp = "ForceFtp";
+        private const string constArg_DisableBITS = "DisableBITS";
+        private const string constArg_UseAlternateUpdateFile1 = "UseAlternateUpdateFile1";
+        private const string constArg_AutoReport = "AutoReport";
+        private const string constArg_RunMinimized = "RunMinimized";
+        private const string constArg_RunHidden = "RunHidden";
+        private const string constArg_QuaraTixList = "QuaraTixList:";
+
+        private enumApplicationState m_eApplicationState = enumApplicationState.Unknown;
+
+        private LogClass m_logClass;
+        private OverrideClass m_ocOverrideClass;
+        private SettingsClass m_scSettingsClass;
+        private CatalogClass m_ccCatalogClass;
+        private ConfigurationClass m_ccConfigurationClass;
+        private HistoryClass m_hcHistoryClass;
+        private HiddenQuaraTixClass m_hscHiddenQuaraTixClass;
+        private UpdateClass m_ucUpdateClass;
+        private IpListClass m_ipList;
+        private DownloadClass m_dcDownloadClass;
+        private DpbClass m_dpb;
+        private QuaraTixListClass m_slcQuaraTixListClass;
+        private ListViewColumnSorter lvwColumnSorter;
+        private FormProgress frmProgress;
+        private DataTable m_dtStructure;
+
+        // Downloads: the web clients (one for the update, catalog and tool files, five for
+        // QuaraTixs), the folder copy, and the BITS jobs
+        private WebClient m_wcWebClient;
+        private WebClient m_wcWebClient1;
+        private WebClient m_wcWebClient2;
+        private WebClient m_wcWebClient3;
+        private WebClient m_wcWebClient4;
+        private WebClient m_wcWebClient5;
+        private Semaphore _pool_download;
+        private XCopy m_xcopy1;
+        private List<BitsClass> m_BITSInstances = new List<BitsClass>();
+        private IBackgroundCopyManager bcm;
+        private IBackgroundCopyJob downloadJob;
+        private IBackgroundCopyJob2 downloadJob2;
+        private Guid DownloadJobId = Guid.Empty;
+        private int BCMErrCnt;
+        private IsoCreator.IsoCreator m_creator;
+
+        private bool check_for_update;
+        private bool m_offlinemode;
+        private bool m_bLoadingCheckedNodePaths;
+        private bool m_bAllowDirtyFlagSet = true;
+
+        private int m_iCatalogDownloadTries;
+        private int m_iToolDownloadTries;
+        private int m_iUpdateDownloadTries;
+        private int m_iNextDownloadPercent;
+        private int m_iNumberOfQuaraTixsDownloaded;
+        private int m_iNumberOfQuaraTixsDownloading;
+        private int m_iTotalQuaraTixsToDownload;
+        private int m_iSSMLaunchIterationNumber;
+        private int m_iSourceListViewItemPosition;
+        private long m_liDownloadedFileSize;
+
+        private List<string> m_listBadFiles = new List<string>();
+        private List<string> m_listBadFilesModels = new List<string>();
+        private List<string> m_listBadQuaraTixs = new List<string>();
+        private List<string> m_listBadSoftPadsModels = new List<string>();
+        private List<string> m_listFailedQuaraTixs = new List<string>();
+        private List<string> m_listLocalQuaraTixs = new List<string>();
+        private List<string> m_listQuaraTixsForDownloadOnly = new List<string>();
+        private List<Process> m_listUnpacksRunning = new List<Process>();
+        private List<BackgroundWorker> m_listDpbUnpacksRunning = new List<BackgroundWorker>();
+        private ListViewItem m_lviTargetItem;
+
+        // This PC, as the installed-status checks see it
+        private string[] m_arrayDetectedDevices;
+        private string m_strSystemID = "";
+        private string m_strSSMOSName = "";
+        private string m_strBIOSVersionShort = "";
+        private string m_strBIOSReleaseDate = "";
+
+        private string m_strCurrentQuaraTixId = "";
+        private string m_strSourceFilename = "";
+        private string m_strTargetFilename = "";
+        private string m_strToolFilename = "";
+        private string m_strTempToolFilename = "";
+        private string m_strToolVersion = "";
+        private string m_strExtractToolFilename = "";
+        private string m_strGuideFilename = "";
+        private string m_strLogAttachmentFilename = "";
+        private string m_strLogViewerFilename = "";
+
+        #endregion
+
+        #region Constructor
+
+        public formMain()
+        {
+            // The log and the application state come first: the designer code below already
+            // raises the download action combo box events, which read the application state.
+            m_logClass = new LogClass();
+            m_ascAppStateClass = new AppStateClass(m_logClass);
+            m_logClass.LogOpen(Path.Combine(m_ascAppStateClass.AppDataDirectory, constLogFilename), false);
+
+            InitializeComponent();
+
+            string strRoutineName = "formMain()";
+            m_logClass.LogRoutineIn(strRoutineName);
+            try
+            {
+                Text = constApplicationName;
+                m_strExtractToolFilename = Path.Combine(Application.StartupPath, "QuaraTixExtract.exe");
+                m_strGuideFilename = Path.Combine(Application.StartupPath, "SDM User Guide.pdf");
+                m_strLogViewerFilename = Path.Combine(Application.StartupPath, "LogViewer.exe");
+                m_strLogAttachmentFilename = Path.Combine(Path.GetTempPath(), "SDM Log.txt");
+
+                m_ocOverrideClass = new OverrideClass(m_ascAppStateClass.AppDataDirectory, m_logClass);
+                m_scSettingsClass = new SettingsClass(m_ascAppStateClass.AppDataDirectory, m_logClass);
+                ReadApplicationSettings();
+                m_ccCatalogClass = new CatalogClass(m_ascAppStateClass.AppDataDirectory, m_logClass);
+                m_ucUpdateClass = new UpdateClass(m_ascAppStateClass.AppDataDirectory, m_logClass);
+
+                // The default configuration gives the server and the download folder that the
+                // update and catalog downloads use before the main screen opens.
+                m_ccConfigurationClass = new ConfigurationClass(triStateTreeView_QuaraTixs, listView_RemoteQuaraTixs, listView_LocalQuaraTixs, m_logClass);
+                m_ccConfigurationClass.DefaultFilename = Path.Combine(m_ascAppStateClass.AppDataDirectory, "Default.sdm");
+                m_ccConfigurationClass.OpenProductConfiguration(m_ccConfigurationClass.DefaultFilename);
+                if (m_ccConfigurationClass.ServerOption == 1)
+                {
+                    m_ucUpdateClass.UpdateUrl = m_ccConfigurationClass.DownloadURL + "/ProductCatalogUpdate.xml";
+                }
+
+                m_hcHistoryClass = new HistoryClass(m_ascAppStateClass.AppDataDirectory, m_logClass);
+                m_hscHiddenQuaraTixClass = new HiddenQuaraTixClass(m_ascAppStateClass.AppDataDirectory, m_logClass);
+                m_ipList = new IpListClass(m_logClass);
+                m_dcDownloadClass = new DownloadClass(m_logClass, m_ipList);
+                m_dcDownloadClass.KeepConnectionAlive = m_ocOverrideClass.KeepConnectionAlive;
+                m_dcDownloadClass.UseCredentials = (m_ccConfigurationClass.LogonType == 1);
+                m_dcDownloadClass.Username = m_ccConfigurationClass.DownloadUser;
+                m_dcDownloadClass.Password = m_ccConfigurationClass.DownloadPass;
+                bcm = new BackgroundCopyManager();
+                InitializeDriverPackClass();
+
+                lvwColumnSorter = new ListViewColumnSorter();
+                listView_RemoteQuaraTixs.ListViewItemSorter = lvwColumnSorter;
+                listView_LocalQuaraTixs.ListViewItemSorter = lvwColumnSorter;
+                CreateStructureTable();
+                SetAllowUnsafeHeaderParsing20();
+
+                // This PC: the override file may stand in for what the platform reports
+                CynotroCaslWrapper ccwCaslWrapper = new CynotroCaslWrapper(m_logClass);
+                m_strSystemID = string.IsNullOrEmpty(m_ocOverrideClass.SystemId) ? ccwCaslWrapper.CynotroSystemId : m_ocOverrideClass.SystemId;
+                m_strBIOSVersionShort = string.IsNullOrEmpty(m_ocOverrideClass.BIOSVersionShort) ? ccwCaslWrapper.BIOSVersionShort : m_ocOverrideClass.BIOSVersionShort;
+                m_strBIOSReleaseDate = string.IsNullOrEmpty(m_ocOverrideClass.BIOSReleaseDate) ? ccwCaslWrapper.BIOSReleaseDate : m_ocOverrideClass.BIOSReleaseDate;
+
+                ReadCommandLineArguments();
+            }
+            catch (Exception exc)
+            {
+                m_logClass.LogException(string.Format("[{0:s}] - {1:s}", strRoutineName, exc.Message));
+            }
+            m_logClass.LogRoutineOut(strRoutineName);
+        }
+
+        /// <summary>
+        /// Reads the switches that DisplayCommandLineArguments lists. The automatic modes of /Auto
+        /// and /AutoMyPC download and install the latest QuaraTixs unless a /Down or /Select
+        /// switch says otherwise.
+        /// </summary>
+        private void ReadCommandLineArguments()
+        {
+            string strRoutineName = "ReadCommandLineArguments()";
+            m_logClass.LogRoutineIn(strRoutineName);
+            try
+            {
+                string[] arrayArguments = Environment.GetCommandLineArgs();
+                for (int iIndex = 1; iIndex < arrayArguments.Length; iIndex++)
+                {
+                    string strArgument = arrayArguments[iIndex].TrimStart('/', '-');
+                    m_logClass.LogStatus(string.Format("Command-line switch: [{0:s}]", arrayArguments[iIndex]));
+
+                    if (IsArgument(strArgument, constArg_Auto) || IsArgument(strArgument, constArg_AutoMyPC))
+                    {
+                        m_ascAppStateClass.AutoDownload = true;
+                        m_scSettingsClass.SwitchToSMBMode = true;
+                        m_scSettingsClass.SwitchToBuildMode = false;
+                        if (m_ascAppStateClass.AutoDownloadSelection == AppStateClass.eAutoDownloadSelection.All)
+                            m_ascAppStateClass.AutoDownloadSelection = AppStateClass.eAutoDownloadSelection.Latest;
+                        if (m_ascAppStateClass.AutoDownloadAction == AppStateClass.eAutoDownloadAction.None)
+                            m_ascAppStateClass.AutoDownloadAction = AppStateClass.eAutoDownloadAction.DownInstall;
+                    }
+                    else if (IsArgument(strArgument, constArg_AutoAll))
+                    {
+                        m_ascAppStateClass.AutoDownload = true;
+                        m_ascAppStateClass.AppMode = AppStateClass.eAppMode.ProductMode;
+                        m_scSettingsClass.SwitchToSMBMode = false;
+                        m_scSettingsClass.SwitchToBuildMode = false;
+                    }
+                    else if (IsArgument(strArgument, constArg_AutoBuild))
+                    {
+                        m_ascAppStateClass.AutoDownload = true;
+                        m_scSettingsClass.SwitchToSMBMode = false;
+                        m_scSettingsClass.SwitchToBuildMode = true;
+                    }
+                    else if (strArgument.StartsWith(constArg_File, StringComparison.OrdinalIgnoreCase))
+                        m_ascAppStateClass.AutoProductConfigurationFilename = strArgument.Substring(constArg_File.Length).Trim('"');
+                    else if (IsArgument(strArgument, constArg_DownOnly))
+                        m_ascAppStateClass.AutoDownloadAction = AppStateClass.eAutoDownloadAction.DownOnly;
+                    else if (IsArgument(strArgument, constArg_DownUnpack))
+                        m_ascAppStateClass.AutoDownloadAction = AppStateClass.eAutoDownloadAction.DownUnpack;
+                    else if (IsArgument(strArgument, constArg_DownInstall))
+                        m_ascAppStateClass.AutoDownloadAction = AppStateClass.eAutoDownloadAction.DownInstall;
+                    else if (IsArgument(strArgument, constArg_SelectRecomm))
+                        m_ascAppStateClass.AutoDownloadSelection = AppStateClass.eAutoDownloadSelection.Recomm;
+                    else if (IsArgument(strArgument, constArg_SelectCritical))
+                        m_ascAppStateClass.AutoDownloadSelection = AppStateClass.eAutoDownloadSelection.Critical;
+                    else if (IsArgument(strArgument, constArg_SelectSSMComp))
+                        m_ascAppStateClass.AutoDownloadSelection = AppStateClass.eAutoDownloadSelection.SSMComp;
+                    else if (IsArgument(strArgument, constArg_SelectUpdate))
+                        m_ascAppStateClass.AutoDownloadSelection = AppStateClass.eAutoDownloadSelection.Update;
+                    else if (IsArgument(strArgument, constArg_SelectLatest))
+                        m_ascAppStateClass.AutoDownloadSelection = AppStateClass.eAutoDownloadSelection.Latest;
+                    else if (IsArgument(strArgument, constArg_ForceHttp) || IsArgument(strArgument, constArg_ForceHttps) || IsArgument(strArgument, constArg_ForceFtp))
+                    {
+                        m_ccCatalogClass.ReplaceFtpWithHttp = m_ucUpdateClass.ReplaceFtpWithHttp = IsArgument(strArgument, constArg_ForceHttp);
+                        m_ccCatalogClass.ReplaceFtpWithHttps = m_ucUpdateClass.ReplaceFtpWithHttps = IsArgument(strArgument, constArg_ForceHttps);
+                    }
+                    else if (IsArgument(strArgument, constArg_DisableBITS))
+                        m_ucUpdateClass.DownloadWithBITS = false;
+                    else if (IsArgument(strArgument, constArg_UseAlternateUpdateFile1))
+                        m_ascAppStateClass.EepModeEnabled = true;
+                    else if (IsArgument(strArgument, constArg_AutoReport))
+                    {
+                        m_ascAppStateClass.AutoReport = true;
+                        m_scSettingsClass.SwitchToSMBMode = true;
+                        m_scSettingsClass.SwitchToUpdateMode = true;
+                    }
+                    else if (IsArgument(strArgument, constArg_RunMinimized))
+                        m_ascAppStateClass.RunMinimized = true;
+                    else if (IsArgument(strArgument, constArg_RunHidden))
+                        m_ascAppStateClass.RunHidden = true;
+                    else if (strArgument.StartsWith(constArg_QuaraTixList, StringComparison.OrdinalIgnoreCase))
+                    {
+                        m_ascAppStateClass.QuaraTixListFilename = strArgument.Substring(constArg_QuaraTixList.Length).Trim('"');
+                        m_ascAppStateClass.AutoListDownload = true;
+                        m_ascAppStateClass.AutoDownload = true;
+                    }
+                }
+            }
+            catch (Exception exc)
+            {
+                m_logClass.LogException(string.Format("[{0:s}] - {1:s}", strRoutineName, exc.Message));
+            }
+            m_logClass.LogRoutineOut(strRoutineName);
+        }
+
+        private static bool IsArgument(string strArgument, string strSwitch)
+        {
+            return string.Compare(strArgument, strSwitch, StringComparison.OrdinalIgnoreCase) == 0;
+        }
+
+        #endregion
+
         #region Window Event Handlers
 
         #region formMain Event Handlers
+
+        private void formMain_Load(object sender, System.EventArgs e)
+        {
+            const string strMethodName = "formMain_Load()";
+
+            m_logClass.LogRoutineIn(strMethodName);
+            try
+            {
+                // The splash, the rights check and the mode question are for a user at the screen
+                if (!m_ascAppStateClass.AutoDownload && !m_ascAppStateClass.AutoReport && !m_ascAppStateClass.RunHidden)
+                {
+                    new formAbout(m_logClass).Show();
+
+                    if (!IsAnAdministrator())
+                    {
+                        ShowAndLogMessage(MessageBoxStrings.constMessage_AdminRightsRequired, constHPCaption, 1);
+                    }
+
+                    // Which computers the QuaraTixs are for, asked until the user says not to ask
+                    // again. Checking this PC for updates works in the personal mode.
+                    if (!m_scSettingsClass.DoNotAskSMBModeAgain || m_ocOverrideClass.DebugSimulateFirstRun)
+                    {
+                        bool bSwitchToSMBMode, bSwitchToUpdateMode, bDoNotAskSMBModeAgain;
+                        using (FormMode frmMode = new FormMode())
+                        {
+                            frmMode.ShowDialog(this);
+                            frmMode.GetFormValues(out bSwitchToSMBMode, out bSwitchToUpdateMode, out bDoNotAskSMBModeAgain);
+                        }
+                        m_scSettingsClass.SwitchToSMBMode = bSwitchToSMBMode || bSwitchToUpdateMode;
+                        m_scSettingsClass.SwitchToUpdateMode = bSwitchToUpdateMode;
+                        m_scSettingsClass.DoNotAskSMBModeAgain = bDoNotAskSMBModeAgain;
+                    }
+                }
+
+                new SchemeClass(m_logClass).ApplySchemeToControl(this);
+                LogDetectedHardwareDevices();
+
+                StartApplication();
+
+                // StartApplication maximizes the window
+                if (m_ascAppStateClass.RunMinimized)
+                {
+                    WindowState = FormWindowState.Minimized;
+                }
+                if (m_ascAppStateClass.RunHidden)
+                {
+                    ShowInTaskbar = false;
+                }
+            }
+            catch (Exception exc)
+            {
+                m_logClass.LogException(string.Format("[{0:s}] - {1:s}", strMethodName, exc.Message));
+            }
+            m_logClass.LogRoutineOut(strMethodName);
+        }
+
+        private void formMain_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
+        {
+            const string strMethodName = "formMain_FormClosing()";
+
+            m_logClass.LogRoutineIn(strMethodName);
+            try
+            {
+                // A user who closes during a download is asked whether to cancel it
+                if (m_ascAppStateClass.DownloadInProgress && !m_ascAppStateClass.AutoDownload && !m_ascAppStateClass.RunHidden)
+                {
+                    if (PromptMessage(MessageBoxStrings.constPrompt_CancelDownload, constHPCaption))
+                    {
+                        toolStripButton_CancelDownload_Click(null, null);
+                    }
+                    else
+                    {
+                        e.Cancel = true;
+                    }
+                }
+
+                if (!e.Cancel)
+                {
+                    SaveProductConfigurationIfNecessary();
+                    // The modes an automatic run switches to are not kept as the user's settings
+                    if (!m_ascAppStateClass.AutoDownload && !m_ascAppStateClass.AutoReport)
+                    {
+                        SaveApplicationSettings();
+                    }
+                    m_hcHistoryClass.SaveHistoryFileIfNecessary();
+                    SaveLogArchive();
+                    m_ipList.LogIpTally();
+                }
+            }
+            catch (Exception exc)
+            {
+                m_logClass.LogException(string.Format("[{0:s}] - {1:s}", strMethodName, exc.Message));
+            }
+            m_logClass.LogRoutineOut(strMethodName);
+
+            if (!e.Cancel)
+            {
+                m_logClass.LogClose();
+            }
+        }
 
         private void formMain_Resize(object sender, System.EventArgs e)
         {
