@@ -25,13 +25,17 @@ namespace SoftwareDownloadManager
             ProductMode = 0,
             PersonalMode = 1,
             UpdateMode = 2,
-            DriverPackMode = 3
+            DriverPackMode = 3,
+            // Other names of the product mode: its default columns hold the SSM-Compliant column
+            Normal = ProductMode,
+            SSMCMode = ProductMode
         }
 
         public enum eAutoDownloadAction
         {
             None = -1,
             DownOnly = 0,
+            Download = DownOnly,
             DownUnpack = 1,
             DownInstall = 2
         }
@@ -40,11 +44,18 @@ namespace SoftwareDownloadManager
         {
             None = -1,
             Ctritcal = 0,
+            Critical = Ctritcal,
             Recomm = 1,
             All = 2,
             SSMComp = 3,
             Update = 4,
             Latest = 5
+        }
+
+        // The e-mail kinds that SendEmail takes: 0 version, 1 feedback, 2 missing QuaraTixs, 3 error
+        public enum EmailType
+        {
+            ContactHP = 1
         }
 
         #endregion

@@ -26,7 +26,6 @@ using global::LogClassLibrary;
 using global::Catalog;
 using global::DriverPackBuilder;
 using global::DownloadClass;
-using global::TriStateTreeView;
 
 namespace SoftwareDownloadManager
 {

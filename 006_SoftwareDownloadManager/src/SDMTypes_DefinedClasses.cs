@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Windows.Forms;
-using IniFile;
 
 using IXVEVO.Libraries.TextLog;
 using IXVEVO.Libraries.SDMCatalog;

@@ -16,7 +16,6 @@ using IXVEVO.Libraries.HWDetect;
 using IXVEVO.Libraries.CompressedFileAccess;
 using IXVEVO.Libraries.TextLog;
 using IXVEVO.Libraries.DriverPackBuilder;
-using IXVEVO.Libraries.TriStateTreeView;
 using IXVEVO.Libraries.Cva;
 
 namespace SoftwareDownloadManager

@@ -7,7 +7,6 @@ using System.IO;
 using System.Net;
 using System.Runtime.CompilerServices;
 
-using TriStateTreeViewDemo;
 
 using IXVEVO.Libraries.SDMCatalog;
 using IXVEVO.Libraries.TextLog;

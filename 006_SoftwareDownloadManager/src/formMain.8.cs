@@ -6,7 +6,6 @@ using System.Net;
 using IXVEVO.Libraries;
 using IXVEVO.Libraries.CompressedFileAccess;
 using IXVEVO.Libraries.HWDetect;
-using IXVEVO.Libraries.TriStateTree;
 using IXVEVO.Libraries.Cva;
 using IXVEVO.Libraries.DriverPackBuilder;
 using System.Runtime.InteropServices.ComTypes;

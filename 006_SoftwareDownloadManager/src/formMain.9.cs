@@ -12,7 +12,6 @@ using IXVEVO.Libraries.DriverPackBuilder;
 using IXVEVO.Libraries.IniFile;
 using IXVEVO.Libraries.SDMCatalog;
 using IXVEVO.Libraries.TextLog;
-using IXVEVO.Libraries.TriStateTreeView;
 using IXVEVO.Libraries.WindowsVersion;
 
 namespace SoftwareDownloadManager
