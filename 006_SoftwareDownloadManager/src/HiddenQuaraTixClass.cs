@@ -34,6 +34,7 @@ namespace SoftwareDownloadManager
 
                     DataTable dtHidden = new DataTable(constHiddenQuaraTixTable);
                     dtHidden.Columns.Add(new DataColumn(constId, System.Type.GetType("System.String")));
+                    dtHidden.PrimaryKey = new DataColumn[] { dtHidden.Columns[constId] };
                     m_dsHiddenQuaraTix.Tables.Add(dtHidden);
 
                     try
@@ -78,11 +79,12 @@ namespace SoftwareDownloadManager
                     m_logClass.LogRoutineIn(strRoutine);
                     try
                     {
-                            foreach (DataRow drow in m_dsHiddenQuaraTix.Tables[constHiddenQuaraTixTable].Select(IdFilter(strQuaraTixId)))
+                            DataRow drow = m_dsHiddenQuaraTix.Tables[constHiddenQuaraTixTable].Rows.Find(strQuaraTixId);
+                            if (drow != null)
                             {
                                     drow.Delete();
+                                    SaveHiddenQuaraTixFile();
                             }
-                            SaveHiddenQuaraTixFile();
                     }
                     catch (Exception Exc)
                     {
@@ -93,12 +95,7 @@ namespace SoftwareDownloadManager
 
             public bool IsHiddenQuaraTix(string strQuaraTixId)
             {
-                    return m_dsHiddenQuaraTix.Tables[constHiddenQuaraTixTable].Select(IdFilter(strQuaraTixId)).Length > 0;
-            }
-
-            private string IdFilter(string strQuaraTixId)
-            {
-                    return string.Format("{0:s} = '{1:s}'", constId, strQuaraTixId.Replace("'", "''"));
+                    return m_dsHiddenQuaraTix.Tables[constHiddenQuaraTixTable].Rows.Contains(strQuaraTixId);
             }
 
             private void SaveHiddenQuaraTixFile()
