@@ -138,8 +138,8 @@ namespace SoftwareDownloadManager
             try
             {
                 // A new COM instance is created for every call, so each value is fetched
-                // independently.
-                CaslCommand casl = (CaslCommand)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("CA490AE1-8C69-45D5-9533-D4692726F2FB")));
+                // independently. The interop class carries the component's CLSID.
+                CaslCommand casl = new CaslCommandClass();
 
                 object ReturnValue = null;
                 casl.Get(strCapabilityName, out ReturnValue);

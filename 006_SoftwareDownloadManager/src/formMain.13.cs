@@ -177,6 +177,16 @@ namespace SoftwareDownloadManager
 			m_logClass.LogRoutineOut(strRoutneName);
 		}
 
+		private void ShowAndLogMessage(string strMessage, string strCaption, FormMessageBox.enumMessageType eMessageType)
+		{
+			ShowAndLogMessage(strMessage, strCaption, (int)eMessageType);
+		}
+
+		private void ShowAndLogMessage(string strMessage, string strCaption, MessageBoxIcon mbiMessageBoxIcon)
+		{
+			ShowAndLogMessage(strMessage, strCaption, (mbiMessageBoxIcon == MessageBoxIcon.Error) ? 2 : ((mbiMessageBoxIcon == MessageBoxIcon.Warning) ? 1 : 0));
+		}
+
 		private void LogMessage(string strMessage)
 		{
 			string strRoutneName = "LogMessage";
@@ -199,6 +209,60 @@ namespace SoftwareDownloadManager
 				if (string.IsNullOrEmpty(strLogMessage) == false)
 				{
 					m_logClass.LogStatus(string.Format("{0:s}", strLogMessage));
+				}
+			}
+			catch (System.Exception ex)
+			{
+				m_logClass.LogException(string.Format("[{0:s}] - {1:s}", strRoutneName, ex.Message));
+			}
+
+			m_logClass.LogRoutineOut(strRoutneName);
+		}
+
+		/// <summary>
+		/// Records the state, shows its text, and turns the download controls on or off. The
+		/// download threads call this as well, so it runs itself on the window's thread.
+		/// </summary>
+		private void SetApplicationState(enumApplicationState eState)
+		{
+			string strRoutneName = "SetApplicationState";
+
+			if (InvokeRequired)
+			{
+				Invoke(new SetApplicationStateDelegate(SetApplicationState), eState);
+				return;
+			}
+
+			m_logClass.LogRoutineIn(strRoutneName);
+
+			try
+			{
+				m_eApplicationState = eState;
+				m_logClass.LogStatus(string.Format("Application state: [{0:s}]", eState.ToString()));
+
+				UpdateStatusState(eState);
+
+				switch (eState)
+				{
+					case enumApplicationState.QuaraTixDownloading:
+						toolStripButton_CancelDownload.Enabled = true;
+						toolStripButton_Download.Enabled = false;
+						break;
+					case enumApplicationState.CatalogLoaded:
+					case enumApplicationState.ReadyForDownload:
+					case enumApplicationState.QuaraTixDownloadComplete:
+					case enumApplicationState.QuaraTixDownloadCanceled:
+						// What InitializeQuaraTixsDownload and GetNextQuaraTixAndDownload turned off
+						toolStripButton_CancelDownload.Enabled = false;
+						toolStripButton_Wizard.Enabled = true;
+						toolStripMenuItem_OpenCatalogZip.Enabled = true;
+						toolStripMenuItem_CheckForUpdate.Enabled = true;
+						toolStripMenuItem_RecentConfigurationFiles.Enabled = true;
+						toolStripDropDownButton_Select.Enabled = true;
+						listView_RemoteQuaraTixs.Enabled = true;
+						treeView_QuaraTixsForMyPC.Enabled = true;
+						triStateTreeView_QuaraTixs.Enabled = true;
+						break;
 				}
 			}
 			catch (System.Exception ex)
@@ -1028,7 +1092,7 @@ namespace SoftwareDownloadManager
 
 			try
 			{
-				if (m_ascAppStateClass.AppMode == enumApplicationMode.CatalogIsListedAndProductSelectionEnabled)
+				if (m_ascAppStateClass.AppMode == AppStateClass.eAppMode.ProductMode)
 				{
 					if (HasAtLeastOneNodeChecked(null))
 					{

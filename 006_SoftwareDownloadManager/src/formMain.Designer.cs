@@ -1114,7 +1114,9 @@ namespace SoftwareDownloadManager
             // 
             // imageList_LocalQuaraTixs
             // 
-            this.imageList_LocalQuaraTixs.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList_LocalQuaraTixs.ImageStream")));
+            this.imageList_LocalQuaraTixs.Images.AddRange(new System.Drawing.Image[] {
+            ((System.Drawing.Image)(resources.GetObject("imageList_LocalQuaraTixs.Images"))),
+            ((System.Drawing.Image)(resources.GetObject("imageList_LocalQuaraTixs.Images1")))});
             this.imageList_LocalQuaraTixs.TransparentColor = System.Drawing.Color.Transparent;
             this.imageList_LocalQuaraTixs.Images.SetKeyName(0, "HP_Icon_DownloadDone_SW.png");
             this.imageList_LocalQuaraTixs.Images.SetKeyName(1, "HP_Icon_FolderDownload_SW_16.png");
@@ -1143,7 +1145,9 @@ namespace SoftwareDownloadManager
             // 
             // imageList_CommonPlatforms
             // 
-            this.imageList_CommonPlatforms.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList_CommonPlatforms.ImageStream")));
+            this.imageList_CommonPlatforms.Images.AddRange(new System.Drawing.Image[] {
+            ((System.Drawing.Image)(resources.GetObject("imageList_CommonPlatforms.Images"))),
+            ((System.Drawing.Image)(resources.GetObject("imageList_CommonPlatforms.Images1")))});
             this.imageList_CommonPlatforms.TransparentColor = System.Drawing.Color.Transparent;
             this.imageList_CommonPlatforms.Images.SetKeyName(0, "Unchecked.PNG");
             this.imageList_CommonPlatforms.Images.SetKeyName(1, "Checked.PNG");

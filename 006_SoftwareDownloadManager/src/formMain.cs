@@ -82,6 +82,12 @@ namespace SoftwareDownloadManager
             Error = 2
         }
 
+        // How the unpacked QuaraTixs are filed (the unpack options of formConfiguration)
+        public enum enumDestinationStructureOption
+        {
+            UnpackQuaraTixIntoDownloadSubdirectory = 0
+        }
+
         public delegate void SetApplicationStateDelegate(enumApplicationState eState);
         public delegate void ShowProgressUIDelegate(bool bVisible);
         public delegate void UpdateProgressUIDelegate(bool bIsDataLoaded);
