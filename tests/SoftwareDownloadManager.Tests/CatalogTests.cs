@@ -28,7 +28,7 @@ namespace SoftwareDownloadManager.Tests
             "</ProductCatalog>\n";
 
         // The sample split catalog that the stand-in server zips, copied into {app}\ProductCatalog
-        static CatalogClass LoadSampleCatalog(TempFolder tmp)
+        internal static CatalogClass LoadSampleCatalog(TempFolder tmp)
         {
             string strDir = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(strDir, "stubs", "server", "catalog", "ProductCatalog")))
