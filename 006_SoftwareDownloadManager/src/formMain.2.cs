@@ -385,7 +385,7 @@ namespace SoftwareDownloadManager
                                 ShowAndLogMessage
                                 ("Verify feature is not available with HTTP protocol.",
                                 constHPCaption,
-                                (int)enumMessageBoxTypes.Error);
+                                (int)FormMessageBox.enumMessageType.Error);
                             }
                             break;
                     }
@@ -682,7 +682,7 @@ namespace SoftwareDownloadManager
                 strMessage += string.Format("Catalog Released Date: {0:s}\n",
                     dtVersion.ToShortDateString());
                 ShowAndLogMessage(strMessage, constHPCaption,
-                    (int)enumMessageBoxTypes.Information);
+                    (int)FormMessageBox.enumMessageType.Information);
             }
             catch (Exception exc)
             {

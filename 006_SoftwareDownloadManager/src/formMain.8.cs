@@ -76,7 +76,7 @@ namespace SoftwareDownloadManager
                                 {
                                     SendEmail(3);
                                 }
-                                ShowAndLogMessage(MessageBoxStrings.constMessage_CheckConnection, constHPCaption, FormMessageBox.enumMessageType.Error);
+                                ShowAndLogMessage(MessageBoxStrings.constMessage_CheckConnection, constHPCaption, (int)FormMessageBox.enumMessageType.Error);
 
                                 ContinueStartApplication();
                             }
@@ -88,7 +88,7 @@ namespace SoftwareDownloadManager
                         }
                         else
                         {
-                            ShowAndLogMessage(MessageBoxStrings.constMessage_Md5Mismatch, constHPCaption, FormMessageBox.enumMessageType.Warning);
+                            ShowAndLogMessage(MessageBoxStrings.constMessage_Md5Mismatch, constHPCaption, (int)FormMessageBox.enumMessageType.Warning);
                             File.Delete(m_ccCatalogClass.OriginalCatalogFilename);
                             this.Close();
                         }
@@ -213,7 +213,7 @@ namespace SoftwareDownloadManager
                     // than the total checked for download.
                     if (iNumberOfUnsupportedQuaraTixsChecked < iNumberOfCheckedRemoteQuaraTixs)
                     {
-                        ShowAndLogMessage(MessageBoxStrings.constMessage_NotAllSelectedQuaraTixsWillInstall, constHPCaption, FormMessageBox.enumMessageType.Information);
+                        ShowAndLogMessage(MessageBoxStrings.constMessage_NotAllSelectedQuaraTixsWillInstall, constHPCaption, (int)FormMessageBox.enumMessageType.Information);
                     }
                 }
             }
@@ -232,9 +232,7 @@ namespace SoftwareDownloadManager
             try
             {
                 // collect information for a driver pack name, author and OS bitness
-                FormDpbInterview frmDpbIntro = new FormDpbInterview(m_logClass, m_ccCatalogClass);
-                frmDpbIntro.InputDirectory = m_ascAppStateClass.DpbUnpackDirectory;
-                frmDpbIntro.BaseBuildDirectory = m_ascAppStateClass.DpbBuildDirectory;
+                FormWizard frmDpbIntro = new FormWizard(m_ccConfigurationClass, m_logClass, m_ccCatalogClass, this);
                 if (frmDpbIntro.ShowDialog() == DialogResult.OK)
                 {
                     m_dpb.Name = frmDpbIntro.DriverPackName;
