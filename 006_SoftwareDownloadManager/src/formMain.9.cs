@@ -241,17 +241,6 @@ namespace SoftwareDownloadManager
                         // Update the status message with the current numbers
                         //
                         UpdateStatusDownloading(m_iNumberOfQuaraTixsDownloaded, m_iTotalQuaraTixsToDownload);
-
-                        //
-                        // When we are downloading a Driver Pack, we unpack the next QuaraTix now
-                        // return (when necessary)
-                        //
-                        if ((m_ascAppStateClass.AppMode == AppStateClass.eAppMode.DriverPackMode) && (!m_ascAppStateClass.CancelDownload))
-                        {
-                            // In driver pack mode each QuaraTix is unpacked as soon as it is
-                            // present, unless the user cancelled.
-                            UnpackThisQuaraTix(strQuaraTixId);
-                        }
                     }
                 }
                 else
