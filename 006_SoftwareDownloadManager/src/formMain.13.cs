@@ -177,11 +177,6 @@ namespace SoftwareDownloadManager
 			m_logClass.LogRoutineOut(strRoutneName);
 		}
 
-		private void ShowAndLogMessage(string strMessage, string strCaption, FormMessageBox.enumMessageType eMessageType)
-		{
-			ShowAndLogMessage(strMessage, strCaption, (int)eMessageType);
-		}
-
 		private void ShowAndLogMessage(string strMessage, string strCaption, MessageBoxIcon mbiMessageBoxIcon)
 		{
 			ShowAndLogMessage(strMessage, strCaption, (mbiMessageBoxIcon == MessageBoxIcon.Error) ? 2 : ((mbiMessageBoxIcon == MessageBoxIcon.Warning) ? 1 : 0));

@@ -417,6 +417,8 @@ namespace SoftwareDownloadManager
 			{
 				treeView_QuaraTixsForMyPC.BeginUpdate();
 				treeView_QuaraTixsForMyPC.Nodes.Clear();
+				// The OS name the install checks compare with the CVA files comes from the catalog
+				m_strSSMOSName = m_ccCatalogClass.GetSSMOSNameFromOSMSName(m_strMSOSName);
 
 				string strModelName = m_ccCatalogClass.GetProductModelFromSystemID(m_strSystemID, m_strSystemModelName, false);
 				string strModelId = m_ccCatalogClass.GetProductModelFromSystemID(m_strSystemID, m_strSystemModelName, true);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Diagnostics;
+using System.Globalization;
 using System.Drawing.Printing;
 using System.IO;
 using System.Net;
@@ -14,6 +15,7 @@ using IXVEVO.Libraries.Download;
 using IXVEVO.Libraries.DriverPackBuilder;
 using IXVEVO.Libraries.SDMCatalog;
 using IXVEVO.Libraries.TextLog;
+using IXVEVO.Libraries.WindowsDetect;
 using SolutionsFrameworkService.HPDIA.Bits;
 
 namespace SoftwareDownloadManager
@@ -73,13 +75,6 @@ namespace SoftwareDownloadManager
             UpdateDownloadComplete,
             UpdateDownloadError,
             UpdateDownloading
-        }
-
-        public enum enumMessageBoxTypes
-        {
-            Information = 0,
-            Warning = 1,
-            Error = 2
         }
 
         // How the unpacked QuaraTixs are filed (the unpack options of formConfiguration)
@@ -263,7 +258,10 @@ namespace SoftwareDownloadManager
         // This PC, as the installed-status checks see it
         private string[] m_arrayDetectedDevices;
         private string m_strSystemID = "";
+        private string m_strSystemModelName = "";
+        private string m_strMSOSName = "";
         private string m_strSSMOSName = "";
+        private string m_strLCID = "";
         private string m_strBIOSVersionShort = "";
         private string m_strBIOSReleaseDate = "";
 
@@ -338,6 +336,9 @@ namespace SoftwareDownloadManager
                 // This PC: the override file may stand in for what the platform reports
                 CynotroCaslWrapper ccwCaslWrapper = new CynotroCaslWrapper(m_logClass);
                 m_strSystemID = string.IsNullOrEmpty(m_ocOverrideClass.SystemId) ? ccwCaslWrapper.CynotroSystemId : m_ocOverrideClass.SystemId;
+                m_strSystemModelName = string.IsNullOrEmpty(m_ocOverrideClass.SystemModelName) ? ccwCaslWrapper.CynotroModelName : m_ocOverrideClass.SystemModelName;
+                m_strMSOSName = string.IsNullOrEmpty(m_ocOverrideClass.MSOSName) ? new WindowsDetectClass(m_logClass).GetOSName() : m_ocOverrideClass.MSOSName;
+                m_strLCID = ((m_ocOverrideClass.LCID > 0) ? m_ocOverrideClass.LCID : CultureInfo.CurrentCulture.LCID).ToString("X4");
                 m_strBIOSVersionShort = string.IsNullOrEmpty(m_ocOverrideClass.BIOSVersionShort) ? ccwCaslWrapper.BIOSVersionShort : m_ocOverrideClass.BIOSVersionShort;
                 m_strBIOSReleaseDate = string.IsNullOrEmpty(m_ocOverrideClass.BIOSReleaseDate) ? ccwCaslWrapper.BIOSReleaseDate : m_ocOverrideClass.BIOSReleaseDate;
 
@@ -460,11 +461,9 @@ namespace SoftwareDownloadManager
             m_logClass.LogRoutineIn(strMethodName);
             try
             {
-                // The splash, the rights check and the mode question are for a user at the screen
+                // The rights check and the mode question are for a user at the screen
                 if (!m_ascAppStateClass.AutoDownload && !m_ascAppStateClass.AutoReport && !m_ascAppStateClass.RunHidden)
                 {
-                    new formAbout(m_logClass).Show();
-
                     if (!IsAnAdministrator())
                     {
                         ShowAndLogMessage(MessageBoxStrings.constMessage_AdminRightsRequired, constHPCaption, 1);
