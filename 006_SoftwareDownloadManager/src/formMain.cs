@@ -146,8 +146,8 @@ namespace SoftwareDownloadManager
 
         private const string constHPCaption = "HP";
         private const string constApplicationName = "HP QuaraTix Download Manager";
-        public const string constExplorerFilename = "explorer.exe";
-        public const string constNotepadFilename = "notepad.exe";
+        private const string constExplorerFilename = "explorer.exe";
+        private const string constNotepadFilename = "notepad.exe";
         private const string constFtpString = "ftp://";
         private const string constHttpString = "http://";
         private const string constHttpsString = "https://";
