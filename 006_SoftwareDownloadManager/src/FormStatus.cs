@@ -237,4 +237,14 @@ namespace SoftwareDownloadManager
         }
 
     }
+
+    /// <summary>
+    /// Sub-item indexes of a FormStatus row, in the order AddRow adds them: the status is the
+    /// item's own text and the QuaraTix id the last of its eight columns.
+    /// </summary>
+    public enum eQuaratixDetails
+    {
+        QuaraTixStatus = 0,
+        QuaraTixID = 7
+    }
 }
