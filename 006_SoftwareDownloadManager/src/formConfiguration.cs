@@ -2925,6 +2925,16 @@ namespace SoftwareDownloadManager
                 ((TreeNode)(resources.GetObject("treeView_setting.Nodes2"))),
                 ((TreeNode)(resources.GetObject("treeView_setting.Nodes3"))),
                 ((TreeNode)(resources.GetObject("treeView_setting.Nodes4")))});
+            // Mono's TreeNode deserialization keeps no Name; SelectedSettingNode finds the nodes by
+            // that key, which equals their Text in the resources.
+            foreach (TreeNode treeNode in this.treeView_setting.Nodes)
+            {
+                treeNode.Name = treeNode.Text;
+                foreach (TreeNode treeNodeChild in treeNode.Nodes)
+                {
+                    treeNodeChild.Name = treeNodeChild.Text;
+                }
+            }
             this.treeView_setting.AfterSelect += new TreeViewEventHandler(this.treeView_setting_AfterSelect);
             // 
             // panel_setting
