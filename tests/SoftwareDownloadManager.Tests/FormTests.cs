@@ -122,9 +122,10 @@ namespace SoftwareDownloadManager.Tests
             using (TempFolder tmp = new TempFolder())
             {
                 LogClass log = OpenLog(tmp);
-                // FormMode and FormProgress remove their system menu through user32 on Load, which
-                // fails under Mono after the form is laid out; the failure goes to this handler
-                ThreadExceptionEventHandler handler = (o, e) => { };
+                // An exception in a form's event handlers goes to this handler (FormMode and FormProgress
+                // remove their system menu through user32 on Load, which has none under Mono)
+                Exception exThrown = null;
+                ThreadExceptionEventHandler handler = (o, e) => { exThrown = e.Exception; };
                 Application.ThreadException += handler;
                 try
                 {
@@ -141,6 +142,7 @@ namespace SoftwareDownloadManager.Tests
                             AssertOpensLaidOut(form);
                         }
                         Assert.Equal(4, Field<ImageList>(status, "imageList1").Images.Count);
+                        Assert.Null(exThrown);
                         progress.UpdateStatusState("Loading the catalog...");
                         Assert.Equal("Status: Loading the catalog...", Field<Label>(progress, "label_Status").Text);
                     }
