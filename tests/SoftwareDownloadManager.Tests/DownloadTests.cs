@@ -180,12 +180,19 @@ namespace SoftwareDownloadManager.Tests
                 string strList = "", strListFailSafe = "";
                 Assert.Equal(0x333, fvc.VerifyQuaraTixFilesExistence("localhost", "90000", ref strList, ref strListFailSafe));
 
-                // The background scan records each QuaraTix in the Link table
-                ListServerStatusWorkers workers = new ListServerStatusWorkers(log, cc, ss, tmp.Combine("SWVerify"));
-                Assert.True(workers.AddWorker(iServers_Id, "localhost", new string[] { "90000", "90004", "90006" }));
-                for (int i = 0; (i < 300) && (workers.RunningWorkersCount > 0); i++)
+                // The background scan records each QuaraTix in the Link table; its workers report to this
+                // thread, as to the program's UI thread
+                SynchronizationContext context = SynchronizationContext.Current;
+                SynchronizationContext.SetSynchronizationContext(new FormTests.PostedToThisThread());
+                try
                 {
-                    Thread.Sleep(100);
+                    ListServerStatusWorkers workers = new ListServerStatusWorkers(log, cc, ss, tmp.Combine("SWVerify"));
+                    Assert.True(workers.AddWorker(iServers_Id, "localhost", new string[] { "90000", "90004", "90006" }));
+                    Assert.True(FormTests.PumpUntil(() => workers.RunningWorkersCount == 0));
+                }
+                finally
+                {
+                    SynchronizationContext.SetSynchronizationContext(context);
                 }
                 Assert.Equal(0x333, LinkStatus(ss, iServers_Id, "90000"));
                 Assert.Equal(0x334, LinkStatus(ss, iServers_Id, "90004"));
