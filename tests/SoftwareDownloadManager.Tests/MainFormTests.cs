@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using IXVEVO.Libraries.TextLog;
+using IXVEVO.Libraries.TriStateTreeViewComponent;
+using Xunit;
+
+// WinForms under Mono does not bear windows made on several threads at once: the test classes run one
+// after the other
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SoftwareDownloadManager.Tests
+{
+    // The main window, started as Program.Main starts it, against the stand-in download server
+    [Collection("Server")]
+    public class MainFormTests
+    {
+        [Fact]
+        public void StartDownloadsTheCatalogAndShowsItsProductLines()
+        {
+            using (ProgramRun run = new ProgramRun())
+            {
+                Assert.Equal(new[] { "Sample Notebooks", "Sample Desktops" },
+                    run.Call(() => run.Tree.Nodes.Cast<TreeNode>().Select(tn => tn.Text).ToArray()));
+                Assert.True(File.Exists(Path.Combine(run.DataDirectory, "ProductCatalog", "ModelCatalog.xml")));
+            }
+        }
+
+        [Fact]
+        public void ApplyListsTheQuaraTixsOfTheCheckedModel()
+        {
+            using (ProgramRun run = new ProgramRun())
+            {
+                string[] astrNames = run.Call(() =>
+                {
+                    run.Tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().First(tn => tn.Text == "Sample A100 Notebook PC").Checked = true;
+                    ((ToolStrip)run.Form.Controls.Find("toolStrip_Catalog", true)[0]).Items["toolStripButton_Apply"].PerformClick();
+                    return run.Form.listView_RemoteQuaraTixs.Items.Cast<ListViewItem>().Select(lvi => lvi.Text).ToArray();
+                });
+
+                // Windows 10 and English only (the configuration's filters): not 90005 (Windows 7) nor 90006 (German)
+                Assert.Equal(new[] { "Sample Audio Driver", "Sample Audio Driver", "Sample Graphics Driver", "Sample Network Driver", "Sample System BIOS" },
+                    astrNames.OrderBy(s => s).ToArray());
+            }
+        }
+    }
+
+    // formMain on a thread of its own with its message loop, on a fresh data folder (the user's own
+    // is set aside meanwhile) that holds what a user who has started the program once has chosen:
+    // no mode question, a download folder, one operating system
+    sealed class ProgramRun : IDisposable
+    {
+        public formMain Form;
+        public readonly string DataDirectory;
+        readonly TempFolder m_tfDownloads = new TempFolder();
+        readonly string m_strSetAside;
+        readonly Thread m_thread;
+
+        public TriStateTreeView Tree { get { return Form.triStateTreeView_QuaraTixs; } }
+
+        public ProgramRun()
+        {
+            LogClass log = new LogClass();
+            DataDirectory = new AppStateClass(log).AppDataDirectory;
+            m_strSetAside = DataDirectory + ".set-aside";
+            Directory.Move(DataDirectory, m_strSetAside);
+            Directory.CreateDirectory(DataDirectory);
+
+            SettingsClass settings = new SettingsClass(DataDirectory, log);
+            settings.DoNotAskSMBModeAgain = true;
+            settings.CreateSettingsDatabase();
+            settings.SaveSettingsFromSettingsFile(false);
+            settings.FlushToSettingsFile();
+
+            // The controls live on the thread of the program's window, and Program.Main's catch-all
+            // is kept
+            m_thread = new Thread(() =>
+            {
+                try
+                {
+                    ConfigurationClass configuration = new ConfigurationClass(new TriStateTreeView(), new ListView(), new ListView(), log);
+                    configuration.DownloadDirectory = m_tfDownloads.Path;
+                    configuration.m_listOSFilter.Add("Windows 10 (64-bit)");
+                    configuration.SaveProductConfiguration(Path.Combine(DataDirectory, "Default.sdm"));
+
+                    Form = new formMain();
+                    Application.Run(Form);
+                }
+                catch { }
+            });
+            m_thread.SetApartmentState(ApartmentState.STA);
+            m_thread.Start();
+
+            // Until the catalog is loaded and the start is done; the user then closes the message
+            // that tells of the new catalog
+            try
+            {
+                DateTime dtTimeout = DateTime.Now.AddSeconds(90);
+                Form frmMessage = null;
+                while (Form == null || !Form.IsHandleCreated || Call(() => Tree.Nodes.Count) == 0 ||
+                       (frmMessage = Application.OpenForms.Cast<Form>().FirstOrDefault(frm => frm != Form)) == null)
+                {
+                    Assert.True(DateTime.Now < dtTimeout, "the catalog was not loaded");
+                    Thread.Sleep(200);
+                }
+                frmMessage.Invoke((Action)frmMessage.Close);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+        }
+
+        public T Call<T>(Func<T> function)
+        {
+            return (T)Form.Invoke(function);
+        }
+
+        public void Dispose()
+        {
+            if (Form != null && Form.IsHandleCreated)
+            {
+                Call(() => { Form.Close(); return 0; });
+            }
+            m_thread.Join(30000);
+            m_tfDownloads.Dispose();
+            Directory.Delete(DataDirectory, true);
+            Directory.Move(m_strSetAside, DataDirectory);
+        }
+    }
+}
