@@ -12,8 +12,6 @@ using System.Collections.Generic;
 //
 using IXVEVO.Libraries.SDMCatalog;
 using IXVEVO.Libraries.Download;
-using IXVEVO.Libraries.HWDetect;
-using IXVEVO.Libraries.CompressedFileAccess;
 using IXVEVO.Libraries.TextLog;
 using IXVEVO.Libraries.DriverPackBuilder;
 using IXVEVO.Libraries.Cva;

@@ -4,8 +4,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Net;
 using IXVEVO.Libraries;
-using IXVEVO.Libraries.CompressedFileAccess;
-using IXVEVO.Libraries.HWDetect;
 using IXVEVO.Libraries.Cva;
 using IXVEVO.Libraries.DriverPackBuilder;
 using System.Runtime.InteropServices.ComTypes;
