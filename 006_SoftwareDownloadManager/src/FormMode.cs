@@ -43,8 +43,13 @@ namespace SoftwareDownloadManager
 
         private void FormMode_Shown(object sender, System.EventArgs e)
         {
-            m_bFormShown = true;
-            this.EnableTimer(true);
+            // The countdown starts once the first control has the focus, which checks the first
+            // mode; under Mono that focus comes after Shown and would stop the countdown at once.
+            this.BeginInvoke((MethodInvoker)delegate
+            {
+                m_bFormShown = true;
+                this.EnableTimer(true);
+            });
         }
 
         /// <summary>

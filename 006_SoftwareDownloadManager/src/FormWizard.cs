@@ -15,8 +15,8 @@ namespace SoftwareDownloadManager
 {
     public partial class FormWizard : Form
     {
-        private const string constHPCaption = "Contoso";
-        private const string constApplicationName = "Contoso QuaraTix Download Manager";
+        private const string constHPCaption = "HP";
+        private const string constApplicationName = "HP QuaraTix Download Manager";
         private const string constDefaultsFilename = "DPBDefaults.ini";
 
         private ConfigurationClass m_ccConfigurationClass = null;
@@ -250,7 +250,8 @@ namespace SoftwareDownloadManager
                 }
                 m_ccConfigurationClass.CreateColumnsInListViews(listView_quaratixs, m_ccConfigurationClass.m_listSelectedColumnNames);
 
-                foreach (ListViewItem lvi in m_frmmain.listView_LocalQuaraTixs.Items)
+                // A copy of the rows is walked, as each row is removed on the way
+                foreach (ListViewItem lvi in new System.Collections.ArrayList(m_frmmain.listView_LocalQuaraTixs.Items))
                 {
                     ListViewItem lviSelect = new ListViewItem();
                     lviSelect.Text = lvi.Text;

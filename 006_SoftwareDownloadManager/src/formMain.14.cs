@@ -138,7 +138,7 @@ namespace SoftwareDownloadManager
                         string[] strSysIds = ((CvaFile)lviTarget.Tag).SystemIdSection;
 
                         string strText = "";
-                        foreach (string strLine in strSysIds)
+                        foreach (string strLine in strSysIds ?? new string[0])
                             strText += strLine + "\n";
 
                         // The text is empty only when the section has no lines, because every line
@@ -191,7 +191,7 @@ namespace SoftwareDownloadManager
                         string[] strDevices = ((CvaFile)lviTarget.Tag).DevicesSection;
 
                         string strText = "";
-                        foreach (string strLine in strDevices)
+                        foreach (string strLine in strDevices ?? new string[0])
                             strText += strLine + "\n";
 
                         if (!string.IsNullOrEmpty(strText))

@@ -232,6 +232,7 @@ namespace SoftwareDownloadManager
         private bool m_offlinemode;
         private bool m_bLoadingCheckedNodePaths;
         private bool m_bAllowDirtyFlagSet = true;
+        private bool m_bLoaded;
 
         private int m_iCatalogDownloadTries;
         private int m_iToolDownloadTries;
@@ -457,6 +458,14 @@ namespace SoftwareDownloadManager
         private void formMain_Load(object sender, System.EventArgs e)
         {
             const string strMethodName = "formMain_Load()";
+
+            // The start runs once: Mono raises Load again when the window's handle is made anew,
+            // as when LaunchInstallMonitor hides the window from the taskbar
+            if (m_bLoaded)
+            {
+                return;
+            }
+            m_bLoaded = true;
 
             m_logClass.LogRoutineIn(strMethodName);
             try

@@ -1,6 +1,7 @@
 // Stand-in for the outside library Microsoft.Deployment.Compression (.Zip, .Cab): only the members this program
 // calls. Zip does real work through System.IO.Compression; Cab is a plain stand-in, as no cabinet engine
-// (cabinet.dll) is on this machine.
+// (cabinet.dll) is on this machine: its "cabinet" is a text file that lists the packed files and says at its
+// top that it is no real CAB file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,6 +52,55 @@ namespace Microsoft.Deployment.Compression
             return iFiles;
         }
     }
+
+    // Packing shared by the zip and the cabinet stand-in: walks the files of the directory (and its
+    // subdirectories) and copies each to the stream that openEntry gives for its path below the directory,
+    // raising the archive and file progress events on the way
+    internal static class ArchivePack
+    {
+        public static void Pack(object sender, string strSourceDirectory, bool bIncludeSubdirectories, EventHandler<ArchiveProgressEventArgs> progressHandler, Func<string, string, Stream> openEntry)
+        {
+            string strSource = Path.GetFullPath(strSourceDirectory);
+            string[] astrFiles = Directory.GetFiles(strSource, "*", bIncludeSubdirectories ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
+            ArchiveProgressEventArgs e = new ArchiveProgressEventArgs();
+            byte[] buffer = new byte[81920];
+
+            foreach (string strFile in astrFiles)
+                e.CurrentArchiveTotalBytes += new FileInfo(strFile).Length;
+            Raise(sender, progressHandler, e, ArchiveProgressType.StartArchive);
+
+            foreach (string strFile in astrFiles)
+            {
+                e.CurrentFileName = strFile.Substring(strSource.Length).TrimStart(Path.DirectorySeparatorChar, '/');
+                e.CurrentFileNumber++;
+                e.CurrentFileBytesProcessed = 0;
+                e.CurrentFileTotalBytes = new FileInfo(strFile).Length;
+                Raise(sender, progressHandler, e, ArchiveProgressType.StartFile);
+
+                using (Stream input = File.OpenRead(strFile))
+                using (Stream output = openEntry(e.CurrentFileName, strFile))
+                {
+                    int iRead;
+                    while ((iRead = input.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        output.Write(buffer, 0, iRead);
+                        e.CurrentFileBytesProcessed += iRead;
+                        e.CurrentArchiveBytesProcessed += iRead;
+                        Raise(sender, progressHandler, e, ArchiveProgressType.PartialFile);
+                    }
+                }
+                Raise(sender, progressHandler, e, ArchiveProgressType.FinishFile);
+            }
+            Raise(sender, progressHandler, e, ArchiveProgressType.FinishArchive);
+        }
+
+        private static void Raise(object sender, EventHandler<ArchiveProgressEventArgs> handler, ArchiveProgressEventArgs e, ArchiveProgressType type)
+        {
+            e.ProgressType = type;
+            if (handler != null)
+                handler(sender, e);
+        }
+    }
 }
 
 namespace Microsoft.Deployment.Compression.Zip
@@ -73,43 +123,15 @@ namespace Microsoft.Deployment.Compression.Zip
         // archive and file progress events on the way
         public void Pack(string strSourceDirectory, bool bIncludeSubdirectories, CompressionLevel level, EventHandler<ArchiveProgressEventArgs> progressHandler)
         {
-            string strSource = Path.GetFullPath(strSourceDirectory);
-            string[] astrFiles = Directory.GetFiles(strSource, "*", bIncludeSubdirectories ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
-            ArchiveProgressEventArgs e = new ArchiveProgressEventArgs();
-            byte[] buffer = new byte[81920];
-
-            foreach (string strFile in astrFiles)
-                e.CurrentArchiveTotalBytes += new FileInfo(strFile).Length;
-            Raise(progressHandler, e, ArchiveProgressType.StartArchive);
-
             using (ZipArchive archive = ZipFile.Open(m_strFilename, ZipArchiveMode.Create))
             {
-                foreach (string strFile in astrFiles)
+                ArchivePack.Pack(this, strSourceDirectory, bIncludeSubdirectories, progressHandler, (strName, strFile) =>
                 {
-                    e.CurrentFileName = strFile.Substring(strSource.Length).TrimStart(Path.DirectorySeparatorChar, '/');
-                    e.CurrentFileNumber++;
-                    e.CurrentFileBytesProcessed = 0;
-                    e.CurrentFileTotalBytes = new FileInfo(strFile).Length;
-                    Raise(progressHandler, e, ArchiveProgressType.StartFile);
-
-                    ZipArchiveEntry entry = archive.CreateEntry(e.CurrentFileName.Replace(Path.DirectorySeparatorChar, '/'), System.IO.Compression.CompressionLevel.Optimal);
+                    ZipArchiveEntry entry = archive.CreateEntry(strName.Replace(Path.DirectorySeparatorChar, '/'), System.IO.Compression.CompressionLevel.Optimal);
                     entry.LastWriteTime = File.GetLastWriteTime(strFile);
-                    using (Stream input = File.OpenRead(strFile))
-                    using (Stream output = entry.Open())
-                    {
-                        int iRead;
-                        while ((iRead = input.Read(buffer, 0, buffer.Length)) > 0)
-                        {
-                            output.Write(buffer, 0, iRead);
-                            e.CurrentFileBytesProcessed += iRead;
-                            e.CurrentArchiveBytesProcessed += iRead;
-                            Raise(progressHandler, e, ArchiveProgressType.PartialFile);
-                        }
-                    }
-                    Raise(progressHandler, e, ArchiveProgressType.FinishFile);
-                }
+                    return entry.Open();
+                });
             }
-            Raise(progressHandler, e, ArchiveProgressType.FinishArchive);
         }
 
         // Unpacks every file into the directory, replacing files already there
@@ -119,13 +141,6 @@ namespace Microsoft.Deployment.Compression.Zip
             {
                 ZipExtract.Extract(archive, strDestDirectory, "");
             }
-        }
-
-        private void Raise(EventHandler<ArchiveProgressEventArgs> handler, ArchiveProgressEventArgs e, ArchiveProgressType type)
-        {
-            e.ProgressType = type;
-            if (handler != null)
-                handler(this, e);
         }
     }
 }
@@ -141,9 +156,19 @@ namespace Microsoft.Deployment.Compression.Cab
             m_strFilename = strFilename;
         }
 
+        // Writes, in place of a cabinet, a text file that lists the packed files with their sizes, raising the
+        // same progress events as a packing
         public void Pack(string strSourceDirectory, bool bIncludeSubdirectories, CompressionLevel level, EventHandler<ArchiveProgressEventArgs> progressHandler)
         {
-            throw new NotSupportedException(string.Format("Cabinet [{0}] not written: no cabinet engine (cabinet.dll) on this machine", m_strFilename));
+            using (StreamWriter writer = new StreamWriter(m_strFilename))
+            {
+                writer.WriteLine("Stand-in: no real CAB file (no cabinet engine on this machine). Files packed from [{0}]:", strSourceDirectory);
+                ArchivePack.Pack(this, strSourceDirectory, bIncludeSubdirectories, progressHandler, (strName, strFile) =>
+                {
+                    writer.WriteLine("{0}\t{1}", strName, new FileInfo(strFile).Length);
+                    return Stream.Null;
+                });
+            }
         }
     }
 }

@@ -60,7 +60,8 @@ namespace SoftwareDownloadManager.Tests
 
         public TriStateTreeView Tree { get { return Form.triStateTreeView_QuaraTixs; } }
 
-        public ProgramRun()
+        // prepare, when given, sets up the fresh data folder further before the program starts
+        public ProgramRun(Action<string> prepare = null)
         {
             LogClass log = new LogClass();
             DataDirectory = new AppStateClass(log).AppDataDirectory;
@@ -73,6 +74,10 @@ namespace SoftwareDownloadManager.Tests
             settings.CreateSettingsDatabase();
             settings.SaveSettingsFromSettingsFile(false);
             settings.FlushToSettingsFile();
+            if (prepare != null)
+            {
+                prepare(DataDirectory);
+            }
 
             // The controls live on the thread of the program's window, and Program.Main's catch-all
             // is kept
@@ -85,8 +90,15 @@ namespace SoftwareDownloadManager.Tests
                     configuration.m_listOSFilter.Add("Windows 10 (64-bit)");
                     configuration.SaveProductConfiguration(Path.Combine(DataDirectory, "Default.sdm"));
 
+                    // What finishes in the background (downloads, workers) comes back to this
+                    // thread, as to the program's only one: Mono's own WinForms context serves the
+                    // first thread of the process that used it
+                    bool bAutoInstall = WindowsFormsSynchronizationContext.AutoInstall;
+                    WindowsFormsSynchronizationContext.AutoInstall = false;
+                    SynchronizationContext.SetSynchronizationContext(new ThreadContext());
                     Form = new formMain();
                     Application.Run(Form);
+                    WindowsFormsSynchronizationContext.AutoInstall = bAutoInstall;
                 }
                 catch { }
             });
@@ -111,6 +123,32 @@ namespace SoftwareDownloadManager.Tests
             {
                 Dispose();
                 throw;
+            }
+        }
+
+        // Posts to the thread that made it, through a control of that thread
+        sealed class ThreadContext : SynchronizationContext
+        {
+            readonly Control m_control = new Control();
+
+            public ThreadContext()
+            {
+                m_control.CreateControl();
+            }
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                m_control.BeginInvoke(callback, state);
+            }
+
+            public override void Send(SendOrPostCallback callback, object state)
+            {
+                m_control.Invoke(callback, state);
+            }
+
+            public override SynchronizationContext CreateCopy()
+            {
+                return this;
             }
         }
 
