@@ -515,7 +515,8 @@ namespace SoftwareDownloadManager {
             if ( m_ccCatalogClass.GetQuaraTixRecordFromId( strQuaraTixId, out strAvailable, out strLanguage, out strProductLine, out strProductFamily, out lSize, out strQuaraTixUrl, out strVersion, out dtReleaseDate, out bCvaAvailable, out bInstallable, out strCategory, out strMd5 ) ) {
                #region Method 1: Get the Supported Models from ListView Item
                if ( ( iSupportedModelsColumnIndex = m_ccConfigurationClass.GetColumnIndex( listView_LocalQuaraTixs, m_ccConfigurationClass.constSupportedModels ) ) >= 0 ) {
-                  if ( ( lvItem = listView_LocalQuaraTixs.FindItemWithText( strQuaraTixId, true, 0 ) ) != null ) {
+                  // FindItemWithText throws on an empty list, as it is in a list-file run
+                  if ( ( listView_LocalQuaraTixs.Items.Count > 0 ) && ( ( lvItem = listView_LocalQuaraTixs.FindItemWithText( strQuaraTixId, true, 0 ) ) != null ) ) {
                      strSupportedModels = lvItem.SubItems[iSupportedModelsColumnIndex].Text;
                   }
                }

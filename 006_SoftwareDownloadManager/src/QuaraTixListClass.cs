@@ -41,6 +41,12 @@ namespace SoftwareDownloadManager
             m_logClass.LogRoutineOut(strRoutine);
         }
 
+        // The number of ids in the list: the QuaraTixs the run downloads
+        public int Count
+        {
+            get { return m_listQuaraTixIds.Count; }
+        }
+
         // Gives the id at m_iIndex; false when the list is done
         public bool GetNextQuaraTixFromList(out string strQuaraTixId)
         {

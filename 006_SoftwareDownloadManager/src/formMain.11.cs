@@ -378,6 +378,7 @@ public partial class formMain : Form
         {
             // load the quaratix list here
             m_slcQuaraTixListClass = new QuaraTixListClass(m_ascAppStateClass.QuaraTixListFilename, m_logClass);
+            m_iTotalQuaraTixsToDownload = m_slcQuaraTixListClass.Count;
 
             // Main download algorithm
 
@@ -974,9 +975,10 @@ public partial class formMain : Form
                     this.Update();
 
                     // look for the sp.exe file we need to copy
-                    string strQuaraTixTargetFilename = string.Format("\\{0:s}", GenerateQuaraTixFilenameFromID(strCurrentQuaraTixId, ""));    // use "" for case sensitivity here
-                    // This is a suffix match: the file path must end with "\" plus the generated
-                    // package filename. The leading backslash stops "sp1234.exe" from matching a
+                    string strQuaraTixTargetFilename = string.Format("{0:s}{1:s}", Path.DirectorySeparatorChar.ToString(), GenerateQuaraTixFilenameFromID(strCurrentQuaraTixId, ""));    // use "" for case sensitivity here
+                    // This is a suffix match: the file path must end with the directory separator
+                    // (as GetFiles returns it) plus the generated package filename. The leading
+                    // separator stops "sp1234.exe" from matching a
                     // file named "sp11234.exe". IndexOf finds the first occurrence, so a path that
                     // contains the name earlier as well will not match.
                     if (file.IndexOf(strQuaraTixTargetFilename) == file.Length - strQuaraTixTargetFilename.Length)

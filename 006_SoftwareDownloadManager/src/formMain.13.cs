@@ -247,8 +247,11 @@ namespace SoftwareDownloadManager
 					case enumApplicationState.ReadyForDownload:
 					case enumApplicationState.QuaraTixDownloadComplete:
 					case enumApplicationState.QuaraTixDownloadCanceled:
-						// What InitializeQuaraTixsDownload and GetNextQuaraTixAndDownload turned off
+						// What the download click, InitializeQuaraTixsDownload and
+						// GetNextQuaraTixAndDownload turned off
 						toolStripButton_CancelDownload.Enabled = false;
+						listView_LocalQuaraTixs.Enabled = true;
+						toolStripButton_Download.Enabled = (listView_RemoteQuaraTixs.CheckedItems.Count > 0);
 						toolStripButton_Wizard.Enabled = true;
 						toolStripMenuItem_OpenCatalogZip.Enabled = true;
 						toolStripMenuItem_CheckForUpdate.Enabled = true;

@@ -318,6 +318,7 @@ namespace SoftwareDownloadManager
                 toolStripMenuItem_RecentConfigurationFiles.Enabled = false;
                 toolStripDropDownButton_Select.Enabled = false;
 
+                m_iNumberOfQuaraTixsDownloaded = 0;
                 m_listFailedQuaraTixs.Clear();
                 m_listBadQuaraTixs.Clear();
                 m_listBadSoftPadsModels.Clear();

@@ -232,6 +232,7 @@ namespace SoftwareDownloadManager
         private bool m_offlinemode;
         private bool m_bLoadingCheckedNodePaths;
         private bool m_bAllowDirtyFlagSet = true;
+        private bool m_bLoaded;
 
         private int m_iCatalogDownloadTries;
         private int m_iToolDownloadTries;
@@ -295,7 +296,8 @@ namespace SoftwareDownloadManager
             try
             {
                 Text = constApplicationName;
-                m_strExtractToolFilename = Path.Combine(Application.StartupPath, "QuaraTixExtract.exe");
+                // The extract tool is started by name: found beside the program or on the PATH
+                m_strExtractToolFilename = "QuaraTixExtract.exe";
                 m_strGuideFilename = Path.Combine(Application.StartupPath, "SDM User Guide.pdf");
                 m_strLogViewerFilename = Path.Combine(Application.StartupPath, "LogViewer.exe");
                 m_strLogAttachmentFilename = Path.Combine(Path.GetTempPath(), "SDM Log.txt");
@@ -458,6 +460,14 @@ namespace SoftwareDownloadManager
         {
             const string strMethodName = "formMain_Load()";
 
+            // The start runs once: Mono raises Load again when the window's handle is made anew,
+            // as when LaunchInstallMonitor hides the window from the taskbar
+            if (m_bLoaded)
+            {
+                return;
+            }
+            m_bLoaded = true;
+
             m_logClass.LogRoutineIn(strMethodName);
             try
             {
@@ -495,9 +505,11 @@ namespace SoftwareDownloadManager
                 {
                     WindowState = FormWindowState.Minimized;
                 }
+                // A hidden run hides the window on its paint (formMain_Paint), which a window
+                // that its docked panels cover wholly may not get by itself
                 if (m_ascAppStateClass.RunHidden)
                 {
-                    ShowInTaskbar = false;
+                    Invalidate();
                 }
             }
             catch (Exception exc)
