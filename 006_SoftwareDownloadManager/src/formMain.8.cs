@@ -693,6 +693,8 @@ namespace SoftwareDownloadManager
                             // and only then does the first Release(1) open a pool slot for
                             // GetNextQuaraTixAndDownload.
                             ResetFailedQuaraTixs();
+                            // The retry downloads the QuaraTixs checked again, as the download click counts them
+                            m_iTotalQuaraTixsToDownload = listView_RemoteQuaraTixs.CheckedItems.Count;
                             InitializeQuaraTixsDownload();
                             //start first task
                             try

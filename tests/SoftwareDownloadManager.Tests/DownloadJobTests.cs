@@ -1,0 +1,338 @@
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace SoftwareDownloadManager.Tests
+{
+    // The download jobs of the main window (download only, unpack, install, cancel) and the
+    // command-line runs, against the stand-in download server
+    [Collection("Server")]
+    public class DownloadJobTests
+    {
+        readonly ServerFixture m_server;
+
+        public DownloadJobTests(ServerFixture server)
+        {
+            m_server = server;
+            // The extract tool and the install monitor are started by name, as the start command
+            // finds them
+            string strStubsBin = Path.Combine(Path.GetDirectoryName(m_server.ServerDirectory), "bin");
+            string strPath = Environment.GetEnvironmentVariable("PATH");
+            if (!strPath.Split(':').Contains(strStubsBin))
+            {
+                Environment.SetEnvironmentVariable("PATH", strStubsBin + ":" + strPath);
+            }
+        }
+
+        [Fact]
+        public void DownloadOnlyFetchesThePackagesWithTheirCvaAndNotesAndRecordsThem()
+        {
+            using (ProgramRun run = new ProgramRun())
+            using (new PostingToTheWindow(run))
+            {
+                string strDownloads = DownloadDirectory(run);
+                run.Call(() => { Apply(run); Check(run, "90000", "90001"); Item(run, "toolStripButton_Download").PerformClick(); return 0; });
+                WaitFor(() => File.Exists(Path.Combine(strDownloads, "QuaratixReport.csv")), "the run's report");
+
+                foreach (string strFile in new[] { "sp90000.exe", "sp90000.cva", "sp90000.html", "sp90001.exe", "sp90001.cva", "sp90001.html" })
+                {
+                    Assert.True(File.Exists(Path.Combine(strDownloads, strFile)), strFile);
+                }
+                string strReport = File.ReadAllText(Path.Combine(strDownloads, "QuaratixReport.csv"));
+                Assert.Contains("90000", strReport);
+                Assert.Contains("90001", strReport);
+                Assert.Equal(new[] { "90000", "90001" }, run.Call(() => Ids(run, run.Form.listView_LocalQuaraTixs).OrderBy(s => s).ToArray()));
+                Assert.True(run.Call(() => run.Form.listView_LocalQuaraTixs.Enabled));
+
+                // The history file is written when the program ends
+                run.Call(() => { run.Form.Close(); return 0; });
+                string strHistory = File.ReadAllText(Path.Combine(run.DataDirectory, "History.xml"));
+                Assert.Contains("sp90000.exe", strHistory);
+                Assert.Contains("sp90001.exe", strHistory);
+            }
+        }
+
+        [Fact]
+        public void CancelStopsTheDownloadAndPutsTheQuaraTixsBack()
+        {
+            using (ProgramRun run = new ProgramRun())
+            using (new PostingToTheWindow(run))
+            {
+                string strDownloads = DownloadDirectory(run);
+                run.Call(() =>
+                {
+                    Apply(run);
+                    Check(run, "90000", "90001");
+                    Item(run, "toolStripButton_Download").PerformClick();
+                    Item(run, "toolStripButton_CancelDownload").PerformClick();
+                    return 0;
+                });
+                WaitFor(() => run.Call(() => Item(run, "toolStripButton_Download").Enabled), "the Download button");
+
+                Assert.Empty(run.Call(() => Ids(run, run.Form.listView_LocalQuaraTixs)));
+                Assert.Equal(new[] { "90000", "90001" }, run.Call(() => run.Form.listView_RemoteQuaraTixs.CheckedItems.Cast<ListViewItem>()
+                    .Select(lvi => Id(run, run.Form.listView_RemoteQuaraTixs, lvi)).OrderBy(s => s).ToArray()));
+                Assert.False(File.Exists(Path.Combine(strDownloads, "sp90000.exe")));
+                Assert.False(File.Exists(Path.Combine(Path.GetTempPath(), "sp90000.tmp")));
+                Assert.False(run.Call(() => Item(run, "toolStripButton_CancelDownload").Enabled));
+            }
+        }
+
+        [Fact]
+        public void DownloadAndUnpackRunsTheExtractToolOnEachPackage()
+        {
+            using (ProgramRun run = new ProgramRun())
+            using (new PostingToTheWindow(run))
+            {
+                string strDownloads = DownloadDirectory(run);
+                run.Call(() => { Apply(run); Check(run, "90000", "90002"); ((ToolStripComboBox)Item(run, "toolStripComboBox_DownloadAction")).SelectedIndex = 1; return 0; });
+                AcceptEula(run);
+
+                foreach (string strId in new[] { "90000", "90002" })
+                {
+                    string strInf = Path.Combine(strDownloads, "sp" + strId, "src", "WT64", "driver.inf");
+                    WaitFor(() => File.Exists(strInf), "the unpacked " + strId);
+                }
+            }
+        }
+
+        [Fact]
+        public void DownloadAndInstallHandsTheStagedQuaraTixsToTheInstallMonitor()
+        {
+            // This PC is the A100 of the sample catalog, with the OS and language the catalog knows
+            using (ProgramRun run = new ProgramRun(strData => File.WriteAllText(Path.Combine(strData, "Override.ini"),
+                "[System]\nSystemId=90A1\nSystemModelName=Sample A100 Notebook PC\nMSOSName=Microsoft Windows 10 Pro Edition, 64-bit\nLCID=0409\n")))
+            using (new PostingToTheWindow(run))
+            {
+                string strSSMData = Path.Combine(run.DataDirectory, "SSMData");
+                run.Call(() =>
+                {
+                    Item(run, "toolStripButton_PersonalMode").PerformClick();
+                    Check(run, "90000", "90001");
+                    ((ToolStripComboBox)Item(run, "toolStripComboBox_DownloadAction")).SelectedIndex = 2;
+                    return 0;
+                });
+                Assert.Equal(new[] { "90000", "90001" }, run.Call(() => Ids(run, run.Form.listView_RemoteQuaraTixs).Where(s => s == "90000" || s == "90001").OrderBy(s => s).ToArray()));
+                Assert.Equal(2, run.Call(() => run.Form.listView_RemoteQuaraTixs.CheckedItems.Count));
+                AcceptEula(run);
+
+                // The monitor's results are then shown in the install status form
+                WaitFor(() => OtherForm(run) is FormStatus, "the install status");
+                Assert.Equal(new[] { "90000 Updated", "90001 Updated" },
+                    File.ReadAllLines(Path.Combine(strSSMData, "SSM_Phase2_Install.log")).OrderBy(s => s).ToArray());
+                Assert.Equal(new[] { "sp90000.cva", "sp90000.exe", "sp90001.cva", "sp90001.exe" },
+                    Directory.GetFiles(Path.Combine(run.DataDirectory, "SSMInstall")).Select(Path.GetFileName).OrderBy(s => s).ToArray());
+                CloseOtherForms(run);
+            }
+        }
+
+        [Fact]
+        public void ListFileRunGoesThroughBitsReportsTheMissingQuaraTixAndEndsByItself()
+        {
+            using (ProgramRun run = new ProgramRun())
+            using (TempFolder tmp = new TempFolder())
+            {
+                string strDownloads = DownloadDirectory(run);
+                string strSettings = EndAndReadSettings(run);
+
+                // 90006 is missing on the server; http goes through BITS
+                string strList = tmp.File("list.txt", "90000\n90006\n");
+                Assert.Equal(0, RunProgram(run, "/QuaraTixList:" + strList, "/ForceHttp", "/RunHidden"));
+
+                Assert.True(File.Exists(Path.Combine(strDownloads, "sp90000.exe")));
+                Assert.True(File.Exists(Path.Combine(strDownloads, "sp90000.cva")));
+                Assert.False(File.Exists(Path.Combine(strDownloads, "sp90006.exe")));
+                string strLog = ReadLog(run);
+                Assert.Contains("[BitsClass.DownloadWithBITS()] - http://localhost/pub/quaratix/sp90000.exe", strLog);
+                Assert.Contains("Download Timeout", strLog);
+                Assert.Contains("QuaraTix [90006] added to bad QuaraTix list", strLog);
+                Assert.Equal(strSettings, File.ReadAllText(Path.Combine(run.DataDirectory, "Settings.xml")));
+            }
+        }
+
+        [Fact]
+        public void AutomaticRunCopiesTheSelectionFromAFolderServerAndEndsByItself()
+        {
+            using (ProgramRun run = new ProgramRun())
+            using (TempFolder tmpShare = new TempFolder())
+            {
+                string strDownloads = DownloadDirectory(run);
+                // The configuration that the run starts with: the A100's QuaraTixs
+                run.Call(() => { Apply(run); return 0; });
+                string strSettings = EndAndReadSettings(run);
+
+                // The folder server holds the update file, the catalog and the packages
+                foreach (string strFile in new[] { "pub/ProductCatalogUpdate.xml", "pub/ProductCatalog.zip", "pub/quaratix/sp90002.exe", "pub/quaratix/sp90002.cva" })
+                {
+                    File.Copy(m_server.Served(strFile), tmpShare.Combine(Path.GetFileName(strFile)));
+                }
+                string strDefault = Path.Combine(run.DataDirectory, "Default.sdm");
+                DataSet dsConfiguration = new DataSet();
+                dsConfiguration.ReadXml(strDefault);
+                dsConfiguration.Tables["Settings"].Rows[0]["ServerOption"] = 2;
+                dsConfiguration.Tables["Settings"].Rows[0]["DownloadURL"] = tmpShare.Path;
+                dsConfiguration.WriteXml(strDefault, XmlWriteMode.WriteSchema);
+
+                Assert.Equal(0, RunProgram(run, "/AutoAll", "/SelectCritical", "/DownOnly"));
+
+                // The critical QuaraTix of the checked models only
+                Assert.Equal(new[] { "sp90002.cva", "sp90002.exe" },
+                    Directory.GetFiles(strDownloads, "sp*").Select(Path.GetFileName).OrderBy(s => s).ToArray());
+                Assert.Equal(strSettings, File.ReadAllText(Path.Combine(run.DataDirectory, "Settings.xml")));
+            }
+        }
+
+        // The program has one message loop, and Mono's own WinForms context posts what the web
+        // clients and workers report to the thread that first used it; here each window has a
+        // thread of its own, so the context posts to the window of the test while it runs
+        sealed class PostingToTheWindow : IDisposable
+        {
+            static readonly FieldInfo s_fiInvokeControl = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
+            readonly object m_oPrevious = s_fiInvokeControl.GetValue(null);
+
+            public PostingToTheWindow(ProgramRun run) { s_fiInvokeControl.SetValue(null, run.Form); }
+
+            public void Dispose() { s_fiInvokeControl.SetValue(null, m_oPrevious); }
+        }
+
+        // The download folder, as the Explore menu shows it
+        static string DownloadDirectory(ProgramRun run)
+        {
+            return run.Call(() => Item(run, "toolStripMenuItem_DownloadDirectory").ToolTipText);
+        }
+
+        static ToolStripItem Item(ProgramRun run, string strName)
+        {
+            return AllItems(run.Form).First(tsi => tsi.Name == strName);
+        }
+
+        static System.Collections.Generic.IEnumerable<ToolStripItem> AllItems(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                ToolStrip toolStrip = child as ToolStrip;
+                if (toolStrip != null)
+                {
+                    foreach (ToolStripItem tsi in toolStrip.Items)
+                    {
+                        yield return tsi;
+                        ToolStripDropDownItem tsddi = tsi as ToolStripDropDownItem;
+                        if (tsddi != null)
+                        {
+                            foreach (ToolStripItem tsiChild in tsddi.DropDownItems)
+                            {
+                                yield return tsiChild;
+                            }
+                        }
+                    }
+                }
+                foreach (ToolStripItem tsi in AllItems(child))
+                {
+                    yield return tsi;
+                }
+            }
+        }
+
+        // The user checks the A100 in the product tree and applies
+        static void Apply(ProgramRun run)
+        {
+            run.Tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().First(tn => tn.Text == "Sample A100 Notebook PC").Checked = true;
+            Item(run, "toolStripButton_Apply").PerformClick();
+        }
+
+        static string Id(ProgramRun run, ListView lv, ListViewItem lvi)
+        {
+            int iColumn = lv.Columns.Cast<ColumnHeader>().First(ch => ch.Text == "QuaraTix #").Index;
+            return lvi.SubItems[iColumn].Text;
+        }
+
+        static string[] Ids(ProgramRun run, ListView lv)
+        {
+            return lv.Items.Cast<ListViewItem>().Select(lvi => Id(run, lv, lvi)).ToArray();
+        }
+
+        static void Check(ProgramRun run, params string[] astrIds)
+        {
+            foreach (ListViewItem lvi in run.Form.listView_RemoteQuaraTixs.Items)
+            {
+                lvi.Checked = astrIds.Contains(Id(run, run.Form.listView_RemoteQuaraTixs, lvi));
+            }
+        }
+
+        // Download asks for the licence terms before an unpack or install: the user accepts them
+        static void AcceptEula(ProgramRun run)
+        {
+            run.Form.BeginInvoke((Action)(() => Item(run, "toolStripButton_Download").PerformClick()));
+            WaitFor(() => OtherForm(run) is FormEula, "the licence terms");
+            Form frmEula = OtherForm(run);
+            frmEula.Invoke((Action)(() => ((Button)frmEula.Controls.Find("button_Accept", true)[0]).PerformClick()));
+        }
+
+        static Form OtherForm(ProgramRun run)
+        {
+            return run.Call(() => Application.OpenForms.Cast<Form>().LastOrDefault(frm => frm != run.Form && frm.Visible));
+        }
+
+        static void CloseOtherForms(ProgramRun run)
+        {
+            Form frm;
+            for (int i = 0; (frm = OtherForm(run)) != null; i++)
+            {
+                Assert.True(i < 20, "a window that does not close: " + frm.Text);
+                frm.BeginInvoke((Action)frm.Close);
+                Thread.Sleep(500);
+            }
+        }
+
+        // The program ends, as the user closes it; its settings as it leaves them
+        static string EndAndReadSettings(ProgramRun run)
+        {
+            run.Call(() => { run.Form.Close(); return 0; });
+            return File.ReadAllText(Path.Combine(run.DataDirectory, "Settings.xml"));
+        }
+
+        // The program started with the README's start command and the given switches, on the data
+        // folder of run; the exit code, once the run has ended by itself
+        int RunProgram(ProgramRun run, params string[] astrSwitches)
+        {
+            string strExe = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(m_server.ServerDirectory)), "006_SoftwareDownloadManager", "bin", "Debug", "net48", "SoftwareDownloadManager.exe");
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + strExe + "\" " + string.Join(" ", astrSwitches.Select(s => "\"" + s + "\"")));
+            psi.UseShellExecute = false;
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (Process process = Process.Start(psi))
+            {
+                if (!process.WaitForExit(90000))
+                {
+                    process.Kill();
+                    Assert.Fail("the run did not end by itself");
+                }
+                return process.ExitCode;
+            }
+        }
+
+        static string ReadLog(ProgramRun run)
+        {
+            using (FileStream fs = new FileStream(Path.Combine(run.DataDirectory, "SDM.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (StreamReader sr = new StreamReader(fs))
+            {
+                return sr.ReadToEnd();
+            }
+        }
+
+        static void WaitFor(Func<bool> condition, string strWhat)
+        {
+            DateTime dtTimeout = DateTime.Now.AddSeconds(60);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < dtTimeout, "waited in vain for " + strWhat);
+                Thread.Sleep(200);
+            }
+        }
+    }
+}
