@@ -772,7 +772,7 @@ namespace SoftwareDownloadManager
             try
             {
                 int iSSMCompliantIndex;
-                if ((iSSMCompliantIndex = m_ccConfigurationClass.GetColumnIndex(listView_RemoteQuaraTixs, (m_ascAppStateClass.AppMode == AppStateClass.eAppMode.PersonalMode) ? m_ccConfigurationClass.constInstallable : m_ccConfigurationClass.constSSMCompliant)) >= 0)
+                if ((iSSMCompliantIndex = m_ccConfigurationClass.GetColumnIndex(listView_RemoteQuaraTixs, (m_ascAppStateClass.AppMode == AppStateClass.eAppMode.ProductMode) ? m_ccConfigurationClass.constSSMCompliant : m_ccConfigurationClass.constInstallable)) >= 0)
                 {
                     foreach (ListViewItem lvi in this.listView_RemoteQuaraTixs.CheckedItems)
                     {
