@@ -59,6 +59,48 @@ namespace SoftwareDownloadManager.Tests
         }
 
         [Fact]
+        public void CopyToFolderCopiesTheFilesOfTheSelectedQuaraTix()
+        {
+            using (ProgramRun run = new ProgramRun())
+            using (new PostingToTheWindow(run))
+            using (TempFolder tmp = new TempFolder())
+            {
+                string strDownloads = DownloadDirectory(run);
+                run.Call(() => { Apply(run); Check(run, "90000", "90001"); Item(run, "toolStripButton_Download").PerformClick(); return 0; });
+                WaitFor(() => File.Exists(Path.Combine(strDownloads, "QuaratixReport.csv")), "the run's report");
+
+                // The user selects 90001 in the downloaded list, copies it and picks the folder
+                run.Form.BeginInvoke((Action)(() =>
+                {
+                    foreach (ListViewItem lvi in run.Form.listView_LocalQuaraTixs.Items)
+                    {
+                        lvi.Selected = Id(run, run.Form.listView_LocalQuaraTixs, lvi) == "90001";
+                    }
+                    ((FolderBrowserDialog)typeof(formMain).GetField("folderBrowserDialog_CopyQuaraTix", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(run.Form)).SelectedPath = tmp.Path;
+                    run.Form.listView_LocalQuaraTixs.ContextMenuStrip.Items["toolStripMenuItem_CopyQuaraTixToDirectory"].PerformClick();
+                }));
+                WaitFor(() => OtherForm(run) != null, "the folder dialog");
+                Form frmFolder = OtherForm(run);
+                frmFolder.BeginInvoke((Action)(() => AllControls(frmFolder).OfType<Button>().First(b => b.Text == "OK").PerformClick()));
+
+                WaitFor(() => Directory.GetFiles(tmp.Path).Length == 3, "the copies");
+                Assert.Equal(new[] { "sp90001.cva", "sp90001.exe", "sp90001.html" }, Directory.GetFiles(tmp.Path).Select(Path.GetFileName).OrderBy(s => s).ToArray());
+            }
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> AllControls(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (Control grandchild in AllControls(child))
+                {
+                    yield return grandchild;
+                }
+            }
+        }
+
+        [Fact]
         public void CancelStopsTheDownloadAndPutsTheQuaraTixsBack()
         {
             using (ProgramRun run = new ProgramRun())
