@@ -378,6 +378,7 @@ public partial class formMain : Form
         {
             // load the quaratix list here
             m_slcQuaraTixListClass = new QuaraTixListClass(m_ascAppStateClass.QuaraTixListFilename, m_logClass);
+            m_iTotalQuaraTixsToDownload = m_slcQuaraTixListClass.Count;
 
             // Main download algorithm
 

@@ -296,7 +296,8 @@ namespace SoftwareDownloadManager
             try
             {
                 Text = constApplicationName;
-                m_strExtractToolFilename = Path.Combine(Application.StartupPath, "QuaraTixExtract.exe");
+                // The extract tool is started by name: found beside the program or on the PATH
+                m_strExtractToolFilename = "QuaraTixExtract.exe";
                 m_strGuideFilename = Path.Combine(Application.StartupPath, "SDM User Guide.pdf");
                 m_strLogViewerFilename = Path.Combine(Application.StartupPath, "LogViewer.exe");
                 m_strLogAttachmentFilename = Path.Combine(Path.GetTempPath(), "SDM Log.txt");
@@ -504,9 +505,11 @@ namespace SoftwareDownloadManager
                 {
                     WindowState = FormWindowState.Minimized;
                 }
+                // A hidden run hides the window on its paint (formMain_Paint), which a window
+                // that its docked panels cover wholly may not get by itself
                 if (m_ascAppStateClass.RunHidden)
                 {
-                    ShowInTaskbar = false;
+                    Invalidate();
                 }
             }
             catch (Exception exc)
