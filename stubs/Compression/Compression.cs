@@ -1,9 +1,9 @@
 // Stand-in for the outside library Microsoft.Deployment.Compression (.Zip, .Cab): only the members this program
-// calls. Zip does real work through System.IO.Compression; Cab is a plain stand-in, as no cabinet engine
-// (cabinet.dll) is on this machine: its "cabinet" is a text file that lists the packed files and says at its
-// top that it is no real CAB file.
+// calls. Zip does real work through System.IO.Compression; Cab hands the packing on to gcab (Debian's package
+// gcab), as no cabinet engine (cabinet.dll) is on this machine.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 
@@ -156,18 +156,28 @@ namespace Microsoft.Deployment.Compression.Cab
             m_strFilename = strFilename;
         }
 
-        // Writes, in place of a cabinet, a text file that lists the packed files with their sizes, raising the
-        // same progress events as a packing
+        // Packs the files of the directory (and its subdirectories) into a cabinet through gcab, MSZIP-compressed,
+        // raising the archive and file progress events as each file is read
         public void Pack(string strSourceDirectory, bool bIncludeSubdirectories, CompressionLevel level, EventHandler<ArchiveProgressEventArgs> progressHandler)
         {
-            using (StreamWriter writer = new StreamWriter(m_strFilename))
+            // gcab gets the paths with this system's separator
+            string strArguments = string.Format("-c -z \"{0}\"", Path.GetFullPath(m_strFilename).Replace('\\', Path.DirectorySeparatorChar));
+            ArchivePack.Pack(this, strSourceDirectory, bIncludeSubdirectories, progressHandler, (strName, strFile) =>
             {
-                writer.WriteLine("Stand-in: no real CAB file (no cabinet engine on this machine). Files packed from [{0}]:", strSourceDirectory);
-                ArchivePack.Pack(this, strSourceDirectory, bIncludeSubdirectories, progressHandler, (strName, strFile) =>
-                {
-                    writer.WriteLine("{0}\t{1}", strName, new FileInfo(strFile).Length);
-                    return Stream.Null;
-                });
+                strArguments += string.Format(" \"{0}\"", strName.Replace('\\', Path.DirectorySeparatorChar));
+                return Stream.Null;
+            });
+
+            ProcessStartInfo psi = new ProcessStartInfo("gcab", strArguments);
+            psi.WorkingDirectory = Path.GetFullPath(strSourceDirectory).Replace('\\', Path.DirectorySeparatorChar);
+            psi.UseShellExecute = false;
+            psi.RedirectStandardError = true;
+            using (Process process = Process.Start(psi))
+            {
+                string strError = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                    throw new IOException(string.Format("Cabinet [{0}] not written: {1}", m_strFilename, strError));
             }
         }
     }

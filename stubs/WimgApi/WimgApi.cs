@@ -1,9 +1,10 @@
-// Plain stand-in for the outside WIM imaging wrapper Microsoft.WimgApi (wimgapi.dll, Windows only): only the
-// members this program calls. There is no WIM engine on this machine, so CaptureImage writes, in place of an
-// image, a text file that lists the captured files and says at its top that it is no real WIM file; it raises
-// the progress event with the percentage done, as the engine does.
+// Stand-in for the outside WIM imaging wrapper Microsoft.WimgApi (wimgapi.dll, Windows only): only the members
+// this program calls. CaptureImage hands the capture on to wimlib-imagex (Debian's package wimtools) and raises
+// the progress event with the percentage done that it prints, as the engine does.
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace Microsoft.WimgApi
 {
@@ -34,19 +35,27 @@ namespace Microsoft.WimgApi
 
         public void CaptureImage(string strSourceDirectory)
         {
-            string strSource = Path.GetFullPath(strSourceDirectory);
-            string[] astrFiles = Directory.GetFiles(strSource, "*", SearchOption.AllDirectories);
-
-            using (StreamWriter writer = new StreamWriter(m_strFilename))
+            // wimlib-imagex gets the paths with this system's separator
+            ProcessStartInfo psi = new ProcessStartInfo("wimlib-imagex", string.Format("capture \"{0}\" \"{1}\"",
+                Path.GetFullPath(strSourceDirectory).Replace('\\', Path.DirectorySeparatorChar), Path.GetFullPath(m_strFilename).Replace('\\', Path.DirectorySeparatorChar)));
+            psi.UseShellExecute = false;
+            psi.RedirectStandardOutput = true;
+            psi.RedirectStandardError = true;
+            using (Process process = Process.Start(psi))
             {
-                writer.WriteLine("Stand-in: no real WIM file (no WIM engine on this machine). Files captured from [{0}]:", strSourceDirectory);
-                for (int i = 0; i < astrFiles.Length; i++)
+                // Its progress lines end in a carriage return, as ReadLine takes them
+                string strLine;
+                while ((strLine = process.StandardOutput.ReadLine()) != null)
                 {
-                    writer.WriteLine("{0}\t{1}", astrFiles[i].Substring(strSource.Length).TrimStart(Path.DirectorySeparatorChar), new FileInfo(astrFiles[i]).Length);
-                    RaiseProgress((i + 1) * 100 / astrFiles.Length);
+                    Match match = Regex.Match(strLine, @"\((\d+)%\) done");
+                    if (match.Success)
+                        RaiseProgress(int.Parse(match.Groups[1].Value));
                 }
+                string strError = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                    throw new IOException(string.Format("WIM image [{0}] not written: {1}", m_strFilename, strError));
             }
-            RaiseProgress(100);
         }
 
         private void RaiseProgress(int iPercent)

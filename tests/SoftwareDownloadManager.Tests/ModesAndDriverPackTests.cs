@@ -33,10 +33,21 @@ namespace SoftwareDownloadManager.Tests
             run.Call(() => { Field<ToolStripItem>(run, strItem).PerformClick(); return 0; });
         }
 
-        // What opens a modal dialog runs later on the window's thread, so the test can answer it
+        static IAsyncResult s_arPosted;
+        static ProgramRun s_runPosted;
+
+        static bool Returned(ProgramRun run)
+        {
+            return s_runPosted != run || s_arPosted.IsCompleted;
+        }
+
+        // What opens a modal dialog runs later on the window's thread, so the test can answer it;
+        // as a user's, each starts once the one before has returned, not inside its dialog's loop
         static void Post(ProgramRun run, Action action)
         {
-            run.Form.BeginInvoke(action);
+            WaitUntil(() => Returned(run), "the window is still busy");
+            s_runPosted = run;
+            s_arPosted = run.Form.BeginInvoke(action);
         }
 
         static void PostClick(ProgramRun run, string strItem)
@@ -51,23 +62,21 @@ namespace SoftwareDownloadManager.Tests
                 .Invoke(run.Form, new object[] { Message.Create(run.Form.Handle, 0x0100, IntPtr.Zero, IntPtr.Zero), keys }));
         }
 
-        // The first shown window besides the main one that matches
-        static Form WaitForForm(ProgramRun run, Func<Form, bool> match, int iSeconds = 60)
+        // The first shown window besides the main one that matches, or null
+        static Form FindForm(ProgramRun run, Func<Form, bool> match)
         {
-            DateTime dtUntil = DateTime.Now.AddSeconds(iSeconds);
             while (true)
             {
-                Form[] aForms;
-                try { aForms = Application.OpenForms.Cast<Form>().ToArray(); }
-                catch (InvalidOperationException) { continue; }
-                Form form = aForms.FirstOrDefault(frm => frm != run.Form && frm.IsHandleCreated && frm.Visible && match(frm));
-                if (form != null)
-                {
-                    return form;
-                }
-                Assert.True(DateTime.Now < dtUntil, "no such window opened");
-                Thread.Sleep(100);
+                try { return Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(frm => frm != run.Form && frm.IsHandleCreated && frm.Visible && match(frm)); }
+                catch (InvalidOperationException) { }
             }
+        }
+
+        static Form WaitForForm(ProgramRun run, Func<Form, bool> match)
+        {
+            Form form = null;
+            WaitUntil(() => (form = FindForm(run, match)) != null, "no such window opened");
+            return form;
         }
 
         static T OnForm<T>(Form form, Func<T> function)
@@ -92,6 +101,8 @@ namespace SoftwareDownloadManager.Tests
             Form message = WaitForForm(run, frm => frm.GetType().Name == "MessageBoxForm");
             string strText = OnForm(message, () => FormTests.Field<string>(message, "msgbox_text"));
             Answer(message, message.Close);
+            // Until what showed it has returned or shows its next message
+            WaitUntil(() => Returned(run) || FindForm(run, frm => frm.GetType().Name == "MessageBoxForm") != null, "the shortcut does not return");
             return strText;
         }
 
@@ -323,7 +334,7 @@ namespace SoftwareDownloadManager.Tests
                 }
 
                 // The zip holds the drivers of the DPB-compliant QuaraTixs of the model with the
-                // readme, the CSV and the manifest; cab and wim are listings of the same files
+                // readme, the CSV and the manifest; the cab, iso and wim are images of their formats
                 string strUnpacked = Path.Combine(output.Path, "unpacked");
                 new Microsoft.Deployment.Compression.Zip.ZipInfo(Directory.GetFiles(output.Path, "*.zip").Single()).Unpack(strUnpacked);
                 string[] astrEntries = Directory.GetFiles(strUnpacked, "*", SearchOption.AllDirectories).Select(strFile => strFile.Substring(strUnpacked.Length + 1)).ToArray();
@@ -332,10 +343,10 @@ namespace SoftwareDownloadManager.Tests
                 Assert.DoesNotContain(astrEntries, strEntry => strEntry.StartsWith("sp90003"));
                 Assert.Contains("readme.txt", astrEntries);
                 Assert.Contains("summary.csv", astrEntries);
-                foreach (string strListing in new[] { "cab", "wim" }.Select(strExtension => Directory.GetFiles(output.Path, "*." + strExtension).Single()))
-                {
-                    Assert.Contains("driver.inf", File.ReadAllText(strListing));
-                }
+                string strCab = File.ReadAllText(Directory.GetFiles(output.Path, "*.cab").Single());
+                Assert.StartsWith("MSCF", strCab);
+                Assert.Contains("sp90000\\src\\WT64\\driver.inf", strCab);
+                Assert.StartsWith("MSWIM", File.ReadAllText(Directory.GetFiles(output.Path, "*.wim").Single()));
                 Assert.True(new FileInfo(Directory.GetFiles(output.Path, "*.iso").Single()).Length > 32768);
             }
         }
