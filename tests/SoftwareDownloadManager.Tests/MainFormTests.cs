@@ -90,15 +90,8 @@ namespace SoftwareDownloadManager.Tests
                     configuration.m_listOSFilter.Add("Windows 10 (64-bit)");
                     configuration.SaveProductConfiguration(Path.Combine(DataDirectory, "Default.sdm"));
 
-                    // What finishes in the background (downloads, workers) comes back to this
-                    // thread, as to the program's only one: Mono's own WinForms context serves the
-                    // first thread of the process that used it
-                    bool bAutoInstall = WindowsFormsSynchronizationContext.AutoInstall;
-                    WindowsFormsSynchronizationContext.AutoInstall = false;
-                    SynchronizationContext.SetSynchronizationContext(new ThreadContext());
                     Form = new formMain();
                     Application.Run(Form);
-                    WindowsFormsSynchronizationContext.AutoInstall = bAutoInstall;
                 }
                 catch { }
             });
@@ -123,32 +116,6 @@ namespace SoftwareDownloadManager.Tests
             {
                 Dispose();
                 throw;
-            }
-        }
-
-        // Posts to the thread that made it, through a control of that thread
-        sealed class ThreadContext : SynchronizationContext
-        {
-            readonly Control m_control = new Control();
-
-            public ThreadContext()
-            {
-                m_control.CreateControl();
-            }
-
-            public override void Post(SendOrPostCallback callback, object state)
-            {
-                m_control.BeginInvoke(callback, state);
-            }
-
-            public override void Send(SendOrPostCallback callback, object state)
-            {
-                m_control.Invoke(callback, state);
-            }
-
-            public override SynchronizationContext CreateCopy()
-            {
-                return this;
             }
         }
 

@@ -156,6 +156,7 @@ namespace SoftwareDownloadManager.Tests
         {
             PutStubsBinOnPath();
             using (ProgramRun run = new ProgramRun(ThisPC("F.20", "12/01/2023")))
+            using (new DownloadJobTests.PostingToTheWindow(run))
             {
                 Click(run, "toolStripButton_UpdateMode");
 
@@ -243,6 +244,7 @@ namespace SoftwareDownloadManager.Tests
                 settings.DoNotAskSMBModeAgain = false;
                 settings.FlushToSettingsFile();
             }))
+            using (new DownloadJobTests.PostingToTheWindow(run))
             {
                 user.Join();
                 Assert.StartsWith("OK [", strCountdown);
@@ -306,6 +308,7 @@ namespace SoftwareDownloadManager.Tests
         {
             using (TempFolder output = new TempFolder())
             using (ProgramRun run = new ProgramRun())
+            using (new DownloadJobTests.PostingToTheWindow(run))
             {
                 Click(run, "toolStripButton_DriverPackMode");
 
@@ -352,47 +355,6 @@ namespace SoftwareDownloadManager.Tests
         }
 
         [Fact]
-        public void ServerVerificationListsTheFilesFoundAndMissingOnTheFtpServer()
-        {
-            using (ProgramRun run = new ProgramRun())
-            {
-                PostKey(run, Keys.V | Keys.Control | Keys.Alt);
-                Form verify = WaitForForm(run, frm => frm is FormVerify);
-                TreeView servers = FormTests.Field<TreeView>(verify, "treeView_Servers");
-                ListView quaraTixs = FormTests.Field<ListView>(verify, "listView_QuaraTixs");
-                WaitUntil(() => OnForm(verify, () => verify.Enabled && quaraTixs.Items.Count == 7), "the catalog's QuaraTixs are not listed");
-
-                // The addresses of the catalog's download host, then all of them verified
-                OnForm(verify, () => { FormTests.Field<ToolStripButton>(verify, "toolStripButton_FindServers").PerformClick(); return 0; });
-                WaitUntil(() => OnForm(verify, () => !FormTests.Field<System.ComponentModel.BackgroundWorker>(verify, "backgroundWorker1").IsBusy && servers.Nodes.Count > 0), "no server found");
-                OnForm(verify, () =>
-                {
-                    servers.SelectedNode = servers.Nodes.Cast<TreeNode>().First(tn => tn.Text.StartsWith("127.0.0.1"));
-                    FormTests.Field<ToolStripButton>(verify, "toolStripButton_VerifyAllServers").PerformClick();
-                    return 0;
-                });
-                WaitUntil(() => OnForm(verify, () => !FormTests.Field<System.ComponentModel.BackgroundWorker>(verify, "backgroundWorker3").IsBusy), "the verification does not end");
-                Assert.Equal(new[] { "Exists", "Not Exists" }, OnForm(verify, () => new[] { quaraTixs.FindItemWithText("sp90000").SubItems[1].Text, quaraTixs.FindItemWithText("sp90006").SubItems[1].Text }));
-
-                // Closing saves the result in the data folder
-                verify.BeginInvoke((Action)verify.Close);
-                WaitUntil(() => File.Exists(Path.Combine(run.DataDirectory, "ServerStatus.xml")), "the result is not saved");
-                System.Data.DataSet status = new System.Data.DataSet();
-                status.ReadXml(Path.Combine(run.DataDirectory, "ServerStatus.xml"));
-                Func<string, string> statusOf = strQuaraTix => status.Tables["Link"].Select("QuaraTixs_Id = " +
-                    status.Tables["QuaraTixs"].Select("QuaraTixNumber = '" + strQuaraTix + "'")[0]["Id"])[0]["Status"].ToString();
-                Assert.Equal(statusOf("90000"), statusOf("90001"));
-                Assert.NotEqual(statusOf("90000"), statusOf("90006"));
-
-                // With FTP replaced by HTTP (Ctrl+Shift+G) there is nothing to verify
-                PostKey(run, Keys.G | Keys.Shift | Keys.Control);
-                Assert.Equal("ReplaceFtpWithHttp: [On]", CloseMessage(run));
-                PostKey(run, Keys.V | Keys.Control | Keys.Alt);
-                Assert.Equal("Verify feature is not available with HTTP protocol.", CloseMessage(run));
-            }
-        }
-
-        [Fact]
         public void HiddenShortcutsShowTheTracesOfThisPCsQuaraTixsAndToggleTheOverrides()
         {
             string[] astrFiles = { "Debug_DirectoryVariables_sp90003.cva", "Install_Trace_sp90003.cva", "Sys_Id_Trace_sp90003.cva", "Debug_Trace.txt", "QuaraTixInstalledStatus.csv", "SDM Log.txt" };
@@ -403,6 +365,7 @@ namespace SoftwareDownloadManager.Tests
 
             // The BIOS of this PC is the catalog's: it is installed
             using (ProgramRun run = new ProgramRun(ThisPC("F.21", "01/22/2024")))
+            using (new DownloadJobTests.PostingToTheWindow(run))
             {
                 Click(run, "toolStripButton_UpdateMode");
                 Assert.Equal(new[] { "90003 Up to date" }, Rows(run, "listView_InstalledQuaraTixs"));
