@@ -608,9 +608,6 @@ namespace SoftwareDownloadManager
                     sw.WriteLine(string.Format(@"; Uncomment to default to showing the driver pack button."));
                     sw.WriteLine(string.Format(@";{0:s}=0", constKey_ShowBuildDriverPackButton));
                     sw.WriteLine(string.Format(@""));
-
-                    sw.Flush();
-                    sw.Close();
                 }
             }
             catch (Exception ex)
@@ -618,8 +615,8 @@ namespace SoftwareDownloadManager
                 m_logClass.LogException(string.Format("[{0:s}] - {1:s}", strMethodName, ex.Message));
             }
 
-            // Reached after an exception during the write, so a partly written file is still
-            // flushed and closed.
+            // Reached after the write and after an exception during it, so a partly written file
+            // is still flushed and closed.
             if (sw != null)
             {
                 sw.Flush();

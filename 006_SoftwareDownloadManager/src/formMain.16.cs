@@ -1248,6 +1248,10 @@ namespace SoftwareDownloadManager
 				frmConfiguration.DefaultProxyUserName = m_scSettingsClass.DefaultProxyUserName;
 				frmConfiguration.DefaultProxyPassword = m_scSettingsClass.DefaultProxyPassword;
 				frmConfiguration.UpdateSDMOnStartup = m_scSettingsClass.UpdateSDMOnStartup;
+				// The catalog check at start is the override file's switch; the start mode is the
+				// one the mode question sets (0 all products, 1 this PC, 2 update mode)
+				frmConfiguration.UpdateQuaratixCatelogOnStartup = !m_ocOverrideClass.DebugForceUseLocalCatalog;
+				frmConfiguration.OperationModeOnStartup = m_scSettingsClass.SwitchToUpdateMode ? 2 : (m_scSettingsClass.SwitchToSMBMode ? 1 : 0);
 
 				frmConfiguration.SelectedSettingNode = strSelectedNode;
 
@@ -1264,6 +1268,13 @@ namespace SoftwareDownloadManager
 					m_scSettingsClass.ProxyUserName = frmConfiguration.ProxyUserName;
 					m_scSettingsClass.ProxyUserPassword = frmConfiguration.ProxyUserPassword;
 					m_scSettingsClass.UpdateSDMOnStartup = frmConfiguration.UpdateSDMOnStartup;
+					m_scSettingsClass.SwitchToSMBMode = frmConfiguration.OperationModeOnStartup > 0;
+					m_scSettingsClass.SwitchToUpdateMode = frmConfiguration.OperationModeOnStartup == 2;
+					if (frmConfiguration.UpdateQuaratixCatelogOnStartup == m_ocOverrideClass.DebugForceUseLocalCatalog)
+					{
+						m_ocOverrideClass.GenerateOverrideFilenameIfNecessary();
+						m_ocOverrideClass.DebugForceUseLocalCatalog = !frmConfiguration.UpdateQuaratixCatelogOnStartup;
+					}
 
 					SetProxyOptions();
 					SaveApplicationSettings();

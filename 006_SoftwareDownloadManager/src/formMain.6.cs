@@ -552,16 +552,18 @@ namespace SoftwareDownloadManager
 			}
 		}
 
-		private static void MessageThread(string message)
+		private void MessageThread(string message)
 		{
 			//top-most message box (MB_TOPMOST)
 			const MessageBoxOptions mboTopMost = (MessageBoxOptions)0x40000;
 
-			MessageBox.Show(message, constApplicationName,
+			// Shown by the window's thread, without waiting for it: under Mono a window on a
+			// second thread corrupts the painting of the main window's thread
+			BeginInvoke(new Action(() => MessageBox.Show(message, constApplicationName,
 					MessageBoxButtons.OK,
 					MessageBoxIcon.Information,
 					MessageBoxDefaultButton.Button1,
-					mboTopMost);
+					mboTopMost)));
 		}
 
 		private void quaratixcallback(object sender, FileCopyEventArgs e)

@@ -1160,6 +1160,7 @@ namespace SoftwareDownloadManager
             // 
             // formMain
             // 
+            this.AllowDrop = true;
             resources.ApplyResources(this, "$this");
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.splitContainer1);

@@ -3,7 +3,8 @@
 # localhost, HTTP on port 80 (python3 http.server) and FTP on port 21 (Debian's python3-pyftpdlib,
 # anonymous read-only, plus the read-only user quaratix/quaratix for the logon option).
 # "start" first builds what is not tracked: files/pub/ProductCatalog.zip from catalog/ProductCatalog/
-# and each package sp<id>.exe (a zip of package/) beside its sp<id>.cva. The failsafe folder
+# and each package sp<id>.exe (a zip of package/) beside its sp<id>.cva, and the stand-in setup
+# files/pub/tool/QuaraTixDownloadManagerSetup.exe from tool/ (with mcs, from mono-devel). The failsafe folder
 # files/pub/caps-quaratix/quaratix links to files/pub/quaratix. "stop" ends what start began.
 # Usage: stubs/server/serve.sh start|stop
 set -euo pipefail
@@ -17,6 +18,8 @@ start)
         rm -f files/pub/ProductCatalog.zip
         (cd catalog && python3 -m zipfile -c ../files/pub/ProductCatalog.zip ProductCatalog)
     fi
+    mkdir -p files/pub/tool
+    mcs -nologo -out:files/pub/tool/QuaraTixDownloadManagerSetup.exe tool/QuaraTixDownloadManagerSetup.cs
     for cva in files/pub/quaratix/sp*.cva; do
         rm -f "${cva%.cva}.exe"
         (cd package && python3 -m zipfile -c "../${cva%.cva}.exe" *)

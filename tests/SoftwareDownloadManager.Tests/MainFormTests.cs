@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using IXVEVO.Libraries.TextLog;
@@ -60,7 +61,7 @@ namespace SoftwareDownloadManager.Tests
 
         public TriStateTreeView Tree { get { return Form.triStateTreeView_QuaraTixs; } }
 
-        public ProgramRun()
+        public ProgramRun(Action<ConfigurationClass> configure = null)
         {
             LogClass log = new LogClass();
             DataDirectory = new AppStateClass(log).AppDataDirectory;
@@ -83,7 +84,18 @@ namespace SoftwareDownloadManager.Tests
                     ConfigurationClass configuration = new ConfigurationClass(new TriStateTreeView(), new ListView(), new ListView(), log);
                     configuration.DownloadDirectory = m_tfDownloads.Path;
                     configuration.m_listOSFilter.Add("Windows 10 (64-bit)");
+                    if (configure != null)
+                    {
+                        configure(configuration);
+                    }
                     configuration.SaveProductConfiguration(Path.Combine(DataDirectory, "Default.sdm"));
+
+                    // Mono's WindowsFormsSynchronizationContext posts (the web client's download
+                    // events) through one control that the first window thread of the process
+                    // made; each run makes it anew on its own window thread, as a start does
+                    Control control = new Control();
+                    control.CreateControl();
+                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, control);
 
                     Form = new formMain();
                     Application.Run(Form);
