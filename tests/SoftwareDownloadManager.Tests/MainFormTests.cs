@@ -61,7 +61,9 @@ namespace SoftwareDownloadManager.Tests
 
         public TriStateTreeView Tree { get { return Form.triStateTreeView_QuaraTixs; } }
 
-        public ProgramRun(Action<ConfigurationClass> configure = null)
+        // prepare, when given, sets up the fresh data folder further before the program starts;
+        // configure, the default configuration
+        public ProgramRun(Action<string> prepare = null, Action<ConfigurationClass> configure = null)
         {
             LogClass log = new LogClass();
             DataDirectory = new AppStateClass(log).AppDataDirectory;
@@ -74,6 +76,10 @@ namespace SoftwareDownloadManager.Tests
             settings.CreateSettingsDatabase();
             settings.SaveSettingsFromSettingsFile(false);
             settings.FlushToSettingsFile();
+            if (prepare != null)
+            {
+                prepare(DataDirectory);
+            }
 
             // The controls live on the thread of the program's window, and Program.Main's catch-all
             // is kept

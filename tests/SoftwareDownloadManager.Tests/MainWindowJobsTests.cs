@@ -37,7 +37,7 @@ namespace SoftwareDownloadManager.Tests
         public void CheckForUpdateLoadsANewerZipCatalog()
         {
             using (OwnServer own = new OwnServer(m_server))
-            using (ProgramRun run = new ProgramRun(own.Use))
+            using (ProgramRun run = new ProgramRun(configure: own.Use))
             {
                 own.Publish(own.NewerCatalogZip(), "Zip", "");
 
@@ -54,7 +54,7 @@ namespace SoftwareDownloadManager.Tests
         public void ANewerCatalogWithAWrongMd5IsRefused()
         {
             using (OwnServer own = new OwnServer(m_server))
-            using (ProgramRun run = new ProgramRun(own.Use))
+            using (ProgramRun run = new ProgramRun(configure: own.Use))
             {
                 own.Publish(own.NewerCatalogZip(), "Zip", "0123456789abcdef0123456789abcdef");
 
@@ -74,7 +74,7 @@ namespace SoftwareDownloadManager.Tests
             using (OwnServer own = new OwnServer(m_server))
             {
                 own.Publish(own.CatalogXml(false), "None", "");
-                using (ProgramRun run = new ProgramRun(own.Use))
+                using (ProgramRun run = new ProgramRun(configure: own.Use))
                 {
                     byte[] abGzip = Ui.Gzip(own.CatalogXml(true));
                     own.Publish(abGzip, "GZip", Ui.Md5(abGzip));
@@ -96,7 +96,7 @@ namespace SoftwareDownloadManager.Tests
             string strRecord = Path.Combine(Path.GetTempPath(), "QuaraTixDownloadManagerSetup.log");
             File.Delete(strRecord);
             using (OwnServer own = new OwnServer(m_server))
-            using (ProgramRun run = new ProgramRun(own.Use))
+            using (ProgramRun run = new ProgramRun(configure: own.Use))
             {
                 own.SetUpdate("ToolVersion", "4.0.0.1");
 
@@ -197,7 +197,7 @@ namespace SoftwareDownloadManager.Tests
             using (OwnServer own = new OwnServer(m_server))
             {
                 own.Publish(own.CatalogXml(false), "None", "");
-                using (ProgramRun run = new ProgramRun(own.Use))
+                using (ProgramRun run = new ProgramRun(configure: own.Use))
                 {
                     File.WriteAllText(tmp.Combine("damaged.xml"), "<ProductCatalog CatalogVersion=");
                     Ui.Click(run, Ui.MenuItem(run, "toolStripMenuItem_File", "toolStripMenuItem_OpenCatalog"));
@@ -274,7 +274,7 @@ namespace SoftwareDownloadManager.Tests
         [Fact]
         public void TheStartOpensTheOptionsWhenNoOperatingSystemIsChosen()
         {
-            using (ProgramRun run = new ProgramRun(configuration => configuration.m_listOSFilter.Clear()))
+            using (ProgramRun run = new ProgramRun(configure: configuration => configuration.m_listOSFilter.Clear()))
             {
                 formConfiguration frm = (formConfiguration)Ui.WaitFor(run, f => f is formConfiguration);
                 Assert.Equal("OS", Ui.On(run, () => Ui.Find<TreeView>(frm, "treeView_setting").SelectedNode.Text));
@@ -326,10 +326,10 @@ namespace SoftwareDownloadManager.Tests
         public void HistoryListsTheDownloadsAndShowsAllAndExportsThem()
         {
             using (TempFolder tmp = new TempFolder())
-            using (ProgramRun run = new ProgramRun(configuration =>
+            using (ProgramRun run = new ProgramRun(strData =>
             {
                 // 51 downloads made before, one more than the window lists at first
-                HistoryClass history = new HistoryClass(new AppStateClass(new IXVEVO.Libraries.TextLog.LogClass()).AppDataDirectory, new IXVEVO.Libraries.TextLog.LogClass());
+                HistoryClass history = new HistoryClass(strData, new IXVEVO.Libraries.TextLog.LogClass());
                 int iId;
                 for (int i = 0; i < 51; i++)
                 {
