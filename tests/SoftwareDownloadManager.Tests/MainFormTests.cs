@@ -141,6 +141,14 @@ namespace SoftwareDownloadManager.Tests
         {
             if (Form != null && Form.IsHandleCreated)
             {
+                // The windows a test leaves open first, each modal loop ending before the next
+                // close, so that the thread ends
+                Form frmOpen;
+                for (int i = 0; i < 10 && (frmOpen = Call(() => Application.OpenForms.Cast<Form>().LastOrDefault(frm => frm != Form))) != null; i++)
+                {
+                    Call(() => { frmOpen.Close(); return 0; });
+                    Thread.Sleep(200);
+                }
                 Call(() => { Form.Close(); return 0; });
             }
             m_thread.Join(30000);

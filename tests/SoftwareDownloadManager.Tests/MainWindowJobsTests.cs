@@ -182,7 +182,7 @@ namespace SoftwareDownloadManager.Tests
         }
     }
 
-    // Opening a catalog file from disk, on an installation of a single-file catalog
+    // Opening a catalog file from disk: an .xml on an installation of a single-file catalog
     [Collection("Server")]
     public class OpenCatalogJobsTests
     {
@@ -199,17 +199,21 @@ namespace SoftwareDownloadManager.Tests
                 own.Publish(own.CatalogXml(false), "None", "");
                 using (ProgramRun run = new ProgramRun(configure: own.Use))
                 {
-                    File.WriteAllText(tmp.Combine("damaged.xml"), "<ProductCatalog CatalogVersion=");
-                    Ui.Click(run, Ui.MenuItem(run, "toolStripMenuItem_File", "toolStripMenuItem_OpenCatalog"));
-                    Ui.ChooseFile(run, tmp.Combine("damaged.xml"));
-                    Assert.StartsWith("Error reading Catalog file", Ui.CloseMessage(run, "OK"));
-                    Assert.Equal(new[] { "Sample Notebooks", "Sample Desktops" }, Ui.ProductLines(run));
-
                     File.WriteAllText(tmp.Combine("towers.xml"), Encoding.UTF8.GetString(own.CatalogXml(true)).Replace("Sample Workstations", "Sample Towers"));
                     Ui.Click(run, Ui.MenuItem(run, "toolStripMenuItem_File", "toolStripMenuItem_OpenCatalog"));
                     Ui.ChooseFile(run, tmp.Combine("towers.xml"));
                     Ui.WaitUntil(() => Ui.ProductLines(run).Contains("Sample Towers"), "the catalog file was not loaded");
 
+                    // A damaged file is refused; the catalog shown stays
+                    File.WriteAllText(tmp.Combine("damaged.xml"), "<ProductCatalog CatalogVersion=");
+                    Ui.Click(run, Ui.MenuItem(run, "toolStripMenuItem_File", "toolStripMenuItem_OpenCatalog"));
+                    Ui.ChooseFile(run, tmp.Combine("damaged.xml"));
+                    Assert.StartsWith("Error reading Catalog file", Ui.CloseMessage(run, "OK"));
+                    Assert.Contains("Sample Towers", Ui.ProductLines(run));
+                }
+                // A zip, on an installation of the split catalog
+                using (ProgramRun run = new ProgramRun())
+                {
                     File.WriteAllBytes(tmp.Combine("newer.zip"), own.NewerCatalogZip());
                     Ui.Click(run, Ui.MenuItem(run, "toolStripMenuItem_File", "toolStripMenuItem_OpenCatalogZip"));
                     Ui.ChooseFile(run, tmp.Combine("newer.zip"));
@@ -236,27 +240,25 @@ namespace SoftwareDownloadManager.Tests
                 Assert.Equal("Startup", Ui.On(run, () => Ui.Find<TreeView>(frm, "treeView_setting").SelectedNode.Text));
 
                 // An empty download folder is refused
-                Ui.On(run, () => Ui.Find<TextBox>(frm, "textBox_DownloadDirectory").Text = "");
+                Ui.On(run, () => Ui.OnPage<TextBox>(frm, "Download", "textBox_DownloadDirectory").Text = "");
                 Ui.Press(run, frm, "OK");
                 Assert.Equal(MessageBoxStrings.constMessage_NoDownloadDirectory, Ui.CloseMessage(run, "OK"));
 
                 Ui.On(run, () =>
                 {
-                    Ui.Find<TextBox>(frm, "textBox_DownloadDirectory").Text = tmp.Path;
-                    CheckedListBox clbOS = Ui.Find<CheckedListBox>(frm, "checkedListBox_OSFilter");
+                    Ui.OnPage<TextBox>(frm, "Download", "textBox_DownloadDirectory").Text = tmp.Path;
+                    CheckedListBox clbOS = Ui.OnPage<CheckedListBox>(frm, "OS", "checkedListBox_OSFilter");
                     clbOS.SetItemChecked(clbOS.Items.IndexOf("Windows 7 (64-bit)"), true);
-                    ListBox lbColumns = Ui.Find<ListBox>(frm, "listBox_SelectedColumns");
+                    ListBox lbColumns = Ui.OnPage<ListBox>(frm, "Column", "listBox_SelectedColumns");
                     lbColumns.SelectedIndex = lbColumns.Items.IndexOf("Priority");
                     Ui.Find<Button>(frm, "button_RemoveField").PerformClick();
-                    Ui.Find<RadioButton>(frm, "radioButton_CustomProxy").Checked = true;
+                    Ui.OnPage<RadioButton>(frm, "Proxy", "radioButton_CustomProxy").Checked = true;
                     Ui.Find<TextBox>(frm, "textBox_HttpServer").Text = "proxy.localhost";
                     Ui.Find<MaskedTextBox>(frm, "maskedTextBox_HttpPort").Text = "8080";
-                    return Ui.Find<ComboBox>(frm, "comboBox_defaultOperationMode").SelectedIndex = 1;
+                    return Ui.OnPage<ComboBox>(frm, "Startup", "comboBox_defaultOperationMode").SelectedIndex = 1;
                 });
                 Ui.Press(run, frm, "OK");
-                Ui.WaitUntil(() => frm.IsDisposed || !frm.Visible, "the options did not close");
-
-                Assert.Equal(tmp.Path, Ui.On(run, () => Ui.DownloadDirectory(run)));
+                Ui.WaitUntil(() => Ui.On(run, () => Ui.DownloadDirectory(run)) == tmp.Path, "the download folder was not taken over");
                 Assert.DoesNotContain("Priority", Ui.On(run, () => run.Form.listView_RemoteQuaraTixs.Columns.Cast<ColumnHeader>().Select(ch => ch.Text).ToArray()));
 
                 Ui.Click(run, Ui.MenuItem(run, "toolStripMenuItem_File", "toolStripMenuItem_Exit"));
@@ -300,11 +302,11 @@ namespace SoftwareDownloadManager.Tests
             {
                 Ui.Click(run, Ui.MenuItem(run, "toolStripMenuItem_Tools", "toolStripMenuItem_RestoreDefaultConfiguration"));
                 formConfiguration frm = (formConfiguration)Ui.WaitFor(run, f => f is formConfiguration);
-                Assert.Empty(Ui.On(run, () => Ui.Find<CheckedListBox>(frm, "checkedListBox_OSFilter").CheckedItems.Cast<object>().ToArray()));
+                Assert.Empty(Ui.On(run, () => Ui.OnPage<CheckedListBox>(frm, "OS", "checkedListBox_OSFilter").CheckedItems.Cast<object>().ToArray()));
                 Ui.On(run, () =>
                 {
-                    Ui.Find<TextBox>(frm, "textBox_DownloadDirectory").Text = tmp.Path;
-                    CheckedListBox clbOS = Ui.Find<CheckedListBox>(frm, "checkedListBox_OSFilter");
+                    Ui.OnPage<TextBox>(frm, "Download", "textBox_DownloadDirectory").Text = tmp.Path;
+                    CheckedListBox clbOS = Ui.OnPage<CheckedListBox>(frm, "OS", "checkedListBox_OSFilter");
                     clbOS.SetItemChecked(clbOS.Items.IndexOf("Windows 7 (64-bit)"), true);
                     return 0;
                 });
@@ -395,6 +397,7 @@ namespace SoftwareDownloadManager.Tests
                     return iCount;
                 });
                 Ui.Press(run, frm, "OK");
+                Ui.WaitUntil(() => frm.IsDisposed || !frm.Visible, "the About box did not close");
                 Assert.True(iDark > 50, "no version drawn");
             }
         }
@@ -644,6 +647,13 @@ namespace SoftwareDownloadManager.Tests
         public static T Find<T>(Control control, string strName) where T : Control
         {
             return (T)control.Controls.Find(strName, true)[0];
+        }
+
+        // A control of the options, on the page the user chooses in their tree
+        public static T OnPage<T>(formConfiguration frm, string strPage, string strName) where T : Control
+        {
+            frm.SelectedSettingNode = strPage;
+            return Find<T>(frm, strName);
         }
 
         // The model node of the catalog tree
