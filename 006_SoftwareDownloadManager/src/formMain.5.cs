@@ -179,11 +179,11 @@ namespace SoftwareDownloadManager
                     {
                         if (m_ascAppStateClass.AppMode == AppStateClass.eAppMode.PersonalMode)
                         {
-                            lviStage.SubItems.Add(lviTemp.SubItems[i]);
+                            lviStage.SubItems.Add(lviTemp.SubItems[i].Text);
                         }
                         else
                         {
-                            lviStage.SubItems.Add(lviTemp.SubItems[i]);
+                            lviStage.SubItems.Add(lviTemp.SubItems[i].Text);
                         }
                     }
 
@@ -219,11 +219,11 @@ namespace SoftwareDownloadManager
                     {
                         if (m_ascAppStateClass.AppMode == AppStateClass.eAppMode.PersonalMode)
                         {
-                            lviStage.SubItems.Add(lviTemp.SubItems[i]);
+                            lviStage.SubItems.Add(lviTemp.SubItems[i].Text);
                         }
                         else
                         {
-                            lviStage.SubItems.Add(lviTemp.SubItems[i]);
+                            lviStage.SubItems.Add(lviTemp.SubItems[i].Text);
                         }
                     }
 
