@@ -237,6 +237,12 @@ namespace SoftwareDownloadManager
 
 				UpdateStatusState(eState);
 
+				if (eState == enumApplicationState.CatalogLoaded)
+				{
+					// Also after a cancelled Apply: Apply and Clear All follow the checked products
+					ResetApplyCancelButtons();
+				}
+
 				switch (eState)
 				{
 					case enumApplicationState.QuaraTixDownloading:
@@ -254,6 +260,7 @@ namespace SoftwareDownloadManager
 						toolStripMenuItem_CheckForUpdate.Enabled = true;
 						toolStripMenuItem_RecentConfigurationFiles.Enabled = true;
 						toolStripDropDownButton_Select.Enabled = true;
+						toolStripButton_FindModel.Enabled = true;
 						listView_RemoteQuaraTixs.Enabled = true;
 						treeView_QuaraTixsForMyPC.Enabled = true;
 						triStateTreeView_QuaraTixs.Enabled = true;

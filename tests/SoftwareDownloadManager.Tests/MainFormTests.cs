@@ -60,7 +60,8 @@ namespace SoftwareDownloadManager.Tests
 
         public TriStateTreeView Tree { get { return Form.triStateTreeView_QuaraTixs; } }
 
-        public ProgramRun()
+        // prepare, when given, sets up the fresh data folder further before the program starts
+        public ProgramRun(Action<string> prepare = null)
         {
             LogClass log = new LogClass();
             DataDirectory = new AppStateClass(log).AppDataDirectory;
@@ -73,6 +74,10 @@ namespace SoftwareDownloadManager.Tests
             settings.CreateSettingsDatabase();
             settings.SaveSettingsFromSettingsFile(false);
             settings.FlushToSettingsFile();
+            if (prepare != null)
+            {
+                prepare(DataDirectory);
+            }
 
             // The controls live on the thread of the program's window, and Program.Main's catch-all
             // is kept
