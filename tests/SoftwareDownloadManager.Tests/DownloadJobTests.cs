@@ -233,7 +233,7 @@ namespace SoftwareDownloadManager.Tests
         // The program has one message loop, and Mono's own WinForms context posts what the web
         // clients and workers report to the thread that first used it; here each window has a
         // thread of its own, so the context posts to the window of the test while it runs
-        sealed class PostingToTheWindow : IDisposable
+        internal sealed class PostingToTheWindow : IDisposable
         {
             static readonly FieldInfo s_fiInvokeControl = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
             readonly object m_oPrevious = s_fiInvokeControl.GetValue(null);
