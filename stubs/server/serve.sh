@@ -3,7 +3,8 @@
 # localhost, HTTP on port 80 (python3 http.server) and FTP on port 21 (Debian's python3-pyftpdlib,
 # anonymous read-only, plus the read-only user quaratix/quaratix for the logon option).
 # "start" first builds what is not tracked: files/pub/ProductCatalog.zip from catalog/ProductCatalog/
-# and each package sp<id>.exe (a zip of package/) beside its sp<id>.cva. The failsafe folder
+# and each package sp<id>.exe beside its sp<id>.cva: the stand-in installer (installer/Installer.cs,
+# compiled with mcs into package/setup.exe) with a zip of package/ appended. The failsafe folder
 # files/pub/caps-quaratix/quaratix links to files/pub/quaratix. "stop" ends what start began.
 # Usage: stubs/server/serve.sh start|stop
 set -euo pipefail
@@ -17,9 +18,13 @@ start)
         rm -f files/pub/ProductCatalog.zip
         (cd catalog && python3 -m zipfile -c ../files/pub/ProductCatalog.zip ProductCatalog)
     fi
+    mcs -nologo -r:System.IO.Compression.dll -r:System.IO.Compression.FileSystem.dll -out:package/setup.exe installer/Installer.cs
     for cva in files/pub/quaratix/sp*.cva; do
-        rm -f "${cva%.cva}.exe"
-        (cd package && python3 -m zipfile -c "../${cva%.cva}.exe" *)
+        cp package/setup.exe "${cva%.cva}.exe"
+        (cd package && python3 -c 'import os, sys, zipfile
+with zipfile.ZipFile(sys.argv[1], "a") as z:
+    for root, dirs, files in os.walk("."):
+        for name in files: z.write(os.path.join(root, name))' "../${cva%.cva}.exe")
     done
     nohup python3 -m http.server 80 --bind localhost --directory files >http.log 2>&1 &
     echo $! >"$PIDS"

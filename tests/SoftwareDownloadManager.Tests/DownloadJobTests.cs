@@ -59,7 +59,7 @@ namespace SoftwareDownloadManager.Tests
         }
 
         [Fact]
-        public void CopyToFolderCopiesTheFilesOfTheSelectedQuaraTix()
+        public void CopyToFolderAndInstallManuallyTakeTheSelectedDownloadedQuaraTix()
         {
             using (ProgramRun run = new ProgramRun())
             using (new PostingToTheWindow(run))
@@ -85,6 +85,13 @@ namespace SoftwareDownloadManager.Tests
 
                 WaitFor(() => Directory.GetFiles(tmp.Path).Length == 3, "the copies");
                 Assert.Equal(new[] { "sp90001.cva", "sp90001.exe", "sp90001.html" }, Directory.GetFiles(tmp.Path).Select(Path.GetFileName).OrderBy(s => s).ToArray());
+
+                // Install manually starts the selected downloaded package (the stand-in installer)
+                string strInstallLog = Path.Combine(Path.GetTempPath(), "QuaraTixInstall.log");
+                File.Delete(strInstallLog);
+                run.Call(() => { run.Form.listView_LocalQuaraTixs.ContextMenuStrip.Items["toolStripMenuItem_InstallManually"].PerformClick(); return 0; });
+                WaitFor(() => File.Exists(strInstallLog), "the installer's record");
+                Assert.Contains("sp90001.exe : unpacked to", File.ReadAllText(strInstallLog));
             }
         }
 
