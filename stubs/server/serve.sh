@@ -1,7 +1,9 @@
 #!/usr/bin/env bash
 # Stand-in for the vendor's download server (not the real one): serves the folder files/ on
-# localhost, HTTP on port 80 (python3 http.server) and FTP on port 21 (Debian's python3-pyftpdlib,
-# anonymous read-only, plus the read-only user quaratix/quaratix for the logon option).
+# localhost, HTTP on port 80 (python3 http.server), HTTPS on port 443 (the same, with a certificate for
+# localhost that start makes once with openssl into tls/ and adds to the user's Mono trust store with
+# cert-sync) and FTP on port 21 (Debian's python3-pyftpdlib, anonymous read-only, plus the read-only
+# user quaratix/quaratix for the logon option).
 # "start" first builds what is not tracked: files/pub/ProductCatalog.zip from catalog/ProductCatalog/
 # and each package sp<id>.exe beside its sp<id>.cva: the stand-in installer (installer/Installer.cs,
 # compiled with mcs into package/setup.exe) with a zip of package/ appended. The failsafe folder
@@ -28,6 +30,20 @@ with zipfile.ZipFile(sys.argv[1], "a") as z:
     done
     nohup python3 -m http.server 80 --bind localhost --directory files >http.log 2>&1 &
     echo $! >"$PIDS"
+    if [ ! -f tls/cert.pem ]; then
+        mkdir -p tls
+        openssl req -x509 -newkey rsa:2048 -nodes -keyout tls/key.pem -out tls/cert.pem -days 3650 \
+            -subj /CN=localhost -addext subjectAltName=DNS:localhost 2>/dev/null
+    fi
+    cert-sync --quiet --user tls/cert.pem
+    nohup python3 -c '
+import functools, http.server, ssl
+server = http.server.ThreadingHTTPServer(("localhost", 443), functools.partial(http.server.SimpleHTTPRequestHandler, directory="files"))
+context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
+context.load_cert_chain("tls/cert.pem", "tls/key.pem")
+server.socket = context.wrap_socket(server.socket, server_side=True)
+server.serve_forever()' >https.log 2>&1 &
+    echo $! >>"$PIDS"
     nohup /usr/bin/python3 -c '
 from pyftpdlib.authorizers import DummyAuthorizer
 from pyftpdlib.handlers import FTPHandler
@@ -46,8 +62,8 @@ Handler.authorizer.add_user("quaratix", "quaratix", "files")
 FTPServer(("localhost", 21), Handler).serve_forever()' >ftp.log 2>&1 &
     echo $! >>"$PIDS"
     for i in $(seq 50); do
-        if (echo >/dev/tcp/localhost/80) 2>/dev/null && (echo >/dev/tcp/localhost/21) 2>/dev/null; then
-            echo "download server on http://localhost/ and ftp://localhost/"; exit 0
+        if (echo >/dev/tcp/localhost/80) 2>/dev/null && (echo >/dev/tcp/localhost/443) 2>/dev/null && (echo >/dev/tcp/localhost/21) 2>/dev/null; then
+            echo "download server on http://localhost/, https://localhost/ and ftp://localhost/"; exit 0
         fi
         sleep 0.2
     done

@@ -206,6 +206,24 @@ namespace SoftwareDownloadManager.Tests
         }
 
         [Fact]
+        public void ForceHttpsRunWithBitsOffDownloadsThroughTheWebClientsOverTls()
+        {
+            using (ProgramRun run = new ProgramRun())
+            using (TempFolder tmp = new TempFolder())
+            {
+                string strDownloads = DownloadDirectory(run);
+                EndAndReadSettings(run);
+
+                Assert.Equal(0, RunProgram(run, "/QuaraTixList:" + tmp.File("list.txt", "90001\n"), "/ForceHttps", "/DisableBITS", "/RunHidden"));
+
+                Assert.True(File.Exists(Path.Combine(strDownloads, "sp90001.exe")));
+                string strLog = ReadLog(run);
+                Assert.Contains("https://localhost/pub/quaratix/sp90001.exe", strLog);
+                Assert.DoesNotContain("BitsClass.DownloadWithBITS()", strLog);
+            }
+        }
+
+        [Fact]
         public void AutomaticRunCopiesTheSelectionFromAFolderServerAndEndsByItself()
         {
             using (ProgramRun run = new ProgramRun())
