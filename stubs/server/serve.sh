@@ -1,9 +1,9 @@
 #!/usr/bin/env bash
 # Stand-in for the vendor's download server (not the real one): serves the folder files/ on
-# localhost, HTTP on port 80 (python3 http.server), HTTPS on port 443 (the same, with a certificate for
-# localhost that start makes once with openssl into tls/ and adds to the user's Mono trust store with
-# cert-sync) and FTP on port 21 (Debian's python3-pyftpdlib, anonymous read-only, plus the read-only
-# user quaratix/quaratix for the logon option).
+# localhost, HTTP on port 80 (python3 http.server), HTTPS on port 443 (the same, with the self-signed
+# certificate for localhost in tls/, made for this stand-in; start puts it in the user's Mono trust
+# store with cert-sync, which replaces what that store trusted) and FTP on port 21 (Debian's
+# python3-pyftpdlib, anonymous read-only, plus the read-only user quaratix/quaratix for the logon option).
 # "start" first builds what is not tracked: files/pub/ProductCatalog.zip from catalog/ProductCatalog/
 # and each package sp<id>.exe beside its sp<id>.cva: the stand-in installer (installer/Installer.cs,
 # compiled with mcs into package/setup.exe) with a zip of package/ appended. The failsafe folder
@@ -30,11 +30,6 @@ with zipfile.ZipFile(sys.argv[1], "a") as z:
     done
     nohup python3 -m http.server 80 --bind localhost --directory files >http.log 2>&1 &
     echo $! >"$PIDS"
-    if [ ! -f tls/cert.pem ]; then
-        mkdir -p tls
-        openssl req -x509 -newkey rsa:2048 -nodes -keyout tls/key.pem -out tls/cert.pem -days 3650 \
-            -subj /CN=localhost -addext subjectAltName=DNS:localhost 2>/dev/null
-    fi
     cert-sync --quiet --user tls/cert.pem
     nohup python3 -c '
 import functools, http.server, ssl
