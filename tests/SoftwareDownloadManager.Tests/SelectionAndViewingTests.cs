@@ -108,6 +108,7 @@ namespace SoftwareDownloadManager.Tests
                     Row(run.Form.listView_RemoteQuaraTixs, "90002").Checked = true;
                     return Click(run, "toolStripButton_Download");
                 });
+                WaitUntil(run, () => File.Exists(Path.Combine(DownloadDirectory(run), "QuaratixReport.csv")));
                 WaitUntil(run, () => Item(run, "toolStripButton_FindModel").Enabled);
                 run.Call(() => Click(run, "toolStripButton_ClearAll"));
 
