@@ -224,8 +224,8 @@ namespace SoftwareDownloadManager {
          try {
             m_ascAppStateClass.DownloadInProgress = false;
 
-            // Check for cancelled or error download
-            if ( c.Cancelled ) {
+            // Check for cancelled or error download (a user cancel that came as the transfer ended cancels too)
+            if ( c.Cancelled || m_ascAppStateClass.CancelDownload ) {
                // Was user cancel?
                if ( m_ascAppStateClass.CancelDownload ) {
                   System.IO.File.Delete( m_strTargetFilename );
