@@ -93,8 +93,8 @@ namespace SoftwareDownloadManager.Tests
         [Fact]
         public void CheckForANewVersionDownloadsAndStartsTheNewerTool()
         {
-            string strRecord = Path.Combine(Path.GetTempPath(), "QuaraTixDownloadManagerSetup.log");
-            File.Delete(strRecord);
+            string strRecord = Path.Combine(Path.GetTempPath(), "QuaraTixInstall.log");
+            int iBefore = File.Exists(strRecord) ? File.ReadAllText(strRecord).Length : 0;
             using (OwnServer own = new OwnServer(m_server))
             using (ProgramRun run = new ProgramRun(configure: own.Use))
             {
@@ -104,9 +104,9 @@ namespace SoftwareDownloadManager.Tests
                 Ui.Press(run, Ui.WaitFor(run, frm => frm is FormUpdate), "Yes");
 
                 Assert.Equal(MessageBoxStrings.constMessage_ToolUpgradeComplete, Ui.CloseMessage(run, "OK"));
-                Ui.WaitUntil(() => File.Exists(strRecord), "the downloaded tool was not started");
+                Ui.WaitUntil(() => File.Exists(strRecord) && File.ReadAllText(strRecord).Substring(iBefore).Contains("QuaraTixDownloadManagerSetup.exe"),
+                    "the downloaded tool was not started");
                 Ui.WaitUntil(() => run.Form.IsDisposed, "the program did not close");
-                Assert.Contains("QuaraTixDownloadManagerSetup.exe", File.ReadAllText(strRecord));
             }
         }
     }
