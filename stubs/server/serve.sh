@@ -1,9 +1,13 @@
 #!/usr/bin/env bash
 # Stand-in for the vendor's download server (not the real one): serves the folder files/ on
-# localhost, HTTP on port 80 (python3 http.server) and FTP on port 21 (Debian's python3-pyftpdlib,
-# anonymous read-only, plus the read-only user quaratix/quaratix for the logon option).
+# localhost, HTTP on port 80 (python3 http.server), HTTPS on port 443 (the same, with the self-signed
+# certificate for localhost in tls/, made for this stand-in; start puts it in the user's Mono trust
+# store with cert-sync, which replaces what that store trusted) and FTP on port 21 (Debian's
+# python3-pyftpdlib, anonymous read-only, plus the read-only user quaratix/quaratix for the logon option).
 # "start" first builds what is not tracked: files/pub/ProductCatalog.zip from catalog/ProductCatalog/
-# and each package sp<id>.exe (a zip of package/) beside its sp<id>.cva. The failsafe folder
+# and each package sp<id>.exe beside its sp<id>.cva: the stand-in installer (installer/Installer.cs,
+# compiled with mcs into package/setup.exe) with a zip of package/ appended; setup.exe also stands in
+# for the program's own setup, files/pub/tool/QuaraTixDownloadManagerSetup.exe. The failsafe folder
 # files/pub/caps-quaratix/quaratix links to files/pub/quaratix. "stop" ends what start began.
 # Usage: stubs/server/serve.sh start|stop
 set -euo pipefail
@@ -17,12 +21,27 @@ start)
         rm -f files/pub/ProductCatalog.zip
         (cd catalog && python3 -m zipfile -c ../files/pub/ProductCatalog.zip ProductCatalog)
     fi
+    mcs -nologo -r:System.IO.Compression.dll -r:System.IO.Compression.FileSystem.dll -out:package/setup.exe installer/Installer.cs
+    mkdir -p files/pub/tool
+    cp package/setup.exe files/pub/tool/QuaraTixDownloadManagerSetup.exe
     for cva in files/pub/quaratix/sp*.cva; do
-        rm -f "${cva%.cva}.exe"
-        (cd package && python3 -m zipfile -c "../${cva%.cva}.exe" *)
+        cp package/setup.exe "${cva%.cva}.exe"
+        (cd package && python3 -c 'import os, sys, zipfile
+with zipfile.ZipFile(sys.argv[1], "a") as z:
+    for root, dirs, files in os.walk("."):
+        for name in files: z.write(os.path.join(root, name))' "../${cva%.cva}.exe")
     done
     nohup python3 -m http.server 80 --bind localhost --directory files >http.log 2>&1 &
     echo $! >"$PIDS"
+    cert-sync --quiet --user tls/cert.pem
+    nohup python3 -c '
+import functools, http.server, ssl
+server = http.server.ThreadingHTTPServer(("localhost", 443), functools.partial(http.server.SimpleHTTPRequestHandler, directory="files"))
+context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
+context.load_cert_chain("tls/cert.pem", "tls/key.pem")
+server.socket = context.wrap_socket(server.socket, server_side=True)
+server.serve_forever()' >https.log 2>&1 &
+    echo $! >>"$PIDS"
     nohup /usr/bin/python3 -c '
 from pyftpdlib.authorizers import DummyAuthorizer
 from pyftpdlib.handlers import FTPHandler
@@ -41,8 +60,8 @@ Handler.authorizer.add_user("quaratix", "quaratix", "files")
 FTPServer(("localhost", 21), Handler).serve_forever()' >ftp.log 2>&1 &
     echo $! >>"$PIDS"
     for i in $(seq 50); do
-        if (echo >/dev/tcp/localhost/80) 2>/dev/null && (echo >/dev/tcp/localhost/21) 2>/dev/null; then
-            echo "download server on http://localhost/ and ftp://localhost/"; exit 0
+        if (echo >/dev/tcp/localhost/80) 2>/dev/null && (echo >/dev/tcp/localhost/443) 2>/dev/null && (echo >/dev/tcp/localhost/21) 2>/dev/null; then
+            echo "download server on http://localhost/, https://localhost/ and ftp://localhost/"; exit 0
         fi
         sleep 0.2
     done

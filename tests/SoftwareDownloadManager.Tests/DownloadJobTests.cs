@@ -59,7 +59,7 @@ namespace SoftwareDownloadManager.Tests
         }
 
         [Fact]
-        public void CopyToFolderCopiesTheFilesOfTheSelectedQuaraTix()
+        public void CopyToFolderAndInstallManuallyTakeTheSelectedDownloadedQuaraTix()
         {
             using (ProgramRun run = new ProgramRun())
             using (new PostingToTheWindow(run))
@@ -85,6 +85,13 @@ namespace SoftwareDownloadManager.Tests
 
                 WaitFor(() => Directory.GetFiles(tmp.Path).Length == 3, "the copies");
                 Assert.Equal(new[] { "sp90001.cva", "sp90001.exe", "sp90001.html" }, Directory.GetFiles(tmp.Path).Select(Path.GetFileName).OrderBy(s => s).ToArray());
+
+                // Install manually starts the selected downloaded package (the stand-in installer)
+                string strInstallLog = Path.Combine(Path.GetTempPath(), "QuaraTixInstall.log");
+                File.Delete(strInstallLog);
+                run.Call(() => { run.Form.listView_LocalQuaraTixs.ContextMenuStrip.Items["toolStripMenuItem_InstallManually"].PerformClick(); return 0; });
+                WaitFor(() => File.Exists(strInstallLog), "the installer's record");
+                Assert.Contains("sp90001.exe : unpacked to", File.ReadAllText(strInstallLog));
             }
         }
 
@@ -195,6 +202,24 @@ namespace SoftwareDownloadManager.Tests
                 Assert.Contains("Download Timeout", strLog);
                 Assert.Contains("QuaraTix [90006] added to bad QuaraTix list", strLog);
                 Assert.Equal(strSettings, File.ReadAllText(Path.Combine(run.DataDirectory, "Settings.xml")));
+            }
+        }
+
+        [Fact]
+        public void ForceHttpsRunWithBitsOffDownloadsThroughTheWebClientsOverTls()
+        {
+            using (ProgramRun run = new ProgramRun())
+            using (TempFolder tmp = new TempFolder())
+            {
+                string strDownloads = DownloadDirectory(run);
+                EndAndReadSettings(run);
+
+                Assert.Equal(0, RunProgram(run, "/QuaraTixList:" + tmp.File("list.txt", "90001\n"), "/ForceHttps", "/DisableBITS", "/RunHidden"));
+
+                Assert.True(File.Exists(Path.Combine(strDownloads, "sp90001.exe")));
+                string strLog = ReadLog(run);
+                Assert.Contains("https://localhost/pub/quaratix/sp90001.exe", strLog);
+                Assert.DoesNotContain("BitsClass.DownloadWithBITS()", strLog);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using IXVEVO.Libraries.TextLog;
@@ -60,8 +61,9 @@ namespace SoftwareDownloadManager.Tests
 
         public TriStateTreeView Tree { get { return Form.triStateTreeView_QuaraTixs; } }
 
-        // prepare, when given, sets up the fresh data folder further before the program starts
-        public ProgramRun(Action<string> prepare = null)
+        // prepare, when given, sets up the fresh data folder further before the program starts;
+        // configure, the default configuration
+        public ProgramRun(Action<string> prepare = null, Action<ConfigurationClass> configure = null)
         {
             LogClass log = new LogClass();
             DataDirectory = new AppStateClass(log).AppDataDirectory;
@@ -88,7 +90,18 @@ namespace SoftwareDownloadManager.Tests
                     ConfigurationClass configuration = new ConfigurationClass(new TriStateTreeView(), new ListView(), new ListView(), log);
                     configuration.DownloadDirectory = m_tfDownloads.Path;
                     configuration.m_listOSFilter.Add("Windows 10 (64-bit)");
+                    if (configure != null)
+                    {
+                        configure(configuration);
+                    }
                     configuration.SaveProductConfiguration(Path.Combine(DataDirectory, "Default.sdm"));
+
+                    // Mono's WindowsFormsSynchronizationContext posts (the web client's download
+                    // events) through one control that the first window thread of the process
+                    // made; each run makes it anew on its own window thread, as a start does
+                    Control control = new Control();
+                    control.CreateControl();
+                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, control);
 
                     Form = new formMain();
                     Application.Run(Form);
@@ -128,6 +141,14 @@ namespace SoftwareDownloadManager.Tests
         {
             if (Form != null && Form.IsHandleCreated)
             {
+                // The windows a test leaves open first, each modal loop ending before the next
+                // close, so that the thread ends
+                Form frmOpen;
+                for (int i = 0; i < 10 && (frmOpen = Call(() => Application.OpenForms.Cast<Form>().LastOrDefault(frm => frm != Form))) != null; i++)
+                {
+                    Call(() => { frmOpen.Close(); return 0; });
+                    Thread.Sleep(200);
+                }
                 Call(() => { Form.Close(); return 0; });
             }
             m_thread.Join(30000);
