@@ -23,6 +23,14 @@ namespace SoftwareDownloadManager.Tests
                 "LCID=0409\nBIOSVersionShort=" + strBiosVersion + "\nBIOSReleaseDate=" + strBiosDate + "\n");
         }
 
+        static string Log(ProgramRun run)
+        {
+            using (StreamReader sr = new StreamReader(new FileStream(Path.Combine(run.DataDirectory, "SDM.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            {
+                return sr.ReadToEnd();
+            }
+        }
+
         static T Field<T>(ProgramRun run, string strName)
         {
             return FormTests.Field<T>(run.Form, strName);
@@ -304,7 +312,7 @@ namespace SoftwareDownloadManager.Tests
         }
 
         [Fact]
-        public void DriverPackWizardDownloadsUnpacksAndBuildsThePack()
+        public void DriverPackWizardDownloadsUnpacksAndBuildsThePackInEachFormat()
         {
             using (TempFolder output = new TempFolder())
             using (ProgramRun run = new ProgramRun())
@@ -322,9 +330,7 @@ namespace SoftwareDownloadManager.Tests
                 Assert.Empty(Directory.GetFiles(output.Path));
                 Assert.False(run.Call(() => Field<AppStateClass>(run, "m_ascAppStateClass").DownloadInProgress));
 
-                // A build ends with the window switched out of driver-pack mode and back; a second
-                // build in the same start is not made here
-                string[] astrFormats = { "zip" };
+                string[] astrFormats = { "zip", "cab", "iso", "wim" };
                 for (int iFormat = 0; iFormat < astrFormats.Length; iFormat++)
                 {
                     BuildWithWizard(run, iFormat, "Pack " + astrFormats[iFormat], output.Path);
@@ -334,12 +340,13 @@ namespace SoftwareDownloadManager.Tests
                         Answer(eula, FormTests.Field<Button>(eula, "button_Accept").PerformClick);
                     }
                     string strFormat = astrFormats[iFormat];
+                    // The end of the build runs off the window's thread: until it has returned
                     WaitUntil(() => Directory.GetFiles(output.Path, "Pack_" + strFormat + "_wt64_*." + strFormat).Length == 1 &&
-                        run.Call(() => Field<object>(run, "m_eApplicationState").ToString() == "DriverPackCompressComplete"), strFormat + " pack not built");
+                        Log(run).Split(new[] { "saved successfully" }, StringSplitOptions.None).Last().Contains("EndBuildInBackground() EXIT"), strFormat + " pack not built");
                 }
 
                 // The zip holds the drivers of the DPB-compliant QuaraTixs of the model with the
-                // readme, the CSV and the manifest
+                // readme, the CSV and the manifest; the cab, iso and wim are images of their formats
                 string strUnpacked = Path.Combine(output.Path, "unpacked");
                 new Microsoft.Deployment.Compression.Zip.ZipInfo(Directory.GetFiles(output.Path, "*.zip").Single()).Unpack(strUnpacked);
                 string[] astrEntries = Directory.GetFiles(strUnpacked, "*", SearchOption.AllDirectories).Select(strFile => strFile.Substring(strUnpacked.Length + 1)).ToArray();
@@ -348,6 +355,11 @@ namespace SoftwareDownloadManager.Tests
                 Assert.DoesNotContain(astrEntries, strEntry => strEntry.StartsWith("sp90003"));
                 Assert.Contains("readme.txt", astrEntries);
                 Assert.Contains("summary.csv", astrEntries);
+                string strCab = File.ReadAllText(Directory.GetFiles(output.Path, "*.cab").Single());
+                Assert.StartsWith("MSCF", strCab);
+                Assert.Contains("sp90000\\src\\WT64\\driver.inf", strCab);
+                Assert.StartsWith("MSWIM", File.ReadAllText(Directory.GetFiles(output.Path, "*.wim").Single()));
+                Assert.True(new FileInfo(Directory.GetFiles(output.Path, "*.iso").Single()).Length > 32768);
             }
         }
 
