@@ -383,7 +383,7 @@ namespace SoftwareDownloadManager.Tests
             }
         }
 
-        static string ReadLog(ProgramRun run)
+        internal static string ReadLog(ProgramRun run)
         {
             using (FileStream fs = new FileStream(Path.Combine(run.DataDirectory, "SDM.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             using (StreamReader sr = new StreamReader(fs))

@@ -23,14 +23,6 @@ namespace SoftwareDownloadManager.Tests
                 "LCID=0409\nBIOSVersionShort=" + strBiosVersion + "\nBIOSReleaseDate=" + strBiosDate + "\n");
         }
 
-        static string Log(ProgramRun run)
-        {
-            using (StreamReader sr = new StreamReader(new FileStream(Path.Combine(run.DataDirectory, "SDM.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-            {
-                return sr.ReadToEnd();
-            }
-        }
-
         static T Field<T>(ProgramRun run, string strName)
         {
             return FormTests.Field<T>(run.Form, strName);
@@ -342,7 +334,7 @@ namespace SoftwareDownloadManager.Tests
                     string strFormat = astrFormats[iFormat];
                     // The end of the build runs off the window's thread: until it has returned
                     WaitUntil(() => Directory.GetFiles(output.Path, "Pack_" + strFormat + "_wt64_*." + strFormat).Length == 1 &&
-                        Log(run).Split(new[] { "saved successfully" }, StringSplitOptions.None).Last().Contains("EndBuildInBackground() EXIT"), strFormat + " pack not built");
+                        DownloadJobTests.ReadLog(run).Split(new[] { "saved successfully" }, StringSplitOptions.None).Last().Contains("EndBuildInBackground() EXIT"), strFormat + " pack not built");
                 }
 
                 // The zip holds the drivers of the DPB-compliant QuaraTixs of the model with the
