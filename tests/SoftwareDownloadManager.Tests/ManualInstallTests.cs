@@ -25,9 +25,8 @@ namespace SoftwareDownloadManager.Tests
             // leaves to the user to install; the BIOS QuaraTix is in this PC's download folder already
             using (ProgramRun run = new ProgramRun(strData =>
             {
-                File.WriteAllText(Path.Combine(strData, "Override.ini"),
-                    "[System]\nSystemId=90A1\nSystemModelName=Sample A100 Notebook PC\nMSOSName=Microsoft Windows 10 Pro Edition, 64-bit\n" +
-                    "LCID=0409\nBIOSVersionShort=F.20\nBIOSReleaseDate=12/01/2023\n[Debug]\nAllowBiosAutoInstall=0\n");
+                ModesAndDriverPackTests.ThisPC("F.20", "12/01/2023")(strData);
+                File.AppendAllText(Path.Combine(strData, "Override.ini"), "[Debug]\nAllowBiosAutoInstall=0\n");
                 Directory.CreateDirectory(Path.Combine(strData, "SWDownload"));
                 foreach (string strFile in new[] { "sp90003.exe", "sp90003.cva" })
                 {

@@ -16,7 +16,7 @@ namespace SoftwareDownloadManager.Tests
     {
         // This PC as the program's own override file describes it: the sample model 901 under
         // Windows 10, English, with the BIOS it runs
-        static Action<string> ThisPC(string strBiosVersion, string strBiosDate)
+        internal static Action<string> ThisPC(string strBiosVersion, string strBiosDate)
         {
             return strDataDirectory => File.WriteAllText(Path.Combine(strDataDirectory, "Override.ini"),
                 "[System]\nSystemId=90A1\nSystemModelName=Sample A100 Notebook PC\nMSOSName=Microsoft Windows 10 Pro Edition, 64-bit\n" +
