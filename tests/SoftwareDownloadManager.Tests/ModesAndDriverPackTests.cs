@@ -28,7 +28,7 @@ namespace SoftwareDownloadManager.Tests
             return FormTests.Field<T>(run.Form, strName);
         }
 
-        static void Click(ProgramRun run, string strItem)
+        internal static void Click(ProgramRun run, string strItem)
         {
             run.Call(() => { Field<ToolStripItem>(run, strItem).PerformClick(); return 0; });
         }
@@ -56,7 +56,7 @@ namespace SoftwareDownloadManager.Tests
         }
 
         // A hidden shortcut, as the window receives its key-down message
-        static void PostKey(ProgramRun run, Keys keys)
+        internal static void PostKey(ProgramRun run, Keys keys)
         {
             Post(run, () => typeof(formMain).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(run.Form, new object[] { Message.Create(run.Form.Handle, 0x0100, IntPtr.Zero, IntPtr.Zero), keys }));
@@ -72,20 +72,20 @@ namespace SoftwareDownloadManager.Tests
             }
         }
 
-        static Form WaitForForm(ProgramRun run, Func<Form, bool> match)
+        internal static Form WaitForForm(ProgramRun run, Func<Form, bool> match)
         {
             Form form = null;
             WaitUntil(() => (form = FindForm(run, match)) != null, "no such window opened");
             return form;
         }
 
-        static T OnForm<T>(Form form, Func<T> function)
+        internal static T OnForm<T>(Form form, Func<T> function)
         {
             return (T)form.Invoke(function);
         }
 
         // Answers a dialog and waits until it is gone
-        static void Answer(Form form, Action answer)
+        internal static void Answer(Form form, Action answer)
         {
             form.BeginInvoke(answer);
             WaitUntil(() =>
@@ -96,7 +96,7 @@ namespace SoftwareDownloadManager.Tests
         }
 
         // Closes the next message box and gives its text
-        static string CloseMessage(ProgramRun run)
+        internal static string CloseMessage(ProgramRun run)
         {
             Form message = WaitForForm(run, frm => frm.GetType().Name == "MessageBoxForm");
             string strText = OnForm(message, () => FormTests.Field<string>(message, "msgbox_text"));
@@ -106,7 +106,7 @@ namespace SoftwareDownloadManager.Tests
             return strText;
         }
 
-        static void WaitUntil(Func<bool> condition, string strWhat)
+        internal static void WaitUntil(Func<bool> condition, string strWhat)
         {
             DateTime dtUntil = DateTime.Now.AddSeconds(60);
             while (!condition())
@@ -280,7 +280,7 @@ namespace SoftwareDownloadManager.Tests
         }
 
         // Runs the wizard to its last step for the sample model under Windows 10 and the format
-        static void BuildWithWizard(ProgramRun run, int iFormat, string strName, string strOutputDirectory)
+        internal static void BuildWithWizard(ProgramRun run, int iFormat, string strName, string strOutputDirectory)
         {
             PostClick(run, "toolStripButton_Wizard");
             Form wizard = WaitForForm(run, frm => frm is FormWizard);
