@@ -24,18 +24,24 @@ namespace SoftwareDownloadManager.Tests
                 ListView quaraTixs = FormTests.Field<ListView>(verify, "listView_QuaraTixs");
                 WaitUntil(() => OnForm(verify, () => verify.Enabled && quaraTixs.Items.Count == 7), "the catalog's QuaraTixs are not listed");
 
+                // A worker is no longer busy as its end is handed to the window, whose handler then
+                // fills the tree or list with Application.DoEvents between rows: done once the
+                // progress bar it shows meanwhile is hidden again
+                ToolStripProgressBar progress = FormTests.Field<ToolStripProgressBar>(verify, "toolStripProgressBar1");
+                Func<string, bool> ended = strWorker => !FormTests.Field<System.ComponentModel.BackgroundWorker>(verify, strWorker).IsBusy && !progress.Visible;
+
                 // The addresses of the catalog's download host, then all of them verified
                 OnForm(verify, () => { FormTests.Field<ToolStripButton>(verify, "toolStripButton_FindServers").PerformClick(); return 0; });
-                WaitUntil(() => OnForm(verify, () => !FormTests.Field<System.ComponentModel.BackgroundWorker>(verify, "backgroundWorker1").IsBusy && servers.Nodes.Count > 0), "no server found");
+                WaitUntil(() => OnForm(verify, () => ended("backgroundWorker1") && servers.Nodes.Count > 0), "no server found");
                 OnForm(verify, () =>
                 {
                     servers.SelectedNode = servers.Nodes.Cast<TreeNode>().First(tn => tn.Text.StartsWith("127.0.0.1"));
                     FormTests.Field<ToolStripButton>(verify, "toolStripButton_VerifyAllServers").PerformClick();
                     return 0;
                 });
-                // The worker's end is handed to the window, which lists it; sp90006 is missing on the server
-                WaitUntil(() => OnForm(verify, () => quaraTixs.FindItemWithText("sp90000").SubItems[1].Text == "Exists" &&
-                    quaraTixs.FindItemWithText("sp90006").SubItems[1].Text == "Not Exists"), "the found and missing files are not listed");
+                WaitUntil(() => OnForm(verify, () => ended("backgroundWorker3")), "the verification does not end");
+                // sp90006 is missing on the server
+                Assert.Equal(new[] { "Exists", "Not Exists" }, OnForm(verify, () => new[] { quaraTixs.FindItemWithText("sp90000").SubItems[1].Text, quaraTixs.FindItemWithText("sp90006").SubItems[1].Text }));
 
                 // Closing saves the result in the data folder
                 verify.BeginInvoke((Action)verify.Close);
