@@ -30,6 +30,10 @@ namespace SoftwareDownloadManager.Tests
                 Ui.Click(run, Ui.MenuItem(run, "toolStripMenuItem_File", "toolStripMenuItem_CheckForUpdate"));
 
                 Assert.StartsWith(MessageBoxStrings.constMessage_CatalogIsLastest1, Ui.CloseMessage(run, "OK"));
+
+                // The message shows while the window reads the catalog again: the run ends after it
+                FieldInfo fiCheckForUpdate = typeof(formMain).GetField("check_for_update", BindingFlags.Instance | BindingFlags.NonPublic);
+                Ui.WaitUntil(() => !Ui.On(run, () => (bool)fiCheckForUpdate.GetValue(run.Form)), "the catalog was not read again");
             }
         }
 
@@ -616,8 +620,10 @@ namespace SoftwareDownloadManager.Tests
 
         public static void Press(ProgramRun run, Form frm, string strButton)
         {
+            // The click goes to the thread that shows the form: the program shows some messages
+            // on threads of their own
             Button button = On(run, () => Controls(frm).OfType<Button>().First(b => b.Text.Replace("&", "") == strButton));
-            run.Form.BeginInvoke((Action)button.PerformClick);
+            frm.BeginInvoke((Action)button.PerformClick);
         }
 
         // Types the path into the file dialog that opens and accepts it
