@@ -45,7 +45,7 @@ namespace SoftwareDownloadManager.Tests
         // as a user's, each starts once the one before has returned, not inside its dialog's loop
         static void Post(ProgramRun run, Action action)
         {
-            WaitUntil(() => Returned(run), "the window is still busy");
+            Ui.WaitUntil(() => Returned(run), "the window is still busy");
             s_runPosted = run;
             s_arPosted = run.Form.BeginInvoke(action);
         }
@@ -75,7 +75,7 @@ namespace SoftwareDownloadManager.Tests
         internal static Form WaitForForm(ProgramRun run, Func<Form, bool> match)
         {
             Form form = null;
-            WaitUntil(() => (form = FindForm(run, match)) != null, "no such window opened");
+            Ui.WaitUntil(() => (form = FindForm(run, match)) != null, "no such window opened");
             return form;
         }
 
@@ -88,7 +88,7 @@ namespace SoftwareDownloadManager.Tests
         internal static void Answer(Form form, Action answer)
         {
             form.BeginInvoke(answer);
-            WaitUntil(() =>
+            Ui.WaitUntil(() =>
             {
                 try { return form.IsDisposed || !form.IsHandleCreated || !OnForm(form, () => form.Visible); }
                 catch (InvalidOperationException) { return true; }
@@ -102,18 +102,8 @@ namespace SoftwareDownloadManager.Tests
             string strText = OnForm(message, () => FormTests.Field<string>(message, "msgbox_text"));
             Answer(message, message.Close);
             // Until what showed it has returned or shows its next message
-            WaitUntil(() => Returned(run) || FindForm(run, frm => frm.GetType().Name == "MessageBoxForm") != null, "the shortcut does not return");
+            Ui.WaitUntil(() => Returned(run) || FindForm(run, frm => frm.GetType().Name == "MessageBoxForm") != null, "the shortcut does not return");
             return strText;
-        }
-
-        internal static void WaitUntil(Func<bool> condition, string strWhat)
-        {
-            DateTime dtUntil = DateTime.Now.AddSeconds(60);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < dtUntil, strWhat);
-                Thread.Sleep(100);
-            }
         }
 
         // QuaraTix id (last column) and status of each row of an update list
@@ -207,7 +197,7 @@ namespace SoftwareDownloadManager.Tests
                 Assert.Contains("90003 Updated", File.ReadAllText(Path.Combine(run.DataDirectory, "SSMData", "SSM_Phase2_Install.log")));
 
                 // The window, hidden while the monitor ran, shows the download lists again
-                WaitUntil(() => run.Call(() => run.Form.Visible && Field<SplitContainer>(run, "splitContainer1").Visible), "the window is not shown again");
+                Ui.WaitUntil(() => run.Call(() => run.Form.Visible && Field<SplitContainer>(run, "splitContainer1").Visible), "the window is not shown again");
             }
         }
 
@@ -333,7 +323,7 @@ namespace SoftwareDownloadManager.Tests
                     }
                     string strFormat = astrFormats[iFormat];
                     // The end of the build runs off the window's thread: until it has returned
-                    WaitUntil(() => Directory.GetFiles(output.Path, "Pack_" + strFormat + "_wt64_*." + strFormat).Length == 1 &&
+                    Ui.WaitUntil(() => Directory.GetFiles(output.Path, "Pack_" + strFormat + "_wt64_*." + strFormat).Length == 1 &&
                         DownloadJobTests.ReadLog(run).Split(new[] { "saved successfully" }, StringSplitOptions.None).Last().Contains("EndBuildInBackground() EXIT"), strFormat + " pack not built");
                 }
 
@@ -378,7 +368,7 @@ namespace SoftwareDownloadManager.Tests
                 }
                 PostKey(run, Keys.X | Keys.Shift | Keys.Control);
                 PostKey(run, Keys.L | Keys.Shift | Keys.Control);
-                WaitUntil(() => astrFiles.All(strFile => File.Exists(Path.Combine(Path.GetTempPath(), strFile))), "a trace is not written");
+                Ui.WaitUntil(() => astrFiles.All(strFile => File.Exists(Path.Combine(Path.GetTempPath(), strFile))), "a trace is not written");
                 string strTemp = Path.GetTempPath();
                 Assert.Contains("Install code: [SameVersionInstalled]", File.ReadAllText(Path.Combine(strTemp, "Install_Trace_sp90003.cva")));
                 Assert.Contains("SysId1=0x90A1", File.ReadAllText(Path.Combine(strTemp, "Sys_Id_Trace_sp90003.cva")));

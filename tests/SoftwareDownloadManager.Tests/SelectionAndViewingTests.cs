@@ -519,12 +519,7 @@ namespace SoftwareDownloadManager.Tests
 
         static void WaitUntil(ProgramRun run, Func<bool> condition)
         {
-            DateTime dtTimeout = DateTime.Now.AddSeconds(60);
-            while (!run.Call(condition))
-            {
-                Assert.True(DateTime.Now < dtTimeout, "timed out");
-                Thread.Sleep(100);
-            }
+            Ui.WaitUntil(() => run.Call(condition), "timed out");
         }
 
         static TreeNode Model(ProgramRun run, string strModel)

@@ -22,7 +22,7 @@ namespace SoftwareDownloadManager.Tests
                 Form verify = WaitForForm(run, frm => frm is FormVerify);
                 TreeView servers = FormTests.Field<TreeView>(verify, "treeView_Servers");
                 ListView quaraTixs = FormTests.Field<ListView>(verify, "listView_QuaraTixs");
-                WaitUntil(() => OnForm(verify, () => verify.Enabled && quaraTixs.Items.Count == 7), "the catalog's QuaraTixs are not listed");
+                Ui.WaitUntil(() => OnForm(verify, () => verify.Enabled && quaraTixs.Items.Count == 7), "the catalog's QuaraTixs are not listed");
 
                 // A worker is no longer busy as its end is handed to the window, whose handler then
                 // fills the tree or list with Application.DoEvents between rows: done once the
@@ -32,20 +32,20 @@ namespace SoftwareDownloadManager.Tests
 
                 // The addresses of the catalog's download host, then all of them verified
                 OnForm(verify, () => { FormTests.Field<ToolStripButton>(verify, "toolStripButton_FindServers").PerformClick(); return 0; });
-                WaitUntil(() => OnForm(verify, () => ended("backgroundWorker1") && servers.Nodes.Count > 0), "no server found");
+                Ui.WaitUntil(() => OnForm(verify, () => ended("backgroundWorker1") && servers.Nodes.Count > 0), "no server found");
                 OnForm(verify, () =>
                 {
                     servers.SelectedNode = servers.Nodes.Cast<TreeNode>().First(tn => tn.Text.StartsWith("127.0.0.1"));
                     FormTests.Field<ToolStripButton>(verify, "toolStripButton_VerifyAllServers").PerformClick();
                     return 0;
                 });
-                WaitUntil(() => OnForm(verify, () => ended("backgroundWorker3")), "the verification does not end");
+                Ui.WaitUntil(() => OnForm(verify, () => ended("backgroundWorker3")), "the verification does not end");
                 // sp90006 is missing on the server
                 Assert.Equal(new[] { "Exists", "Not Exists" }, OnForm(verify, () => new[] { quaraTixs.FindItemWithText("sp90000").SubItems[1].Text, quaraTixs.FindItemWithText("sp90006").SubItems[1].Text }));
 
                 // Closing saves the result in the data folder
                 verify.BeginInvoke((Action)verify.Close);
-                WaitUntil(() => File.Exists(Path.Combine(run.DataDirectory, "ServerStatus.xml")), "the result is not saved");
+                Ui.WaitUntil(() => File.Exists(Path.Combine(run.DataDirectory, "ServerStatus.xml")), "the result is not saved");
                 System.Data.DataSet status = new System.Data.DataSet();
                 status.ReadXml(Path.Combine(run.DataDirectory, "ServerStatus.xml"));
                 Func<string, string> statusOf = strQuaraTix => status.Tables["Link"].Select("QuaraTixs_Id = " +
@@ -80,7 +80,7 @@ namespace SoftwareDownloadManager.Tests
                 Form eula = WaitForForm(run, frm => frm is FormEula);
                 Answer(eula, FormTests.Field<Button>(eula, "button_Accept").PerformClick);
 
-                WaitUntil(() => DownloadJobTests.ReadLog(run).Split(new[] { "cancelled by user" }, StringSplitOptions.None).Last().Contains("ResetDriverPackModeIfNecessary() EXIT"), "the download is not cancelled");
+                Ui.WaitUntil(() => DownloadJobTests.ReadLog(run).Split(new[] { "cancelled by user" }, StringSplitOptions.None).Last().Contains("ResetDriverPackModeIfNecessary() EXIT"), "the download is not cancelled");
                 Assert.True(run.Call(() => FormTests.Field<ToolStripButton>(run.Form, "toolStripButton_DriverPackMode").Checked && !FormTests.Field<ToolStripButton>(run.Form, "toolStripButton_CancelDownload").Enabled));
                 Assert.False(run.Call(() => FormTests.Field<AppStateClass>(run.Form, "m_ascAppStateClass").CancelDownload));
                 Assert.DoesNotContain("[DriverPackAnalyzing]", DownloadJobTests.ReadLog(run));
