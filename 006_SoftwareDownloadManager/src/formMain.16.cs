@@ -1460,7 +1460,7 @@ namespace SoftwareDownloadManager
 					}
 					else
 					{
-						MessageBox.Show("No CVA file", lviTarget.SubItems[1].Text);
+						MessageBox.Show(MessageBoxStrings.constMessage_NoCVAFile, lviTarget.SubItems[1].Text);
 					}
 				}
 			}

@@ -762,7 +762,7 @@ namespace SoftwareDownloadManager
 
 		/// <summary>
 		/// Counts checked remote rows whose flag column reads "yes", ignoring case and surrounding
-		/// spaces. Personal mode reads the SSM Compliant column and other modes read the
+		/// spaces. Product mode reads the SSM Compliant column and other modes read the
 		/// Installable column.
 		/// </summary>
 		private int GetNumberOfRemoteSSMQuaraTixsChecked()

@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using IXVEVO.Libraries.Download;
-using IXVEVO.Libraries.SDMCatalog;
 using IXVEVO.Libraries.TextLog;
 using IXVEVO.Libraries.TriStateTreeViewComponent;
 using Xunit;
@@ -393,66 +389,6 @@ namespace SoftwareDownloadManager.Tests
                 }
             }
             Assert.Equal("Download complete: 3 of 5 QuaraTixs downloaded", string.Format(MessageBoxStrings.constState_QuaraTixDownloadComplete, 3, 5));
-        }
-    }
-
-    [Collection("Server")]
-    public class FormVerifyTests
-    {
-        [Fact]
-        public void VerifyFormFindsTheServerOfTheCatalogAndChecksItsFiles()
-        {
-            using (TempFolder tmp = new TempFolder())
-            {
-                // The catalog as the program fetches it, unpacked into its application folder
-                LogClass log = new LogClass();
-                log.LogOpen(tmp.Combine("test.log"), false);
-                DownloadClass download = new DownloadClass(log, new IpListClass(log));
-                Assert.True(download.FtpDownloadFile(ServerFixture.Http + "ProductCatalog.zip", tmp.Combine("ProductCatalog.zip")));
-                ZipFile.ExtractToDirectory(tmp.Combine("ProductCatalog.zip"), tmp.Path);
-                CatalogClass cc = new CatalogClass(tmp.Path, log);
-                cc.AdjustForSplitCatalog("1.0.0.11");
-                Assert.True(cc.ReadCatalogFromFile());
-
-                SynchronizationContext context = SynchronizationContext.Current;
-                try
-                {
-                    using (FormVerify form = new FormVerify(tmp.Combine("ServerStatus.log"), cc, tmp.Path))
-                    {
-                        form.Show();
-                        TreeView servers = FormTests.Field<TreeView>(form, "treeView_Servers");
-                        ListView quaraTixs = FormTests.Field<ListView>(form, "listView_QuaraTixs");
-                        Assert.True(FormTests.PumpUntil(() => quaraTixs.Items.Count == cc.GetQuaraTixIds().Length && form.Enabled));
-                        Assert.Equal(4, FormTests.Field<ImageList>(form, "imageList_ListView").Images.Count);
-                        Assert.Equal(3, FormTests.Field<ImageList>(form, "imageList_TreeView").Images.Count);
-
-                        // Find More Servers: the addresses of the catalog's download host (the
-                        // workers report to this thread's context, which the form's controls set)
-                        SynchronizationContext.SetSynchronizationContext(new FormTests.PostedToThisThread());
-                        FormTests.Field<ToolStripButton>(form, "toolStripButton_FindServers").PerformClick();
-                        Assert.True(FormTests.PumpUntil(() => !FormTests.Field<BackgroundWorker>(form, "backgroundWorker1").IsBusy && servers.Nodes.Count > 0));
-                        TreeNode local = servers.Nodes.Cast<TreeNode>().First(node => node.Text.StartsWith("127.0.0.1"));
-
-                        // Verify All Servers, then the list shows what the selected server holds
-                        servers.SelectedNode = local;
-                        FormTests.Field<ToolStripButton>(form, "toolStripButton_VerifyAllServers").PerformClick();
-                        Assert.True(FormTests.PumpUntil(() => !FormTests.Field<BackgroundWorker>(form, "backgroundWorker3").IsBusy));
-                        ListViewItem found = quaraTixs.FindItemWithText("sp90000");
-                        ListViewItem missing = quaraTixs.FindItemWithText("sp90006");
-                        Assert.Equal(new[] { "Exists", "Exists", "Exists" }, new[] { found.SubItems[1].Text, found.SubItems[2].Text, found.SubItems[3].Text });
-                        Assert.Equal(3, found.StateImageIndex);
-                        Assert.Equal("Not Exists", missing.SubItems[1].Text);
-                        Assert.Equal(1, missing.StateImageIndex);
-                        Assert.NotEqual(0, local.StateImageIndex);
-                        form.Close();
-                    }
-                }
-                finally
-                {
-                    SynchronizationContext.SetSynchronizationContext(context);
-                }
-                Assert.True(File.Exists(tmp.Combine("ServerStatus.xml")));
-            }
         }
     }
 }

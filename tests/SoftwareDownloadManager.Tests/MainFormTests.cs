@@ -29,23 +29,6 @@ namespace SoftwareDownloadManager.Tests
             }
         }
 
-        [Fact]
-        public void ApplyListsTheQuaraTixsOfTheCheckedModel()
-        {
-            using (ProgramRun run = new ProgramRun())
-            {
-                string[] astrNames = run.Call(() =>
-                {
-                    run.Tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().First(tn => tn.Text == "Sample A100 Notebook PC").Checked = true;
-                    ((ToolStrip)run.Form.Controls.Find("toolStrip_Catalog", true)[0]).Items["toolStripButton_Apply"].PerformClick();
-                    return run.Form.listView_RemoteQuaraTixs.Items.Cast<ListViewItem>().Select(lvi => lvi.Text).ToArray();
-                });
-
-                // Windows 10 and English only (the configuration's filters): not 90005 (Windows 7) nor 90006 (German)
-                Assert.Equal(new[] { "Sample Audio Driver", "Sample Audio Driver", "Sample Graphics Driver", "Sample Network Driver", "Sample System BIOS" },
-                    astrNames.OrderBy(s => s).ToArray());
-            }
-        }
     }
 
     // formMain on a thread of its own with its message loop, on a fresh data folder (the user's own

@@ -130,6 +130,15 @@ namespace SoftwareDownloadManager.Tests
 
                 Assert.Equal(new[] { "Sample B300 Notebook PC", "Sample D400 Desktop PC" }, CheckedModels(run));
                 Assert.Equal(new[] { "Windows 10 (64-bit)/English - International" }, run.Call(() => Languages(Model(run, "Sample B300 Notebook PC"))));
+
+                // In driver pack mode it lists the driver pack models only: not the A200
+                run.Call(() => Click(run, "toolStripButton_DriverPackMode"));
+                frmFind = Opened<FormFindModel>(run, () => Click(run, "toolStripButton_FindModel"), out arClick);
+                clbFound = (CheckedListBox)frmFind.Controls.Find("checkedListBox_Found", true)[0];
+                Assert.Equal(new[] { @"Sample Notebooks\Sample Series A\" + A100, @"Sample Notebooks\Sample Series B\Sample B300 Notebook PC", @"Sample Desktops\Sample Tower D\Sample D400 Desktop PC" },
+                    (string[])frmFind.Invoke((Func<string[]>)(() => clbFound.Items.Cast<object>().Select(o => o.ToString()).ToArray())));
+                frmFind.Invoke((Action)(() => ((Button)frmFind.Controls.Find("button_Cancel", true)[0]).PerformClick()));
+                Finished(run, arClick);
             }
         }
 
@@ -364,6 +373,8 @@ namespace SoftwareDownloadManager.Tests
                     Model(run, A100).Checked = true;
                     Click(run, "toolStripButton_Apply");
                     Select(run.Form.listView_RemoteQuaraTixs, "90003");
+                    Click(run, "toolStripMenuItem_HideRemoteQuaraTix");
+                    Select(run.Form.listView_RemoteQuaraTixs, "90004");
                     return Click(run, "toolStripMenuItem_HideRemoteQuaraTix");
                 });
                 Assert.DoesNotContain("90003", Ids(run, run.Form.listView_RemoteQuaraTixs));
@@ -392,7 +403,10 @@ namespace SoftwareDownloadManager.Tests
                     return Click(run, "toolStripMenuItem_UnhideInstalledQuaraTix");
                 });
                 Assert.Contains("90003", Ids(run, List(run, "listView_AvailableQuaraTixs")));
-                Assert.DoesNotContain("90003", File.ReadAllText(Path.Combine(run.DataDirectory, "HiddenQuaraTixs.xml")));
+                // The other hidden one stays hidden
+                string strHiddenAfter = File.ReadAllText(Path.Combine(run.DataDirectory, "HiddenQuaraTixs.xml"));
+                Assert.DoesNotContain("90003", strHiddenAfter);
+                Assert.Contains("90004", strHiddenAfter);
             }
         }
 

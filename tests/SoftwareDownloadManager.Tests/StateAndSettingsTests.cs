@@ -184,28 +184,6 @@ namespace SoftwareDownloadManager.Tests
         }
 
         [Fact]
-        public void HiddenQuaraTixStaysHiddenAfterReloadUntilUnhidden()
-        {
-            using (TempFolder tmp = new TempFolder())
-            {
-                HiddenQuaraTixClass hsc = new HiddenQuaraTixClass(tmp.Path, new LogClass());
-                hsc.AddQuaraTixToHiddenQuaraTixTable("12345");
-                hsc.AddQuaraTixToHiddenQuaraTixTable("12346");
-                hsc.AddQuaraTixToHiddenQuaraTixTable("12345");
-
-                HiddenQuaraTixClass hscReload = new HiddenQuaraTixClass(tmp.Path, new LogClass());
-                Assert.True(hscReload.IsHiddenQuaraTix("12345"));
-                Assert.True(hscReload.IsHiddenQuaraTix("12346"));
-                Assert.False(hscReload.IsHiddenQuaraTix("99999"));
-
-                hscReload.RemoveQuaraTixToHiddenQuaraTixTable("12345");
-                HiddenQuaraTixClass hscAfter = new HiddenQuaraTixClass(tmp.Path, new LogClass());
-                Assert.False(hscAfter.IsHiddenQuaraTix("12345"));
-                Assert.True(hscAfter.IsHiddenQuaraTix("12346"));
-            }
-        }
-
-        [Fact]
         public void QuaraTixListYieldsItsIdsInOrder()
         {
             using (TempFolder tmp = new TempFolder())

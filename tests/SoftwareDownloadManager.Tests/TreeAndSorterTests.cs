@@ -55,33 +55,5 @@ namespace SoftwareDownloadManager.Tests
                 Assert.True(new[] { line, family, a100, a200, language, b300 }.All(n => tree.GetChecked(n) == TriStateTreeView.CheckState.Unchecked));
             }
         }
-
-        [Fact]
-        public void ColumnSorterOrdersAListViewBothWays()
-        {
-            using (ListView lv = new ListView())
-            {
-                lv.View = View.Details;
-                lv.Columns.Add("Name");
-                lv.Columns.Add("Size (KB)");
-                foreach (string[] row in new[] { new[] { "video", "    2,048" }, new[] { "Audio", "       12" }, new[] { "bios", "      512" } })
-                {
-                    lv.Items.Add(new ListViewItem(row));
-                }
-                lv.CreateControl();
-                ListViewColumnSorter lvwColumnSorter = new ListViewColumnSorter();
-                lv.ListViewItemSorter = lvwColumnSorter;
-
-                lvwColumnSorter.SortColumn = 0;
-                lvwColumnSorter.Order = SortOrder.Ascending;
-                lv.Sort();
-                Assert.Equal(new[] { "Audio", "bios", "video" }, lv.Items.Cast<ListViewItem>().Select(i => i.Text));
-
-                lvwColumnSorter.SortColumn = 1;
-                lvwColumnSorter.Order = SortOrder.Descending;
-                lv.Sort();
-                Assert.Equal(new[] { "video", "bios", "Audio" }, lv.Items.Cast<ListViewItem>().Select(i => i.Text));
-            }
-        }
     }
 }

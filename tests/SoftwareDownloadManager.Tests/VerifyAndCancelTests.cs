@@ -40,8 +40,14 @@ namespace SoftwareDownloadManager.Tests
                     return 0;
                 });
                 Ui.WaitUntil(() => OnForm(verify, () => ended("backgroundWorker3")), "the verification does not end");
-                // sp90006 is missing on the server
-                Assert.Equal(new[] { "Exists", "Not Exists" }, OnForm(verify, () => new[] { quaraTixs.FindItemWithText("sp90000").SubItems[1].Text, quaraTixs.FindItemWithText("sp90006").SubItems[1].Text }));
+                // sp90000's package, CVA and release notes are on the server; sp90006 is missing
+                Assert.Equal(new[] { "Exists", "Exists", "Exists", "3", "Not Exists", "1" }, OnForm(verify, () =>
+                {
+                    ListViewItem found = quaraTixs.FindItemWithText("sp90000");
+                    ListViewItem missing = quaraTixs.FindItemWithText("sp90006");
+                    return new[] { found.SubItems[1].Text, found.SubItems[2].Text, found.SubItems[3].Text, found.StateImageIndex.ToString(),
+                        missing.SubItems[1].Text, missing.StateImageIndex.ToString() };
+                }));
 
                 // Closing saves the result in the data folder
                 verify.BeginInvoke((Action)verify.Close);

@@ -25,32 +25,115 @@ namespace IXVEVO.Libraries.DriverPackBuilder
         // A QuaraTix found by the analyze, or one that could not be downloaded
         public class BuildRecord
             {
-            public string Name { get; set; } = "";
-            public string Type { get; set; } = "";
-            public string QuaraTixID { get; set; } = "";
-            public string CvaFilename { get; set; } = "";
+            public string Name
+                {
+                get { return m_strName; }
+                set { m_strName = value; }
+                }
+            public string Type
+                {
+                get { return m_strType; }
+                set { m_strType = value; }
+                }
+            public string QuaraTixID
+                {
+                get { return m_strQuaraTixID; }
+                set { m_strQuaraTixID = value; }
+                }
+            public string CvaFilename
+                {
+                get { return m_strCvaFilename; }
+                set { m_strCvaFilename = value; }
+                }
+
+            private string m_strName = "";
+            private string m_strType = "";
+            private string m_strQuaraTixID = "";
+            private string m_strCvaFilename = "";
             }
 
         // One driver directory of a QuaraTix, taken into the pack or not
         public class DriverPackRecord
             {
-            public string CvaFilename { get; set; } = "";
-            public string DpbDirectory { get; set; } = "";
-            public string Message { get; set; } = "";
+            public string CvaFilename
+                {
+                get { return m_strCvaFilename; }
+                set { m_strCvaFilename = value; }
+                }
+            public string DpbDirectory
+                {
+                get { return m_strDpbDirectory; }
+                set { m_strDpbDirectory = value; }
+                }
+            public string Message
+                {
+                get { return m_strMessage; }
+                set { m_strMessage = value; }
+                }
+
+            private string m_strCvaFilename = "";
+            private string m_strDpbDirectory = "";
+            private string m_strMessage = "";
             }
 
         // One line of the build summary
         public class SummaryRecord
             {
-            public string Status { get; set; } = "";
-            public string Name { get; set; } = "";
-            public string Version { get; set; } = "";
-            public string Category { get; set; } = "";
-            public string Type { get; set; } = "";
-            public string QuaraTixID { get; set; } = "";
-            public string CvaFilename { get; set; } = "";
-            public string DpbDirectory { get; set; } = "";
-            public string Message { get; set; } = "";
+            public string Status
+                {
+                get { return m_strStatus; }
+                set { m_strStatus = value; }
+                }
+            public string Name
+                {
+                get { return m_strName; }
+                set { m_strName = value; }
+                }
+            public string Version
+                {
+                get { return m_strVersion; }
+                set { m_strVersion = value; }
+                }
+            public string Category
+                {
+                get { return m_strCategory; }
+                set { m_strCategory = value; }
+                }
+            public string Type
+                {
+                get { return m_strType; }
+                set { m_strType = value; }
+                }
+            public string QuaraTixID
+                {
+                get { return m_strQuaraTixID; }
+                set { m_strQuaraTixID = value; }
+                }
+            public string CvaFilename
+                {
+                get { return m_strCvaFilename; }
+                set { m_strCvaFilename = value; }
+                }
+            public string DpbDirectory
+                {
+                get { return m_strDpbDirectory; }
+                set { m_strDpbDirectory = value; }
+                }
+            public string Message
+                {
+                get { return m_strMessage; }
+                set { m_strMessage = value; }
+                }
+
+            private string m_strStatus = "";
+            private string m_strName = "";
+            private string m_strVersion = "";
+            private string m_strCategory = "";
+            private string m_strType = "";
+            private string m_strQuaraTixID = "";
+            private string m_strCvaFilename = "";
+            private string m_strDpbDirectory = "";
+            private string m_strMessage = "";
             }
 
         // The files the build writes beside the drivers
@@ -66,24 +149,76 @@ namespace IXVEVO.Libraries.DriverPackBuilder
         public BackgroundWorker backgroundWorker_Compress = new BackgroundWorker();
 
         // Pack description
-        public string Name { get; set; } = "";
-        public string Author { get; set; } = "";
-        public string OsBitness { get; set; } = "";
-        public string OsBitnessText { get; set; } = "";
+        public string Name
+            {
+            get { return m_strName; }
+            set { m_strName = value; }
+            }
+        public string Author
+            {
+            get { return m_strAuthor; }
+            set { m_strAuthor = value; }
+            }
+        public string OsBitness
+            {
+            get { return m_strOsBitness; }
+            set { m_strOsBitness = value; }
+            }
+        public string OsBitnessText
+            {
+            get { return m_strOsBitnessText; }
+            set { m_strOsBitnessText = value; }
+            }
 
         // The unpacked QuaraTixs, the build root, the output of the compress, and BuildDirectory\name, BuildDirectory\name\os
-        public string InputDirectory { get; set; } = "";
-        public string BuildDirectory { get; set; } = "";
-        public string OutputDirectory { get; set; } = "";
-        public string Level1 { get; set; } = "";
-        public string Level2 { get; set; } = "";
+        public string InputDirectory
+            {
+            get { return m_strInputDirectory; }
+            set { m_strInputDirectory = value; }
+            }
+        public string BuildDirectory
+            {
+            get { return m_strBuildDirectory; }
+            set { m_strBuildDirectory = value; }
+            }
+        public string OutputDirectory
+            {
+            get { return m_strOutputDirectory; }
+            set { m_strOutputDirectory = value; }
+            }
+        public string Level1
+            {
+            get { return m_strLevel1; }
+            set { m_strLevel1 = value; }
+            }
+        public string Level2
+            {
+            get { return m_strLevel2; }
+            set { m_strLevel2 = value; }
+            }
 
         // The file masks taken from each driver directory
-        public string[] Extensions { get; set; } = { "*" };
+        public string[] Extensions
+            {
+            get { return m_astrExtensions; }
+            set { m_astrExtensions = value; }
+            }
 
-        public bool AnalyzeCancel { get; set; }
-        public bool BuildCancel { get; set; }
-        public bool CompressCancel { get; set; }
+        public bool AnalyzeCancel
+            {
+            get { return m_bAnalyzeCancel; }
+            set { m_bAnalyzeCancel = value; }
+            }
+        public bool BuildCancel
+            {
+            get { return m_bBuildCancel; }
+            set { m_bBuildCancel = value; }
+            }
+        public bool CompressCancel
+            {
+            get { return m_bCompressCancel; }
+            set { m_bCompressCancel = value; }
+            }
 
         // The QuaraTixs of the last build with at least one directory in the pack, and those with none
         public int QuaraTixsInDriverPack
@@ -96,20 +231,73 @@ namespace IXVEVO.Libraries.DriverPackBuilder
             }
 
         // The ids of a download run and, at the same index, the hash of the transfer that fetches each one
-        public List<string> ListHash { get; } = new List<string>();
-        public List<string> ListSelectedQuaraTixs { get; } = new List<string>();
-        public List<string> ListDownloadedQuaraTixs { get; } = new List<string>();
+        public List<string> ListHash
+            {
+            get { return m_listHash; }
+            }
+        public List<string> ListSelectedQuaraTixs
+            {
+            get { return m_listSelectedQuaraTixs; }
+            }
+        public List<string> ListDownloadedQuaraTixs
+            {
+            get { return m_listDownloadedQuaraTixs; }
+            }
 
-        public List<BuildRecord> ListDownloadedFailed { get; } = new List<BuildRecord>();
-        public List<BuildRecord> ListCandidateQuaraTixs { get; } = new List<BuildRecord>();
-        public List<BuildRecord> ListRejectedQuaraTixs { get; } = new List<BuildRecord>();
+        public List<BuildRecord> ListDownloadedFailed
+            {
+            get { return m_listDownloadedFailed; }
+            }
+        public List<BuildRecord> ListCandidateQuaraTixs
+            {
+            get { return m_listCandidateQuaraTixs; }
+            }
+        public List<BuildRecord> ListRejectedQuaraTixs
+            {
+            get { return m_listRejectedQuaraTixs; }
+            }
 
-        public List<DriverPackRecord> ListDirectoriesInDriverPack { get; } = new List<DriverPackRecord>();
-        public List<DriverPackRecord> ListDirectoriesNotInDriverPack { get; } = new List<DriverPackRecord>();
+        public List<DriverPackRecord> ListDirectoriesInDriverPack
+            {
+            get { return m_listDirectoriesInDriverPack; }
+            }
+        public List<DriverPackRecord> ListDirectoriesNotInDriverPack
+            {
+            get { return m_listDirectoriesNotInDriverPack; }
+            }
 
-        public List<SummaryRecord> ListSuccessfulDirectories { get; } = new List<SummaryRecord>();
-        public List<SummaryRecord> ListFailedDirectories { get; } = new List<SummaryRecord>();
+        public List<SummaryRecord> ListSuccessfulDirectories
+            {
+            get { return m_listSuccessfulDirectories; }
+            }
+        public List<SummaryRecord> ListFailedDirectories
+            {
+            get { return m_listFailedDirectories; }
+            }
 
+        private string m_strName = "";
+        private string m_strAuthor = "";
+        private string m_strOsBitness = "";
+        private string m_strOsBitnessText = "";
+        private string m_strInputDirectory = "";
+        private string m_strBuildDirectory = "";
+        private string m_strOutputDirectory = "";
+        private string m_strLevel1 = "";
+        private string m_strLevel2 = "";
+        private string[] m_astrExtensions = { "*" };
+        private bool m_bAnalyzeCancel;
+        private bool m_bBuildCancel;
+        private bool m_bCompressCancel;
+        private List<string> m_listHash = new List<string>();
+        private List<string> m_listSelectedQuaraTixs = new List<string>();
+        private List<string> m_listDownloadedQuaraTixs = new List<string>();
+        private List<BuildRecord> m_listDownloadedFailed = new List<BuildRecord>();
+        private List<BuildRecord> m_listCandidateQuaraTixs = new List<BuildRecord>();
+        private List<BuildRecord> m_listRejectedQuaraTixs = new List<BuildRecord>();
+        private List<DriverPackRecord> m_listDirectoriesInDriverPack = new List<DriverPackRecord>();
+        private List<DriverPackRecord> m_listDirectoriesNotInDriverPack = new List<DriverPackRecord>();
+        private List<SummaryRecord> m_listSuccessfulDirectories = new List<SummaryRecord>();
+        private List<SummaryRecord> m_listFailedDirectories = new List<SummaryRecord>();
         private LogClass m_logClass;
         private int m_iQuaraTixsInDriverPack;
         private int m_iQuaraTixsNotInDriverPack;
@@ -132,7 +320,9 @@ namespace IXVEVO.Libraries.DriverPackBuilder
             foreach (char c in strName ?? "")
                 {
                 if (strInvalid.IndexOf(c) < 0)
+                    {
                     sbName.Append(c);
+                    }
                 }
             return sbName.ToString();
             }
@@ -169,11 +359,15 @@ namespace IXVEVO.Libraries.DriverPackBuilder
             string[] astrPaths = (dpb != null) ? GetOsPaths(dpb) : new string[0];
 
             if (astrPaths.Length == 0)
+                {
                 astrPaths = GetOsPaths(cva);
+                }
             foreach (string strPath in astrPaths)
                 {
                 if ((strPath.Trim().Length > 0) && !listPaths.Contains(strPath.Trim()))
+                    {
                     listPaths.Add(strPath.Trim());
+                    }
                 }
             return listPaths;
             }
@@ -193,11 +387,17 @@ namespace IXVEVO.Libraries.DriverPackBuilder
 
             m_logClass.LogStatus(String.Format("Driver pack [{0:s}] for [{1:s}] analyzed in [{2:s}]", Name, OsBitnessText, InputDirectory));
             foreach (BuildRecord br in ListCandidateQuaraTixs)
+                {
                 m_logClass.LogStatus(String.Format("DPB-compliant: [{0:s}] {1:s} [{2:s}]", br.QuaraTixID, br.Name, br.CvaFilename));
+                }
             foreach (BuildRecord br in ListRejectedQuaraTixs)
+                {
                 m_logClass.LogStatus(String.Format("Not DPB-compliant: [{0:s}] {1:s} [{2:s}]", br.QuaraTixID, br.Name, br.CvaFilename));
+                }
             foreach (BuildRecord br in ListDownloadedFailed)
+                {
                 m_logClass.LogWarning(String.Format("{0:s}: [{1:s}] {2:s}", br.Type, br.QuaraTixID, br.Name));
+                }
 
             m_logClass.LogRoutineOut(THIS_METHOD);
             }
@@ -211,9 +411,13 @@ namespace IXVEVO.Libraries.DriverPackBuilder
 
             m_logClass.LogStatus(String.Format("Driver pack [{0:s}] built in [{1:s}]", Name, Level2));
             foreach (SummaryRecord sr in ListSuccessfulDirectories)
+                {
                 m_logClass.LogStatus(String.Format("In driver pack: [{0:s}] {1:s} {2:s} [{3:s}] {4:s}", sr.QuaraTixID, sr.Name, sr.Version, sr.DpbDirectory, sr.Message));
+                }
             foreach (SummaryRecord sr in ListFailedDirectories)
+                {
                 m_logClass.LogWarning(String.Format("Not in driver pack: [{0:s}] {1:s} {2:s} [{3:s}] {4:s}", sr.QuaraTixID, sr.Name, sr.Version, sr.DpbDirectory, sr.Message));
+                }
 
             m_logClass.LogRoutineOut(THIS_METHOD);
             }
@@ -235,13 +439,19 @@ namespace IXVEVO.Libraries.DriverPackBuilder
                 sb.AppendLine();
                 sb.AppendLine("QuaraTixs in this driver pack:");
                 foreach (SummaryRecord sr in ListSuccessfulDirectories)
+                    {
                     sb.AppendLine(String.Format("  {0:s}  {1:s}  {2:s}  {3:s}  [{4:s}]", sr.QuaraTixID, sr.Name, sr.Version, sr.Category, sr.DpbDirectory));
+                    }
                 sb.AppendLine();
                 sb.AppendLine("Directories not in this driver pack:");
                 foreach (SummaryRecord sr in ListFailedDirectories)
+                    {
                     sb.AppendLine(String.Format("  {0:s}  {1:s}  {2:s}  [{3:s}]  {4:s}", sr.QuaraTixID, sr.Name, sr.Version, sr.DpbDirectory, sr.Message));
+                    }
                 foreach (BuildRecord br in ListDownloadedFailed)
+                    {
                     sb.AppendLine(String.Format("  {0:s}  {1:s}  {2:s}", br.QuaraTixID, br.Name, br.Type));
+                    }
 
                 File.WriteAllText(Path.Combine(Level2, constReadMeFilename), sb.ToString());
                 }
@@ -267,10 +477,14 @@ namespace IXVEVO.Libraries.DriverPackBuilder
                 List<string> listFields = new List<string>();
 
                 foreach (DataColumn dc in dt.Columns)
+                    {
                     listFields.Add(dc.ColumnName);
+                    }
                 sb.AppendLine(CsvLine(listFields.ToArray()));
                 foreach (DataRow dr in dt.Rows)
+                    {
                     sb.AppendLine(CsvLine(Array.ConvertAll(dr.ItemArray, o => o.ToString())));
+                    }
 
                 File.WriteAllText(Path.Combine(Level2, constCsvFilename), sb.ToString());
                 }
@@ -380,9 +594,13 @@ namespace IXVEVO.Libraries.DriverPackBuilder
                         br.CvaFilename = strCvaFilename;
 
                         if (IsQuaraTixDpbCompliantFromCvaOrDpbFile(cva))
+                            {
                             ListCandidateQuaraTixs.Add(br);
+                            }
                         else
+                            {
                             ListRejectedQuaraTixs.Add(br);
+                            }
                         }
                     catch (Exception ex)
                         {
@@ -391,7 +609,9 @@ namespace IXVEVO.Libraries.DriverPackBuilder
                     }
 
                 if (bw.WorkerReportsProgress)
+                    {
                     bw.ReportProgress((i + 1) * 100 / astrDirectories.Length, astrDirectories[i]);
+                    }
                 }
 
             m_logClass.LogRoutineOut(THIS_METHOD);
@@ -419,12 +639,18 @@ namespace IXVEVO.Libraries.DriverPackBuilder
                     }
 
                 if (BuildQuaraTix(astrCvaFilenames[i]))
+                    {
                     m_iQuaraTixsInDriverPack++;
+                    }
                 else
+                    {
                     m_iQuaraTixsNotInDriverPack++;
+                    }
 
                 if (bw.WorkerReportsProgress)
+                    {
                     bw.ReportProgress((i + 1) * 100 / astrCvaFilenames.Length, astrCvaFilenames[i]);
+                    }
                 }
 
             m_logClass.LogRoutineOut(THIS_METHOD);
@@ -444,14 +670,18 @@ namespace IXVEVO.Libraries.DriverPackBuilder
                 List<string> listPaths = GetDpbPaths(cva);
 
                 if (listPaths.Count == 0)
+                    {
                     AddDirectoryRecord(false, strCvaFilename, "", String.Format("No driver directory for [{0:s}]", OsBitness));
+                    }
 
                 foreach (string strPath in listPaths)
                     {
                     // The unpack leaves a directory without its "src\" where the QuaraTix holds it so
                     string strSource = (strPath == ".") ? strQuaraTixDirectory : Path.Combine(strQuaraTixDirectory, strPath);
                     if (!Directory.Exists(strSource))
+                        {
                         strSource = Path.Combine(strQuaraTixDirectory, Regex.Replace(strPath, @"src\\", "", RegexOptions.IgnoreCase));
+                        }
                     string strTarget = (strPath == ".") ? Path.Combine(Level2, strQuaraTixId) : Path.Combine(Level2, strQuaraTixId, strPath);
 
                     if (!Directory.Exists(strSource))
@@ -509,7 +739,9 @@ namespace IXVEVO.Libraries.DriverPackBuilder
             dpr.Message = strMessage;
 
             if (bInDriverPack)
+                {
                 ListDirectoriesInDriverPack.Add(dpr);
+                }
             else
                 {
                 ListDirectoriesNotInDriverPack.Add(dpr);
@@ -550,15 +782,23 @@ namespace IXVEVO.Libraries.DriverPackBuilder
             DataTable dtQuaraTixs = ds.Tables.Add("QuaraTix");
 
             foreach (string strColumn in new[] { "Name", "Author", "OsBitness", "Created" })
+                {
                 dtPack.Columns.Add(strColumn);
+                }
             dtPack.Rows.Add(Name, Author, OsBitnessText, DateTime.Now.ToString("s"));
 
             foreach (string strColumn in new[] { "Status", "Name", "Version", "Category", "Type", "QuaraTixID", "DpbDirectory", "Message" })
+                {
                 dtQuaraTixs.Columns.Add(strColumn);
+                }
             foreach (SummaryRecord sr in ListSuccessfulDirectories)
+                {
                 dtQuaraTixs.Rows.Add(sr.Status, sr.Name, sr.Version, sr.Category, sr.Type, sr.QuaraTixID, sr.DpbDirectory, sr.Message);
+                }
             foreach (SummaryRecord sr in ListFailedDirectories)
+                {
                 dtQuaraTixs.Rows.Add(sr.Status, sr.Name, sr.Version, sr.Category, sr.Type, sr.QuaraTixID, sr.DpbDirectory, sr.Message);
+                }
             return ds;
             }
 
