@@ -846,7 +846,8 @@ namespace SoftwareDownloadManager
                             if (DisplayEula())
                             {
                                 // The driver pack interview runs only when no input directory is
-                                // set yet. Cancelling it ends the click without downloading.
+                                // set yet. It starts the download itself on OK, so the click ends
+                                // after it.
                                 if ((m_dpb.InputDirectory.Length == 0) && (! DisplayDriverPackInterview()))
                                 {
                                     return;

@@ -228,41 +228,10 @@ namespace SoftwareDownloadManager
 
             try
             {
-                // collect information for a driver pack name, author and OS bitness
-                FormWizard frmDpbIntro = new FormWizard(m_ccConfigurationClass, m_logClass, m_ccCatalogClass, this);
-                if (frmDpbIntro.ShowDialog() == DialogResult.OK)
-                {
-                    m_dpb.Name = frmDpbIntro.DriverPackName;
-                    m_dpb.Author = frmDpbIntro.DriverPackAuthor;
-                    m_dpb.OsBitness = frmDpbIntro.DriverPackOsBitnessText;
-                    m_dpb.OsBitnessText = frmDpbIntro.DriverPackOsBitnessText;
-                    m_dpb.InputDirectory = m_ascAppStateClass.DpbUnpackDirectory;
-                    m_dpb.BuildDirectory = m_ascAppStateClass.DpbBuildDirectory;
-                    string strPacketName = DpbClass.ReplaceInvalidCharacters(m_dpb.Name).Replace(' ', '_');
-                    // Keeps the folder name in 8.3 style. For example, "Driver_Pack_X" (13
-                    // characters) becomes "Driver_~", which is 7 characters plus a tilde.
-                    if (strPacketName.Length > 8)
-                    {
-                        strPacketName = strPacketName.Substring(0, 7) + "~";
-                    }
-                    m_dpb.Level1 = System.IO.Path.Combine(m_dpb.BuildDirectory, strPacketName);
-                    string strSubDir = frmDpbIntro.DriverPackOsBitness.ToString();
-                    m_dpb.Level2 = System.IO.Path.Combine(m_dpb.Level1, strSubDir);
-                    if (!Directory.Exists(m_dpb.Level2))
-                    {
-                        Directory.CreateDirectory(m_dpb.Level2);
-                    }
-                    else
-                    {
-                        // An existing bitness folder is emptied so that files from an earlier
-                        // build do not end up in the new pack.
-                        ClearDirectory(m_dpb.Level2);
-                    }
-                    m_dpb.OutputDirectory = frmDpbIntro.OutputDirectory;
-                    string[] strPlatforms = { "*" };
-                    m_dpb.Extensions = strPlatforms;
-                    bAgreeToTerms = true;
-                }
+                // The wizard collects the driver pack name, author, OS bitness, format and
+                // QuaraTixs; the Wizard button's handler takes them over and, on OK, starts the
+                // download itself, so the click that asked for the interview goes no further
+                toolStripButton_Wizard_Click(null, null);
             }
             catch (Exception e)
             {

@@ -273,6 +273,11 @@ namespace SoftwareDownloadManager.Tests
         internal static void BuildWithWizard(ProgramRun run, int iFormat, string strName, string strOutputDirectory)
         {
             PostClick(run, "toolStripButton_Wizard");
+            FillWizard(run, iFormat, strName, strOutputDirectory);
+        }
+
+        static void FillWizard(ProgramRun run, int iFormat, string strName, string strOutputDirectory)
+        {
             Form wizard = WaitForForm(run, frm => frm is FormWizard);
             OnForm(wizard, () =>
             {
@@ -306,7 +311,15 @@ namespace SoftwareDownloadManager.Tests
                 PostClick(run, "toolStripButton_Wizard");
                 Form wizard = WaitForForm(run, frm => frm is FormWizard);
                 Answer(wizard, FormTests.Field<Button>(wizard, "button_Cancel").PerformClick);
-                BuildWithWizard(run, 0, "Declined", output.Path);
+                // The window's own choice, which the wizard below replaces
+                run.Call(() =>
+                {
+                    Ui.Model(run, "Sample B300 Notebook PC").Checked = true;
+                    Field<ToolStripItem>(run, "toolStripButton_Apply").PerformClick();
+                    Field<ToolStripItem>(run, "toolStripMenuItem_SelectAllQuaraTixs").PerformClick();
+                    return Field<ToolStripComboBox>(run, "toolStripComboBox_DownloadAction").SelectedIndex = 1;
+                });
+                PostClick(run, "toolStripButton_Download");
                 Form eula = WaitForForm(run, frm => frm is FormEula);
                 Answer(eula, FormTests.Field<Button>(eula, "button_Decline").PerformClick);
                 Assert.Empty(Directory.GetFiles(output.Path));
@@ -315,16 +328,25 @@ namespace SoftwareDownloadManager.Tests
                 string[] astrFormats = { "zip", "cab", "iso", "wim" };
                 for (int iFormat = 0; iFormat < astrFormats.Length; iFormat++)
                 {
-                    BuildWithWizard(run, iFormat, "Pack " + astrFormats[iFormat], output.Path);
                     if (iFormat == 0)
                     {
+                        // Download asks for the licence, then for the pack in the wizard: what is
+                        // chosen there is downloaded and built, not what the window had
+                        PostClick(run, "toolStripButton_Download");
                         eula = WaitForForm(run, frm => frm is FormEula);
                         Answer(eula, FormTests.Field<Button>(eula, "button_Accept").PerformClick);
+                        FillWizard(run, iFormat, "Pack " + astrFormats[iFormat], output.Path);
+                    }
+                    else
+                    {
+                        BuildWithWizard(run, iFormat, "Pack " + astrFormats[iFormat], output.Path);
                     }
                     string strFormat = astrFormats[iFormat];
                     // The end of the build runs off the window's thread: until it has returned
                     Ui.WaitUntil(() => Directory.GetFiles(output.Path, "Pack_" + strFormat + "_wt64_*." + strFormat).Length == 1 &&
                         DownloadJobTests.ReadLog(run).Split(new[] { "saved successfully" }, StringSplitOptions.None).Last().Contains("EndBuildInBackground() EXIT"), strFormat + " pack not built");
+                    // and the window is out of its downloading state
+                    Assert.False(run.Call(() => Field<AppStateClass>(run, "m_ascAppStateClass").DownloadInProgress || Field<ToolStripItem>(run, "toolStripButton_CancelDownload").Enabled));
                 }
 
                 // The zip holds the drivers of the DPB-compliant QuaraTixs of the model with the
