@@ -961,7 +961,7 @@ public partial class formMain : Form
             strUpdateStatusMessageStringPreviousValue = UpdateStatusMessage(true, MessageBoxStrings.constState_StagingForInstallation);
 
             string strQuaraTixExtension = string.Format("*{0:s}", GetQuaraTixExtension(""));        // retrieve the files using special characters C# style
-            string[] files = Directory.GetFiles(m_scSettingsClass.SMBDownloadDirectory, strQuaraTixExtension);
+            string[] files = Directory.GetFiles(m_ccConfigurationClass.DownloadDirectory, strQuaraTixExtension);
             foreach (string strCurrentQuaraTixId in m_listLocalQuaraTixs)
             {
                 Application.DoEvents();

@@ -952,7 +952,7 @@ namespace SoftwareDownloadManager
 
 		/// <summary>
 		/// Shows only the latest QuaraTixs (not superseded) or all of them, and lists them again
-		/// when lists are already shown.
+		/// when lists are already shown: ready for download, or after a download ended.
 		/// </summary>
 		private void ToggleShowLatestQuaraTixsInterface()
 		{
@@ -968,7 +968,9 @@ namespace SoftwareDownloadManager
 				toolStripButton_ShowLatestQuaraTixs.Text = m_ascAppStateClass.ShowLatestQuaraTixs ?
 					MessageBoxStrings.constButton_ShowAllQuaraTixs : MessageBoxStrings.constButton_ShowLatestQuaraTixs;
 
-				if (m_eApplicationState == enumApplicationState.ReadyForDownload)
+				if ((m_eApplicationState == enumApplicationState.ReadyForDownload) ||
+					(m_eApplicationState == enumApplicationState.QuaraTixDownloadComplete) ||
+					(m_eApplicationState == enumApplicationState.QuaraTixDownloadCanceled))
 				{
 					if (m_ascAppStateClass.BuildDriverPack)
 					{
@@ -1258,6 +1260,7 @@ namespace SoftwareDownloadManager
 				if (frmConfiguration.ShowDialog(this) == DialogResult.OK)
 				{
 					m_ccConfigurationClass.TransferFromConfigurationForm(frmConfiguration);
+					SetDownloadLogon();
 
 					m_scSettingsClass.ProxyOption = frmConfiguration.ProxyOption;
 					m_scSettingsClass.HttpProxyServer = frmConfiguration.HttpProxyServer;

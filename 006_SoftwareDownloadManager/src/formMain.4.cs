@@ -252,6 +252,7 @@ namespace SoftwareDownloadManager
             try
             {
                 m_ccConfigurationClass.OpenProductConfiguration(strConfigurationFilename);
+                SetDownloadLogon();
                 m_ccConfigurationClass.CreateColumnsInListViews(listView_RemoteQuaraTixs, m_ccConfigurationClass.m_listSelectedColumnNames);
                 m_ccConfigurationClass.CreateColumnsInListViews(listView_LocalQuaraTixs, m_ccConfigurationClass.m_listSelectedColumnNames);
 

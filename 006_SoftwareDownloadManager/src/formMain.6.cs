@@ -608,6 +608,8 @@ namespace SoftwareDownloadManager
 				#region download is complete
 				if (m_ascAppStateClass.DownloadInProgress)
 				{
+					// As a web transfer's completion does; the next download sets it again
+					m_ascAppStateClass.DownloadInProgress = false;
                     m_logClass.LogStatus(String.Format("File: [{0:s}] download complete", tmpxcopy.FileDestination));
 					m_iNumberOfQuaraTixsDownloaded++;
 					m_iNumberOfQuaraTixsDownloading--;
@@ -615,6 +617,7 @@ namespace SoftwareDownloadManager
 					string strDest = tmpxcopy.FileDestination;
 					int slashi = strDest.LastIndexOf("sp");
 					string strTmp = strDest.Substring(slashi + 2, strDest.Length - slashi - 6);
+					CopyQuaraTixIfNecessary(strTmp, strDest, true);
 					CompleteThisDownload(strTmp);
 					DownloadAdditionalQuaraTixFiles(strTmp);
 					PerformNextActionForThisQuaraTix(strTmp);
@@ -639,7 +642,8 @@ namespace SoftwareDownloadManager
 		private void FileCopyThread(string source, string dest, string quaratixid)
 		{
 			m_xcopy1 = new XCopy();
-			m_xcopy1.Completed += new EventHandler<FileCopyEventArgs>(quaratixcallback);
+			// The copy ends on its own thread; its completion runs on the window's, as a web transfer's does
+			m_xcopy1.Completed += (s, e) => BeginInvoke(new EventHandler<FileCopyEventArgs>(quaratixcallback), s, e);
 			m_xcopy1.CopyAsync(source, dest, true);
 		}
 

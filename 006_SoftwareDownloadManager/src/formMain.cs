@@ -323,9 +323,7 @@ namespace SoftwareDownloadManager
                 m_ipList = new IpListClass(m_logClass);
                 m_dcDownloadClass = new DownloadClass(m_logClass, m_ipList);
                 m_dcDownloadClass.KeepConnectionAlive = m_ocOverrideClass.KeepConnectionAlive;
-                m_dcDownloadClass.UseCredentials = (m_ccConfigurationClass.LogonType == 1);
-                m_dcDownloadClass.Username = m_ccConfigurationClass.DownloadUser;
-                m_dcDownloadClass.Password = m_ccConfigurationClass.DownloadPass;
+                SetDownloadLogon();
                 bcm = new BackgroundCopyManager();
                 InitializeDriverPackClass();
 
@@ -351,6 +349,17 @@ namespace SoftwareDownloadManager
                 m_logClass.LogException(string.Format("[{0:s}] - {1:s}", strRoutineName, exc.Message));
             }
             m_logClass.LogRoutineOut(strRoutineName);
+        }
+
+        /// <summary>
+        /// Hands the server logon of the configuration in use to the download class: at the start,
+        /// after the options and when a configuration is opened.
+        /// </summary>
+        private void SetDownloadLogon()
+        {
+            m_dcDownloadClass.UseCredentials = (m_ccConfigurationClass.LogonType == 1);
+            m_dcDownloadClass.Username = m_ccConfigurationClass.DownloadUser;
+            m_dcDownloadClass.Password = m_ccConfigurationClass.DownloadPass;
         }
 
         /// <summary>

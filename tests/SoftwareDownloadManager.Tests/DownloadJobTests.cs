@@ -1,5 +1,4 @@
 using System;
-using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -178,6 +177,20 @@ namespace SoftwareDownloadManager.Tests
                 Assert.Equal(new[] { "sp90000.cva", "sp90000.exe", "sp90001.cva", "sp90001.exe" },
                     Directory.GetFiles(Path.Combine(run.DataDirectory, "SSMInstall")).Select(Path.GetFileName).OrderBy(s => s).ToArray());
                 CloseOtherForms(run);
+
+                // In product mode they come to the configured download folder and are staged from there
+                run.Form.BeginInvoke((Action)(() =>
+                {
+                    Item(run, "toolStripButton_EnterpriseMode").PerformClick();
+                    Apply(run);
+                    Check(run, "90002");
+                    ((ToolStripComboBox)Item(run, "toolStripComboBox_DownloadAction")).SelectedIndex = 2;
+                    Item(run, "toolStripButton_Download").PerformClick();
+                }));
+                WaitFor(() => OtherForm(run) is FormStatus, "the install status in product mode");
+                Assert.True(File.Exists(Path.Combine(DownloadDirectory(run), "sp90002.exe")));
+                Assert.Contains("90002 Updated", File.ReadAllLines(Path.Combine(strSSMData, "SSM_Phase2_Install.log")));
+                CloseOtherForms(run);
             }
         }
 
@@ -224,33 +237,41 @@ namespace SoftwareDownloadManager.Tests
         }
 
         [Fact]
-        public void AutomaticRunCopiesTheSelectionFromAFolderServerAndEndsByItself()
+        public void FolderServerRunsCopyTheSelectionRecordItAndEndByThemselves()
         {
             using (ProgramRun run = new ProgramRun())
-            using (TempFolder tmpShare = new TempFolder())
+            using (new PostingToTheWindow(run))
             {
+                // The user chooses the folder server in the options: the stand-in server's package
+                // folder, which holds the update file and the catalog too
+                Ui.Click(run, Ui.ToolbarButton(run, "toolStrip_Main", "toolStripButton_ConfigurationOptions"));
+                formConfiguration frm = (formConfiguration)Ui.WaitFor(run, f => f is formConfiguration);
+                Ui.On(run, () => Ui.OnPage<RadioButton>(frm, "Server", "radioButton_FileShare").Checked = true);
+                Ui.On(run, () => Ui.Find<TextBox>(frm, "textBox_URL").Text = m_server.Served("pub/quaratix"));
+                Ui.Press(run, frm, "Check Server");
+                Assert.Equal("Successful", Ui.CloseMessage(run, "OK"));
+                Ui.Press(run, frm, "OK");
+                WaitFor(() => !Ui.On(run, () => frm.Visible), "the options to close");
+
+                // In the window: the copies end the run, which Exit then does not ask to cancel
                 string strDownloads = DownloadDirectory(run);
-                // The configuration that the run starts with: the A100's QuaraTixs
-                run.Call(() => { Apply(run); return 0; });
-                string strSettings = EndAndReadSettings(run);
+                run.Call(() => { Apply(run); Check(run, "90001", "90002"); Item(run, "toolStripButton_Download").PerformClick(); return 0; });
+                WaitFor(() => File.Exists(Path.Combine(strDownloads, "QuaratixReport.csv")), "the run's report");
+                WaitFor(() => !run.Call(() => FormTests.Field<AppStateClass>(run.Form, "m_ascAppStateClass").DownloadInProgress), "the end of the run");
+                run.Form.BeginInvoke((Action)(() => Item(run, "toolStripMenuItem_Exit").PerformClick()));
+                WaitFor(() => run.Form.IsDisposed, "the exit");
+                string strHistory = File.ReadAllText(Path.Combine(run.DataDirectory, "History.xml"));
+                Assert.Contains("sp90001.exe", strHistory);
+                Assert.Contains("sp90002.exe", strHistory);
+                string strSettings = File.ReadAllText(Path.Combine(run.DataDirectory, "Settings.xml"));
 
-                // The folder server holds the update file, the catalog and the packages
-                foreach (string strFile in new[] { "pub/ProductCatalogUpdate.xml", "pub/ProductCatalog.zip", "pub/quaratix/sp90002.exe", "pub/quaratix/sp90002.cva" })
+                // The automatic run of the same configuration: the critical QuaraTix of the checked models only
+                foreach (string strFile in Directory.GetFiles(strDownloads))
                 {
-                    File.Copy(m_server.Served(strFile), tmpShare.Combine(Path.GetFileName(strFile)));
+                    File.Delete(strFile);
                 }
-                string strDefault = Path.Combine(run.DataDirectory, "Default.sdm");
-                DataSet dsConfiguration = new DataSet();
-                dsConfiguration.ReadXml(strDefault);
-                dsConfiguration.Tables["Settings"].Rows[0]["ServerOption"] = 2;
-                dsConfiguration.Tables["Settings"].Rows[0]["DownloadURL"] = tmpShare.Path;
-                dsConfiguration.WriteXml(strDefault, XmlWriteMode.WriteSchema);
-
                 Assert.Equal(0, RunProgram(run, "/AutoAll", "/SelectCritical", "/DownOnly"));
-
-                // The critical QuaraTix of the checked models only
-                Assert.Equal(new[] { "sp90002.cva", "sp90002.exe" },
-                    Directory.GetFiles(strDownloads, "sp*").Select(Path.GetFileName).OrderBy(s => s).ToArray());
+                Assert.Equal(new[] { "sp90002.exe" }, Directory.GetFiles(strDownloads, "sp*.exe").Select(Path.GetFileName).ToArray());
                 Assert.Equal(strSettings, File.ReadAllText(Path.Combine(run.DataDirectory, "Settings.xml")));
             }
         }

@@ -147,12 +147,17 @@ namespace SoftwareDownloadManager.Tests
                 ConfigurationClass ccOther = new ConfigurationClass(null, null, null, new IXVEVO.Libraries.TextLog.LogClass());
                 ccOther.DownloadDirectory = tmp.Combine("other downloads");
                 ccOther.m_listOSFilter.Add("Windows 10 (64-bit)");
+                ccOther.LogonType = 1;
+                ccOther.DownloadUser = "quaratix";
                 ccOther.SaveProductConfiguration(tmp.Combine("other.sdm"));
                 Assert.True(run.Form.AllowDrop);
                 Assert.Equal(DragDropEffects.Copy, Ui.On(run, () => Ui.Drop(run, "OnDragEnter", tmp.Combine("other.sdm"))));
                 Ui.On(run, () => Ui.Drop(run, "OnDragDrop", tmp.Combine("other.sdm")));
                 Assert.Empty(Ui.CheckedModels(run));
                 Assert.Equal(tmp.Combine("other downloads"), Ui.On(run, () => Ui.DownloadDirectory(run)));
+                // and its server logon, which the downloads use from now on
+                IXVEVO.Libraries.Download.DownloadClass download = FormTests.Field<IXVEVO.Libraries.Download.DownloadClass>(run.Form, "m_dcDownloadClass");
+                Assert.True(download.UseCredentials && download.Username == "quaratix");
 
                 // The recent files, newest first
                 ToolStripMenuItem tsmiRecent = (ToolStripMenuItem)Ui.MenuItem(run, "toolStripMenuItem_File", "toolStripMenuItem_RecentConfigurationFiles");
@@ -233,6 +238,10 @@ namespace SoftwareDownloadManager.Tests
     [Collection("Server")]
     public class OptionsJobsTests
     {
+        readonly ServerFixture m_server;
+
+        public OptionsJobsTests(ServerFixture server) { m_server = server; }
+
         [Fact]
         public void OptionsOpenOnTheirPageAndTheirChangesTakeEffectAndPersist()
         {
@@ -259,11 +268,41 @@ namespace SoftwareDownloadManager.Tests
                     Ui.OnPage<RadioButton>(frm, "Proxy", "radioButton_CustomProxy").Checked = true;
                     Ui.Find<TextBox>(frm, "textBox_HttpServer").Text = "proxy.localhost";
                     Ui.Find<MaskedTextBox>(frm, "maskedTextBox_HttpPort").Text = "8080";
-                    return Ui.OnPage<ComboBox>(frm, "Startup", "comboBox_defaultOperationMode").SelectedIndex = 1;
+                    Ui.OnPage<ComboBox>(frm, "Startup", "comboBox_defaultOperationMode").SelectedIndex = 1;
+                    // The user's own FTP server with a logon: the stand-in server's package folder
+                    Ui.OnPage<RadioButton>(frm, "Server", "radioButton_UserFTP").Checked = true;
+                    Ui.Find<TextBox>(frm, "textBox_URL").Text = "ftp://localhost/pub/quaratix";
+                    Ui.Find<ComboBox>(frm, "comboBox_LogonType").SelectedIndex = 1;
+                    Ui.Find<TextBox>(frm, "textBox_User").Text = "quaratix";
+                    return Ui.Find<TextBox>(frm, "textBox_Password").Text = "quaratix";
                 });
+                Ui.Press(run, frm, "Check Server");
+                Assert.Equal("Successful", Ui.CloseMessage(run, "OK"));
                 Ui.Press(run, frm, "OK");
                 Ui.WaitUntil(() => Ui.On(run, () => Ui.DownloadDirectory(run)) == tmp.Path, "the download folder was not taken over");
                 Assert.DoesNotContain("Priority", Ui.On(run, () => run.Form.listView_RemoteQuaraTixs.Columns.Cast<ColumnHeader>().Select(ch => ch.Text).ToArray()));
+
+                // The next download logs on with it
+                string strFtpLog = Path.Combine(m_server.ServerDirectory, "ftp.log");
+                int iFtpLogLines = File.ReadAllLines(strFtpLog).Length;
+                using (new DownloadJobTests.PostingToTheWindow(run))
+                {
+                    Ui.On(run, () =>
+                    {
+                        Ui.Model(run, "Sample A100 Notebook PC").Checked = true;
+                        Ui.ToolbarButton(run, "toolStrip_Catalog", "toolStripButton_Apply").PerformClick();
+                        foreach (ListViewItem lvi in run.Form.listView_RemoteQuaraTixs.Items)
+                        {
+                            lvi.Checked = lvi.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(lvsi => lvsi.Text == "90002");
+                        }
+                        Ui.ToolbarButton(run, "toolStrip_LocalQuaraTixs", "toolStripButton_Download").PerformClick();
+                        return 0;
+                    });
+                    Ui.WaitUntil(() => File.Exists(Path.Combine(tmp.Path, "QuaratixReport.csv")), "the QuaraTix was not downloaded");
+                }
+                string[] astrRetrieved = File.ReadAllLines(strFtpLog).Skip(iFtpLogLines).Where(s => s.Contains(" RETR ")).ToArray();
+                Assert.Contains(astrRetrieved, s => s.Contains("[quaratix] RETR") && s.Contains("sp90002.exe"));
+                Assert.DoesNotContain(astrRetrieved, s => s.Contains("[anonymous]"));
 
                 Ui.Click(run, Ui.MenuItem(run, "toolStripMenuItem_File", "toolStripMenuItem_Exit"));
                 Ui.WaitUntil(() => run.Form.IsDisposed, "the program did not close");

@@ -243,16 +243,22 @@ namespace SoftwareDownloadManager.Tests
         public void ShowLatestTogglesTheSupersededQuaraTixs()
         {
             using (ProgramRun run = new ProgramRun())
+            using (new DownloadJobTests.PostingToTheWindow(run))
             {
+                // Also once a download has ended
                 run.Call(() =>
                 {
                     Model(run, A100).Checked = true;
-                    return Click(run, "toolStripButton_Apply");
+                    Click(run, "toolStripButton_Apply");
+                    Row(run.Form.listView_RemoteQuaraTixs, "90002").Checked = true;
+                    return Click(run, "toolStripButton_Download");
                 });
+                WaitUntil(run, () => File.Exists(Path.Combine(DownloadDirectory(run), "QuaratixReport.csv")));
                 Assert.Contains("90000", Ids(run, run.Form.listView_RemoteQuaraTixs));
 
                 run.Call(() => Click(run, "toolStripButton_ShowLatestQuaraTixs"));
-                Assert.Equal(new[] { "90001", "90002", "90003", "90004" }, Ids(run, run.Form.listView_RemoteQuaraTixs).OrderBy(s => s));
+                Assert.Equal(new[] { "90001", "90003", "90004" }, Ids(run, run.Form.listView_RemoteQuaraTixs).OrderBy(s => s));
+                Assert.Equal(new[] { "90002" }, Ids(run, run.Form.listView_LocalQuaraTixs));
 
                 // The latest are worked out for one language only: with two, Apply shows them all
                 run.Call(() =>
