@@ -166,6 +166,13 @@ namespace SoftwareDownloadManager
             m_strTempUpdateFilename = string.Format(@"{0:s}\{1:s}", strAppDataDirectory, constTempUpdateFilename);
 
             LoadApplicationSettings();
+
+            // A start goes by the saved update file (whether to check at startup among its values)
+            // until the server's is read
+            if (System.IO.File.Exists(m_strUpdateFilename))
+            {
+                ReadUpdateFromFile();
+            }
         }
 
         #endregion

@@ -429,10 +429,18 @@ namespace SoftwareDownloadManager
 				Invoke(new SetApplicationStateDelegate(SetApplicationState),
 					enumApplicationState.UpdateDownloading);
 
+				// Override.ini may name another update file, fetched from the same server folder
+				string strUpdateFilename = "ProductCatalogUpdate.xml";
+				if (!String.IsNullOrEmpty(m_ocOverrideClass.UpdateOverrideFilename))
+				{
+					strUpdateFilename = m_ocOverrideClass.UpdateOverrideFilename;
+					m_ucUpdateClass.UpdateUrl = m_ucUpdateClass.UpdateUrl.Substring(0, m_ucUpdateClass.UpdateUrl.LastIndexOf('/') + 1) + strUpdateFilename;
+				}
+
 				if (m_ccConfigurationClass.ServerOption == 2)
 				{
 					XCopy localxcopy = new XCopy();
-					string strSource = m_ccConfigurationClass.DownloadURL + @"\ProductCatalogUpdate.xml";
+					string strSource = m_ccConfigurationClass.DownloadURL + @"\" + strUpdateFilename;
 					string strDest = m_ucUpdateClass.TempUpdateFilename;
 					localxcopy.Completed += new EventHandler<FileCopyEventArgs>(updatecallback);
 					localxcopy.CopyAsync(strSource, strDest, true);

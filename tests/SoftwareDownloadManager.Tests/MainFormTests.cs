@@ -45,8 +45,9 @@ namespace SoftwareDownloadManager.Tests
         public TriStateTreeView Tree { get { return Form.triStateTreeView_QuaraTixs; } }
 
         // prepare, when given, sets up the fresh data folder further before the program starts;
-        // configure, the default configuration
-        public ProgramRun(Action<string> prepare = null, Action<ConfigurationClass> configure = null)
+        // configure, the default configuration; bNewCatalog, whether the start fetches a catalog,
+        // which it then tells of
+        public ProgramRun(Action<string> prepare = null, Action<ConfigurationClass> configure = null, bool bNewCatalog = true)
         {
             LogClass log = new LogClass();
             DataDirectory = new AppStateClass(log).AppDataDirectory;
@@ -100,13 +101,17 @@ namespace SoftwareDownloadManager.Tests
             {
                 DateTime dtTimeout = DateTime.Now.AddSeconds(90);
                 Form frmMessage = null;
-                while (Form == null || !Form.IsHandleCreated || Call(() => Tree.Nodes.Count) == 0 ||
-                       (frmMessage = Application.OpenForms.Cast<Form>().FirstOrDefault(frm => frm != Form)) == null)
+                while (Form == null || !Form.IsHandleCreated || Call(() => Tree.Nodes.Count) == 0 || (bNewCatalog ?
+                       (frmMessage = Application.OpenForms.Cast<Form>().FirstOrDefault(frm => frm != Form)) == null :
+                       Call(() => FormTests.Field<object>(Form, "m_eApplicationState").ToString()) != "CatalogLoaded"))
                 {
                     Assert.True(DateTime.Now < dtTimeout, "the catalog was not loaded");
                     Thread.Sleep(200);
                 }
-                frmMessage.Invoke((Action)frmMessage.Close);
+                if (frmMessage != null)
+                {
+                    frmMessage.Invoke((Action)frmMessage.Close);
+                }
             }
             catch
             {

@@ -40,15 +40,36 @@ namespace SoftwareDownloadManager.Tests
         [Fact]
         public void CheckForUpdateLoadsANewerZipCatalog()
         {
+            using (TempFolder tmp = new TempFolder())
             using (OwnServer own = new OwnServer(m_server))
-            using (ProgramRun run = new ProgramRun(configure: own.Use))
             {
+                // The update file says not to check at the start: a later start shows the saved
+                // catalog without asking the server, whose catalog is newer by then
+                own.SetUpdate("CheckCatalogUpdatesAtStartup", "false");
+                using (ProgramRun run = new ProgramRun(configure: own.Use))
+                {
+                    CopyFolder(run.DataDirectory, tmp.Path);
+                }
                 own.Publish(own.NewerCatalogZip(), "Zip", "");
+                using (ProgramRun run = new ProgramRun(strData => CopyFolder(tmp.Path, strData), own.Use, false))
+                {
+                    Assert.Equal(new[] { "Sample Notebooks", "Sample Desktops" }, Ui.ProductLines(run));
 
-                Ui.Click(run, Ui.MenuItem(run, "toolStripMenuItem_File", "toolStripMenuItem_CheckForUpdate"));
+                    Ui.Click(run, Ui.MenuItem(run, "toolStripMenuItem_File", "toolStripMenuItem_CheckForUpdate"));
 
-                Assert.StartsWith(MessageBoxStrings.constMessage_CatalogIsLastest4, Ui.CloseMessage(run, "OK"));
-                Assert.Equal(new[] { "Sample Notebooks", "Sample Workstations" }, Ui.ProductLines(run));
+                    Assert.StartsWith(MessageBoxStrings.constMessage_CatalogIsLastest4, Ui.CloseMessage(run, "OK"));
+                    Assert.Equal(new[] { "Sample Notebooks", "Sample Workstations" }, Ui.ProductLines(run));
+                }
+            }
+        }
+
+        static void CopyFolder(string strFrom, string strTo)
+        {
+            foreach (string strFile in Directory.GetFiles(strFrom, "*", SearchOption.AllDirectories))
+            {
+                string strCopy = Path.Combine(strTo, strFile.Substring(strFrom.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(strCopy));
+                File.Copy(strFile, strCopy, true);
             }
         }
 
@@ -72,13 +93,15 @@ namespace SoftwareDownloadManager.Tests
 
         // An installation of a single-file catalog (schema before the split catalog) gets its
         // newer catalog gzipped, with its MD5
+        // (the update file is the one that the program's Override.ini names)
         [Fact]
         public void CheckForUpdateLoadsANewerGzipCatalogWithItsMd5()
         {
-            using (OwnServer own = new OwnServer(m_server))
+            using (OwnServer own = new OwnServer(m_server, "ProductCatalogUpdate_Multi.xml"))
             {
                 own.Publish(own.CatalogXml(false), "None", "");
-                using (ProgramRun run = new ProgramRun(configure: own.Use))
+                using (ProgramRun run = new ProgramRun(strData => File.WriteAllText(Path.Combine(strData, "Override.ini"),
+                    "[Catalog]\nUpdateFilename=ProductCatalogUpdate_Multi.xml\n"), own.Use))
                 {
                     byte[] abGzip = Ui.Gzip(own.CatalogXml(true));
                     own.Publish(abGzip, "GZip", Ui.Md5(abGzip));
@@ -478,16 +501,19 @@ namespace SoftwareDownloadManager.Tests
     }
 
     // A folder of the stand-in download server that plays the user's own server (server option
-    // 1): it starts with copies of the served update file and catalog, which a test replaces
+    // 1): it starts with copies of the served update file (under the name given) and catalog,
+    // which a test replaces
     sealed class OwnServer : IDisposable
     {
         public readonly string Folder;
         readonly string m_strUrl;
+        readonly string m_strUpdateName;
         readonly ServerFixture m_server;
 
-        public OwnServer(ServerFixture server)
+        public OwnServer(ServerFixture server, string strUpdateName = "ProductCatalogUpdate.xml")
         {
             m_server = server;
+            m_strUpdateName = strUpdateName;
             string strName = "test_" + Guid.NewGuid().ToString("N");
             Folder = server.Served(strName);
             m_strUrl = "http://localhost/" + strName;
@@ -496,7 +522,7 @@ namespace SoftwareDownloadManager.Tests
             File.Copy(server.Served("pub/ProductCatalog.zip"), CatalogFile);
         }
 
-        string UpdateFile { get { return Path.Combine(Folder, "ProductCatalogUpdate.xml"); } }
+        string UpdateFile { get { return Path.Combine(Folder, m_strUpdateName); } }
 
         // Server option 1 takes the catalog by this name, whatever its compression
         string CatalogFile { get { return Path.Combine(Folder, "ProductCatalog.zip"); } }
