@@ -271,7 +271,7 @@ namespace SoftwareDownloadManager
         private string m_strTargetFilename = "";
         private string m_strToolFilename = "";
         private string m_strTempToolFilename = "";
-        private string m_strToolVersion = "";
+        private string m_strToolVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
         private string m_strExtractToolFilename = "";
         private string m_strGuideFilename = "";
         private string m_strLogAttachmentFilename = "";

@@ -244,14 +244,14 @@ namespace SoftwareDownloadManager.Tests
             {
                 // The user chooses the folder server in the options: the stand-in server's package
                 // folder, which holds the update file and the catalog too
-                Ui.Click(run, Ui.ToolbarButton(run, "toolStrip_Main", "toolStripButton_ConfigurationOptions"));
+                IAsyncResult arOptions = run.Form.BeginInvoke((Action)Ui.ToolbarButton(run, "toolStrip_Main", "toolStripButton_ConfigurationOptions").PerformClick);
                 formConfiguration frm = (formConfiguration)Ui.WaitFor(run, f => f is formConfiguration);
                 Ui.On(run, () => Ui.OnPage<RadioButton>(frm, "Server", "radioButton_FileShare").Checked = true);
                 Ui.On(run, () => Ui.Find<TextBox>(frm, "textBox_URL").Text = m_server.Served("pub/quaratix"));
                 Ui.Press(run, frm, "Check Server");
                 Assert.Equal("Successful", Ui.CloseMessage(run, "OK"));
                 Ui.Press(run, frm, "OK");
-                WaitFor(() => !Ui.On(run, () => frm.Visible), "the options to close");
+                WaitFor(() => arOptions.IsCompleted, "the options to be taken over");
 
                 // In the window: the copies end the run, which Exit then does not ask to cancel
                 string strDownloads = DownloadDirectory(run);

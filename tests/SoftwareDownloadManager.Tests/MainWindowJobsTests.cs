@@ -54,6 +54,9 @@ namespace SoftwareDownloadManager.Tests
                 using (ProgramRun run = new ProgramRun(strData => CopyFolder(tmp.Path, strData), own.Use, false))
                 {
                     Assert.Equal(new[] { "Sample Notebooks", "Sample Desktops" }, Ui.ProductLines(run));
+                    // Catalog Information tells the program's version all the same
+                    Ui.Click(run, Ui.MenuItem(run, "toolStripMenuItem_File", "toolStripMenuItem_CatalogInformation"));
+                    Assert.Contains("Tool Version: 4.0.0.0", Ui.CloseMessage(run, "OK"));
 
                     Ui.Click(run, Ui.MenuItem(run, "toolStripMenuItem_File", "toolStripMenuItem_CheckForUpdate"));
 
@@ -465,6 +468,10 @@ namespace SoftwareDownloadManager.Tests
                 Ui.Press(run, frm, "OK");
                 Ui.WaitUntil(() => frm.IsDisposed || !frm.Visible, "the About box did not close");
                 Assert.True(iDark > 50, "no version drawn");
+
+                // The user guide that Help opens lies beside the program
+                Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(new Uri(typeof(formMain).Assembly.CodeBase).LocalPath),
+                    Path.GetFileName(FormTests.Field<string>(run.Form, "m_strGuideFilename")))));
             }
         }
 
