@@ -244,7 +244,7 @@ namespace SoftwareDownloadManager.Tests
             {
                 // The user chooses the folder server in the options: the stand-in server's package
                 // folder, which holds the update file and the catalog too
-                IAsyncResult arOptions = run.Form.BeginInvoke((Action)Ui.ToolbarButton(run, "toolStrip_Main", "toolStripButton_ConfigurationOptions").PerformClick);
+                IAsyncResult arOptions = Ui.Click(run, Ui.ToolbarButton(run, "toolStrip_Main", "toolStripButton_ConfigurationOptions"));
                 formConfiguration frm = (formConfiguration)Ui.WaitFor(run, f => f is formConfiguration);
                 Ui.On(run, () => Ui.OnPage<RadioButton>(frm, "Server", "radioButton_FileShare").Checked = true);
                 Ui.On(run, () => Ui.Find<TextBox>(frm, "textBox_URL").Text = m_server.Served("pub/quaratix"));

@@ -193,9 +193,10 @@ namespace SoftwareDownloadManager.Tests
                 Assert.Equal(strDownloads, Ui.On(run, () => Ui.DownloadDirectory(run)));
 
                 // Saying yes to the question saves the cleared configuration in its file
-                Ui.Click(run, Ui.ToolbarButton(run, "toolStrip_Catalog", "toolStripButton_ClearAll"));
+                IAsyncResult arClear = Ui.Click(run, Ui.ToolbarButton(run, "toolStrip_Catalog", "toolStripButton_ClearAll"));
                 Ui.CloseMessage(run, "Yes");
-                Ui.WaitUntil(() => !File.ReadAllText(strSdm).Contains("Sample A100"), "the cleared configuration was not saved");
+                Ui.WaitUntil(() => arClear.IsCompleted, "Clear All does not return");
+                Assert.DoesNotContain("Sample A100", File.ReadAllText(strSdm));
             }
         }
 
@@ -369,7 +370,7 @@ namespace SoftwareDownloadManager.Tests
             using (TempFolder tmp = new TempFolder())
             using (ProgramRun run = new ProgramRun())
             {
-                Ui.Click(run, Ui.MenuItem(run, "toolStripMenuItem_Tools", "toolStripMenuItem_RestoreDefaultConfiguration"));
+                IAsyncResult arRestore = Ui.Click(run, Ui.MenuItem(run, "toolStripMenuItem_Tools", "toolStripMenuItem_RestoreDefaultConfiguration"));
                 formConfiguration frm = (formConfiguration)Ui.WaitFor(run, f => f is formConfiguration);
                 Assert.Empty(Ui.On(run, () => Ui.OnPage<CheckedListBox>(frm, "OS", "checkedListBox_OSFilter").CheckedItems.Cast<object>().ToArray()));
                 Ui.On(run, () =>
@@ -381,10 +382,11 @@ namespace SoftwareDownloadManager.Tests
                 });
                 Ui.Press(run, frm, "OK");
 
-                string strDefault = Path.Combine(run.DataDirectory, "Default.sdm");
-                Ui.WaitUntil(() => File.Exists(strDefault) && File.ReadAllText(strDefault).Contains("<OSFilter>Windows 7 (64-bit),</OSFilter>"),
-                    "the default configuration was not saved");
-                Assert.Contains("<DownloadDirectory>" + tmp.Path + "</DownloadDirectory>", File.ReadAllText(strDefault));
+                // The handler saves the defaults last, after the window has taken the options over
+                Ui.WaitUntil(() => arRestore.IsCompleted, "the default configuration was not saved");
+                string strDefault = File.ReadAllText(Path.Combine(run.DataDirectory, "Default.sdm"));
+                Assert.Contains("<OSFilter>Windows 7 (64-bit),</OSFilter>", strDefault);
+                Assert.Contains("<DownloadDirectory>" + tmp.Path + "</DownloadDirectory>", strDefault);
             }
         }
     }
@@ -663,10 +665,11 @@ namespace SoftwareDownloadManager.Tests
             return ((ToolStrip)run.Form.Controls.Find(strToolbar, true)[0]).Items[strButton];
         }
 
-        // Clicks without waiting, as the click may open a window that waits for the user
-        public static void Click(ProgramRun run, ToolStripItem item)
+        // Clicks without waiting, as the click may open a window that waits for the user; the
+        // result tells when the click's handler has returned
+        public static IAsyncResult Click(ProgramRun run, ToolStripItem item)
         {
-            run.Form.BeginInvoke((Action)item.PerformClick);
+            return run.Form.BeginInvoke((Action)item.PerformClick);
         }
 
         // The first window other than the main one that matches, once it is shown
