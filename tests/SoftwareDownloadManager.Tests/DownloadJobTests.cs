@@ -328,7 +328,7 @@ namespace SoftwareDownloadManager.Tests
         }
 
         // The user checks the A100 in the product tree and applies
-        static void Apply(ProgramRun run)
+        internal static void Apply(ProgramRun run)
         {
             run.Tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().First(tn => tn.Text == "Sample A100 Notebook PC").Checked = true;
             Item(run, "toolStripButton_Apply").PerformClick();
@@ -345,7 +345,7 @@ namespace SoftwareDownloadManager.Tests
             return lv.Items.Cast<ListViewItem>().Select(lvi => Id(run, lv, lvi)).ToArray();
         }
 
-        static void Check(ProgramRun run, params string[] astrIds)
+        internal static void Check(ProgramRun run, params string[] astrIds)
         {
             foreach (ListViewItem lvi in run.Form.listView_RemoteQuaraTixs.Items)
             {

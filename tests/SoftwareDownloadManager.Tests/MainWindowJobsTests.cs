@@ -316,12 +316,8 @@ namespace SoftwareDownloadManager.Tests
                 {
                     Ui.On(run, () =>
                     {
-                        Ui.Model(run, "Sample A100 Notebook PC").Checked = true;
-                        Ui.ToolbarButton(run, "toolStrip_Catalog", "toolStripButton_Apply").PerformClick();
-                        foreach (ListViewItem lvi in run.Form.listView_RemoteQuaraTixs.Items)
-                        {
-                            lvi.Checked = lvi.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(lvsi => lvsi.Text == "90002");
-                        }
+                        DownloadJobTests.Apply(run);
+                        DownloadJobTests.Check(run, "90002");
                         Ui.ToolbarButton(run, "toolStrip_LocalQuaraTixs", "toolStripButton_Download").PerformClick();
                         return 0;
                     });
