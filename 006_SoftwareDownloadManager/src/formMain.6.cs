@@ -514,6 +514,16 @@ namespace SoftwareDownloadManager
 
             Invoke(new SetApplicationStateDelegate(SetApplicationState),
                 enumApplicationState.UpdateDownloadComplete);
+            try
+            {
+                // The copy goes into place as a web download's does
+                File.Copy(m_ucUpdateClass.TempUpdateFilename, m_ucUpdateClass.UpdateFilename, true);
+                File.Delete(m_ucUpdateClass.TempUpdateFilename);
+            }
+            catch (Exception exc)
+            {
+                m_logClass.LogException(String.Format("[updatecallback()] - {0:s}", exc.Message));
+            }
             m_logClass.LogStatus(String.Format("File: [{0:s}] download complete", m_ucUpdateClass.UpdateFilename));
             ContinueToolDownload();
         }
@@ -805,7 +815,8 @@ namespace SoftwareDownloadManager
 						XCopy localxcopy = new XCopy();
 						string strSource = m_ccConfigurationClass.DownloadURL + @"\ProductCatalog.zip";
 						string strDest = m_ccCatalogClass.TempCatalogFilename;
-						localxcopy.Completed += new EventHandler<FileCopyEventArgs>(catalogcallback);
+						// The copy ends on its own thread; its completion runs on the window's, as a web download's does
+						localxcopy.Completed += (s, e) => BeginInvoke(new EventHandler<FileCopyEventArgs>(catalogcallback), s, e);
 						localxcopy.CopyAsync(strSource, strDest, false);
 						bResult = true;
 					}

@@ -89,8 +89,8 @@ namespace SoftwareDownloadManager.Tests
                 string strInstallLog = Path.Combine(Path.GetTempPath(), "QuaraTixInstall.log");
                 File.Delete(strInstallLog);
                 run.Call(() => { run.Form.listView_LocalQuaraTixs.ContextMenuStrip.Items["toolStripMenuItem_InstallManually"].PerformClick(); return 0; });
-                WaitFor(() => File.Exists(strInstallLog), "the installer's record");
-                Assert.Contains("sp90001.exe : unpacked to", File.ReadAllText(strInstallLog));
+                // The installer creates its record before it writes it
+                WaitFor(() => File.Exists(strInstallLog) && File.ReadAllText(strInstallLog).Contains("sp90001.exe : unpacked to"), "the installer's record");
             }
         }
 
@@ -239,40 +239,54 @@ namespace SoftwareDownloadManager.Tests
         [Fact]
         public void FolderServerRunsCopyTheSelectionRecordItAndEndByThemselves()
         {
-            using (ProgramRun run = new ProgramRun())
-            using (new PostingToTheWindow(run))
+            using (TempFolder tmpData = new TempFolder())
+            using (OwnServer own = new OwnServer(m_server))
             {
-                // The user chooses the folder server in the options: the stand-in server's package
-                // folder, which holds the update file and the catalog too
-                IAsyncResult arOptions = Ui.Click(run, Ui.ToolbarButton(run, "toolStrip_Main", "toolStripButton_ConfigurationOptions"));
-                formConfiguration frm = (formConfiguration)Ui.WaitFor(run, f => f is formConfiguration);
-                Ui.On(run, () => Ui.OnPage<RadioButton>(frm, "Server", "radioButton_FileShare").Checked = true);
-                Ui.On(run, () => Ui.Find<TextBox>(frm, "textBox_URL").Text = m_server.Served("pub/quaratix"));
-                Ui.Press(run, frm, "Check Server");
-                Assert.Equal("Successful", Ui.CloseMessage(run, "OK"));
-                Ui.Press(run, frm, "OK");
-                WaitFor(() => arOptions.IsCompleted, "the options to be taken over");
-
-                // In the window: the copies end the run, which Exit then does not ask to cancel
-                string strDownloads = DownloadDirectory(run);
-                run.Call(() => { Apply(run); Check(run, "90001", "90002"); Item(run, "toolStripButton_Download").PerformClick(); return 0; });
-                WaitFor(() => File.Exists(Path.Combine(strDownloads, "QuaratixReport.csv")), "the run's report");
-                WaitFor(() => !run.Call(() => FormTests.Field<AppStateClass>(run.Form, "m_ascAppStateClass").DownloadInProgress), "the end of the run");
-                run.Form.BeginInvoke((Action)(() => Item(run, "toolStripMenuItem_Exit").PerformClick()));
-                WaitFor(() => run.Form.IsDisposed, "the exit");
-                string strHistory = File.ReadAllText(Path.Combine(run.DataDirectory, "History.xml"));
-                Assert.Contains("sp90001.exe", strHistory);
-                Assert.Contains("sp90002.exe", strHistory);
-                string strSettings = File.ReadAllText(Path.Combine(run.DataDirectory, "Settings.xml"));
-
-                // The automatic run of the same configuration: the critical QuaraTix of the checked models only
-                foreach (string strFile in Directory.GetFiles(strDownloads))
+                using (ProgramRun run = new ProgramRun())
+                using (new PostingToTheWindow(run))
                 {
-                    File.Delete(strFile);
+                    // The user chooses the folder server in the options: the stand-in server's package
+                    // folder, which holds the update file and the catalog too
+                    IAsyncResult arOptions = Ui.Click(run, Ui.ToolbarButton(run, "toolStrip_Main", "toolStripButton_ConfigurationOptions"));
+                    formConfiguration frm = (formConfiguration)Ui.WaitFor(run, f => f is formConfiguration);
+                    Ui.On(run, () => Ui.OnPage<RadioButton>(frm, "Server", "radioButton_FileShare").Checked = true);
+                    Ui.On(run, () => Ui.Find<TextBox>(frm, "textBox_URL").Text = m_server.Served("pub/quaratix"));
+                    Ui.Press(run, frm, "Check Server");
+                    Assert.Equal("Successful", Ui.CloseMessage(run, "OK"));
+                    Ui.Press(run, frm, "OK");
+                    WaitFor(() => arOptions.IsCompleted, "the options to be taken over");
+
+                    // In the window: the copies end the run, which Exit then does not ask to cancel
+                    string strDownloads = DownloadDirectory(run);
+                    run.Call(() => { Apply(run); Check(run, "90001", "90002"); Item(run, "toolStripButton_Download").PerformClick(); return 0; });
+                    WaitFor(() => File.Exists(Path.Combine(strDownloads, "QuaratixReport.csv")), "the run's report");
+                    WaitFor(() => !run.Call(() => FormTests.Field<AppStateClass>(run.Form, "m_ascAppStateClass").DownloadInProgress), "the end of the run");
+                    run.Form.BeginInvoke((Action)(() => Item(run, "toolStripMenuItem_Exit").PerformClick()));
+                    WaitFor(() => run.Form.IsDisposed, "the exit");
+                    string strHistory = File.ReadAllText(Path.Combine(run.DataDirectory, "History.xml"));
+                    Assert.Contains("sp90001.exe", strHistory);
+                    Assert.Contains("sp90002.exe", strHistory);
+                    string strSettings = File.ReadAllText(Path.Combine(run.DataDirectory, "Settings.xml"));
+
+                    // The automatic run of the same configuration: the critical QuaraTix of the checked models only
+                    foreach (string strFile in Directory.GetFiles(strDownloads))
+                    {
+                        File.Delete(strFile);
+                    }
+                    Assert.Equal(0, RunProgram(run, "/AutoAll", "/SelectCritical", "/DownOnly"));
+                    Assert.Equal(new[] { "sp90002.exe" }, Directory.GetFiles(strDownloads, "sp*.exe").Select(Path.GetFileName).ToArray());
+                    Assert.Equal(strSettings, File.ReadAllText(Path.Combine(run.DataDirectory, "Settings.xml")));
+                    CheckForUpdateJobsTests.CopyFolder(run.DataDirectory, tmpData.Path);
                 }
-                Assert.Equal(0, RunProgram(run, "/AutoAll", "/SelectCritical", "/DownOnly"));
-                Assert.Equal(new[] { "sp90002.exe" }, Directory.GetFiles(strDownloads, "sp*.exe").Select(Path.GetFileName).ToArray());
-                Assert.Equal(strSettings, File.ReadAllText(Path.Combine(run.DataDirectory, "Settings.xml")));
+
+                // A later start from a folder server that holds a newer catalog copies, checks and shows it
+                byte[] abNewer = own.NewerCatalogZip();
+                own.Publish(abNewer, "Zip", Ui.Md5(abNewer));
+                using (ProgramRun run = new ProgramRun(strData => CheckForUpdateJobsTests.CopyFolder(tmpData.Path, strData),
+                    configuration => { configuration.ServerOption = 2; configuration.DownloadURL = own.Folder; }))
+                {
+                    Assert.Equal(new[] { "Sample Notebooks", "Sample Workstations" }, Ui.ProductLines(run));
+                }
             }
         }
 

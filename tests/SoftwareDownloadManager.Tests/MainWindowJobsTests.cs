@@ -66,7 +66,7 @@ namespace SoftwareDownloadManager.Tests
             }
         }
 
-        static void CopyFolder(string strFrom, string strTo)
+        internal static void CopyFolder(string strFrom, string strTo)
         {
             foreach (string strFile in Directory.GetFiles(strFrom, "*", SearchOption.AllDirectories))
             {

@@ -56,8 +56,8 @@ namespace SoftwareDownloadManager.Tests
                         Assert.False(File.Exists(strInstallLog));
                     }
                 }
-                Ui.WaitUntil(() => File.Exists(strInstallLog), "the downloaded QuaraTix did not run");
-                Assert.Contains("sp90003.exe : unpacked to", File.ReadAllText(strInstallLog));
+                // The installer creates its record before it writes it
+                Ui.WaitUntil(() => File.Exists(strInstallLog) && File.ReadAllText(strInstallLog).Contains("sp90003.exe : unpacked to"), "the downloaded QuaraTix did not run");
             }
         }
     }

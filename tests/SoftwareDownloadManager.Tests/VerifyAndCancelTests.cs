@@ -51,7 +51,8 @@ namespace SoftwareDownloadManager.Tests
 
                 // Closing saves the result in the data folder
                 verify.BeginInvoke((Action)verify.Close);
-                Ui.WaitUntil(() => File.Exists(Path.Combine(run.DataDirectory, "ServerStatus.xml")), "the result is not saved");
+                // (once the window is closed: the file is there before it is written)
+                Ui.WaitUntil(() => Ui.On(run, () => verify.IsDisposed || !verify.Visible) && File.Exists(Path.Combine(run.DataDirectory, "ServerStatus.xml")), "the result is not saved");
                 System.Data.DataSet status = new System.Data.DataSet();
                 status.ReadXml(Path.Combine(run.DataDirectory, "ServerStatus.xml"));
                 Func<string, string> statusOf = strQuaraTix => status.Tables["Link"].Select("QuaraTixs_Id = " +
