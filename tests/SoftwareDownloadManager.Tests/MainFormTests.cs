@@ -41,6 +41,7 @@ namespace SoftwareDownloadManager.Tests
         readonly TempFolder m_tfDownloads = new TempFolder();
         readonly string m_strSetAside;
         readonly Thread m_thread;
+        Control m_control;
 
         public TriStateTreeView Tree { get { return Form.triStateTreeView_QuaraTixs; } }
 
@@ -52,6 +53,12 @@ namespace SoftwareDownloadManager.Tests
             LogClass log = new LogClass();
             DataDirectory = new AppStateClass(log).AppDataDirectory;
             m_strSetAside = DataDirectory + ".set-aside";
+            if (Directory.Exists(m_strSetAside))
+            {
+                // A run that was killed left the user's own folder set aside: it is put back first
+                Directory.Delete(DataDirectory, true);
+                Directory.Move(m_strSetAside, DataDirectory);
+            }
             Directory.Move(DataDirectory, m_strSetAside);
             Directory.CreateDirectory(DataDirectory);
 
@@ -83,9 +90,9 @@ namespace SoftwareDownloadManager.Tests
                     // Mono's WindowsFormsSynchronizationContext posts (the web client's download
                     // events) through one control that the first window thread of the process
                     // made; each run makes it anew on its own window thread, as a start does
-                    Control control = new Control();
-                    control.CreateControl();
-                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, control);
+                    m_control = new Control();
+                    m_control.CreateControl();
+                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, m_control);
 
                     Form = new formMain();
                     Application.Run(Form);
@@ -139,7 +146,13 @@ namespace SoftwareDownloadManager.Tests
                 }
                 Call(() => { Form.Close(); return 0; });
             }
-            m_thread.Join(30000);
+            // Mono now and then loses the end of the message loop of a closed window: the loop is
+            // then ended on its own thread, so that the next run's window is the only one
+            if (!m_thread.Join(10000) && m_control != null)
+            {
+                m_control.BeginInvoke((Action)Application.ExitThread);
+                m_thread.Join(30000);
+            }
             m_tfDownloads.Dispose();
             Directory.Delete(DataDirectory, true);
             Directory.Move(m_strSetAside, DataDirectory);
