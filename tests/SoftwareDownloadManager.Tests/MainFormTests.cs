@@ -41,7 +41,6 @@ namespace SoftwareDownloadManager.Tests
         readonly TempFolder m_tfDownloads = new TempFolder();
         readonly string m_strSetAside;
         readonly Thread m_thread;
-        Control m_control;
 
         public TriStateTreeView Tree { get { return Form.triStateTreeView_QuaraTixs; } }
 
@@ -90,9 +89,9 @@ namespace SoftwareDownloadManager.Tests
                     // Mono's WindowsFormsSynchronizationContext posts (the web client's download
                     // events) through one control that the first window thread of the process
                     // made; each run makes it anew on its own window thread, as a start does
-                    m_control = new Control();
-                    m_control.CreateControl();
-                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, m_control);
+                    Control control = new Control();
+                    control.CreateControl();
+                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, control);
 
                     Form = new formMain();
                     Application.Run(Form);
@@ -146,13 +145,7 @@ namespace SoftwareDownloadManager.Tests
                 }
                 Call(() => { Form.Close(); return 0; });
             }
-            // Mono now and then loses the end of the message loop of a closed window: the loop is
-            // then ended on its own thread, so that the next run's window is the only one
-            if (!m_thread.Join(10000) && m_control != null)
-            {
-                m_control.BeginInvoke((Action)Application.ExitThread);
-                m_thread.Join(30000);
-            }
+            m_thread.Join(30000);
             m_tfDownloads.Dispose();
             Directory.Delete(DataDirectory, true);
             Directory.Move(m_strSetAside, DataDirectory);
