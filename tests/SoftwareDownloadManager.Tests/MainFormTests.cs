@@ -41,6 +41,7 @@ namespace SoftwareDownloadManager.Tests
         readonly TempFolder m_tfDownloads = new TempFolder();
         readonly string m_strSetAside;
         readonly Thread m_thread;
+        Control m_control;
 
         public TriStateTreeView Tree { get { return Form.triStateTreeView_QuaraTixs; } }
 
@@ -89,9 +90,9 @@ namespace SoftwareDownloadManager.Tests
                     // Mono's WindowsFormsSynchronizationContext posts (the web client's download
                     // events) through one control that the first window thread of the process
                     // made; each run makes it anew on its own window thread, as a start does
-                    Control control = new Control();
-                    control.CreateControl();
-                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, control);
+                    m_control = new Control();
+                    m_control.CreateControl();
+                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, m_control);
 
                     Form = new formMain();
                     Application.Run(Form);
@@ -108,7 +109,7 @@ namespace SoftwareDownloadManager.Tests
                 DateTime dtTimeout = DateTime.Now.AddSeconds(90);
                 Form frmMessage = null;
                 while (Form == null || !Form.IsHandleCreated || Call(() => Tree.Nodes.Count) == 0 || (bNewCatalog ?
-                       (frmMessage = Application.OpenForms.Cast<Form>().FirstOrDefault(frm => frm != Form)) == null :
+                       (frmMessage = Application.OpenForms.Cast<Form>().FirstOrDefault(frm => frm != Form && Ready(frm))) == null :
                        Call(() => FormTests.Field<object>(Form, "m_eApplicationState").ToString()) != "CatalogLoaded"))
                 {
                     Assert.True(DateTime.Now < dtTimeout, "the catalog was not loaded");
@@ -118,12 +119,25 @@ namespace SoftwareDownloadManager.Tests
                 {
                     frmMessage.Invoke((Action)frmMessage.Close);
                 }
+                while (!Ready(Form))
+                {
+                    Assert.True(DateTime.Now < dtTimeout, "the window's Load does not return");
+                    Thread.Sleep(200);
+                }
             }
             catch
             {
                 Dispose();
                 throw;
             }
+        }
+
+        // Mono gives a window its thread only once its handle is made, its Load (which lets events
+        // run in between) included: an Invoke before that runs on the caller's thread, beside the
+        // window's own
+        public static bool Ready(Form form)
+        {
+            return form.InvokeRequired;
         }
 
         public T Call<T>(Func<T> function)
@@ -136,14 +150,31 @@ namespace SoftwareDownloadManager.Tests
             if (Form != null && Form.IsHandleCreated)
             {
                 // The windows a test leaves open first, each modal loop ending before the next
-                // close, so that the thread ends
-                Form frmOpen;
-                for (int i = 0; i < 10 && (frmOpen = Call(() => Application.OpenForms.Cast<Form>().LastOrDefault(frm => frm != Form))) != null; i++)
+                // close; the main window closes only in a call that finds none open, as under Mono
+                // its close inside a modal loop (of a message that was still on its way) leaves the
+                // thread's own loop running for ever
+                bool bClosed = false;
+                for (int i = 0; i < 10 && !(bClosed = Call(() =>
+                    {
+                        Form frmOpen = Application.OpenForms.Cast<Form>().LastOrDefault(frm => frm != Form);
+                        (frmOpen ?? Form).Close();
+                        return frmOpen == null;
+                    })); i++)
                 {
-                    Call(() => { frmOpen.Close(); return 0; });
                     Thread.Sleep(200);
                 }
-                Call(() => { Form.Close(); return 0; });
+                if (!bClosed)
+                {
+                    Call(() => { Form.Close(); return 0; });
+                }
+            }
+            if (!m_thread.Join(5000) && m_control != null)
+            {
+                // Mono's loop may miss the quit that the main window's close posts (to the window's
+                // handle, then gone): it is posted again, to the control that stays on the thread
+                MethodInfo miPost = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethods(BindingFlags.Static | BindingFlags.NonPublic)
+                    .First(mi => mi.Name == "PostMessage" && mi.GetParameters().Length == 4);
+                miPost.Invoke(null, new object[] { m_control.Handle, Enum.ToObject(miPost.GetParameters()[1].ParameterType, 0x12), IntPtr.Zero, IntPtr.Zero });
             }
             m_thread.Join(30000);
             m_tfDownloads.Dispose();

@@ -676,6 +676,7 @@ namespace SoftwareDownloadManager.Tests
                 Application.OpenForms.Cast<Form>().FirstOrDefault(frm => frm != run.Form && frm.Visible && match(frm)))) != null,
                 "the window did not open");
             Assert.NotNull(frmFound);
+            WaitUntil(() => ProgramRun.Ready(frmFound), "the window's Load does not return");
             return frmFound;
         }
 

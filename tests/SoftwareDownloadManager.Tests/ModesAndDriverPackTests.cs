@@ -62,12 +62,13 @@ namespace SoftwareDownloadManager.Tests
                 .Invoke(run.Form, new object[] { Message.Create(run.Form.Handle, 0x0100, IntPtr.Zero, IntPtr.Zero), keys }));
         }
 
-        // The first shown window besides the main one that matches, or null
+        // The first shown window besides the main one that matches, or null; once it needs an
+        // Invoke, as ProgramRun.Ready tells
         static Form FindForm(ProgramRun run, Func<Form, bool> match)
         {
             while (true)
             {
-                try { return Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(frm => frm != run.Form && frm.IsHandleCreated && frm.Visible && match(frm)); }
+                try { return Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(frm => frm != run.Form && frm.IsHandleCreated && frm.Visible && ProgramRun.Ready(frm) && match(frm)); }
                 catch (InvalidOperationException) { }
             }
         }
@@ -213,7 +214,7 @@ namespace SoftwareDownloadManager.Tests
                     Form mode = null;
                     for (int i = 0; i < 600 && mode == null; i++, Thread.Sleep(100))
                     {
-                        try { mode = Application.OpenForms.Cast<Form>().FirstOrDefault(frm => frm is FormMode && frm.Visible); }
+                        try { mode = Application.OpenForms.Cast<Form>().FirstOrDefault(frm => frm is FormMode && frm.Visible && ProgramRun.Ready(frm)); }
                         catch (InvalidOperationException) { }
                     }
                     Button ok = FormTests.Field<Button>(mode, "button_OK");

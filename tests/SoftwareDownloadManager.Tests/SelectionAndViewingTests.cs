@@ -511,6 +511,7 @@ namespace SoftwareDownloadManager.Tests
             arClick = run.Form.BeginInvoke(click);
             T frm = null;
             WaitUntil(run, () => (frm = Application.OpenForms.OfType<T>().FirstOrDefault(f => f != run.Form && f.Visible)) != null);
+            Ui.WaitUntil(() => ProgramRun.Ready(frm), "timed out");
             return frm;
         }
 
