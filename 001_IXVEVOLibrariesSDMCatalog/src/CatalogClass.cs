@@ -376,6 +376,7 @@ namespace IXVEVO.Libraries.SDMCatalog
 						// Tables, relations and constraints from a previous load are removed
 						// first, so that ReadXmlSchema does not merge the new schema into the old
 						// one.
+						m_bCatalogLoaded = false;
 						ClearProductDataSet();
 					}
 					m_dsProducts.Clear();
