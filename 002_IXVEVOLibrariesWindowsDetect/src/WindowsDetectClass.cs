@@ -998,7 +998,7 @@ namespace IXVEVO.Libraries.WindowsDetect
                     if (User32Dll.GetSystemMetrics(SystemMetrics.SM_SERVERR2) != 0)
                         strOSName += "Windows Server 2003 R2, ";
 
-                    else if (osvi.wSuiteMask == VER_SUITE_STORAGE_SERVER)
+                    else if ((osvi.wSuiteMask & VER_SUITE_STORAGE_SERVER) == VER_SUITE_STORAGE_SERVER)
                         strOSName += "Windows Storage Server 2003 ";
                     else if (osvi.wProductType == VER_NT_WORKSTATION)
                     {
