@@ -104,6 +104,9 @@ namespace SoftwareDownloadManager.Tests
                 // The package's file is not on this machine
                 Assert.Equal(CvaFile.EnumInstallCode.NEW_QUARATIX, cva.DetermineInstalledStatus(Devices, "30C5", "WT64", "", ""));
                 Assert.Equal(CvaFile.EnumInstallCode.IC_FileNotFound, new CvaFile(log, tmp.Combine("none.cva")).DetermineInstalledStatus(Devices, "30C5", "WT64", "", ""));
+                // A detail file's folder may be a plain path instead of a folder variable
+                CvaFile plain = new CvaFile(log, tmp.File("sp3.cva", constCva.Replace("<FONTDIR>\\drivers", tmp.Path)));
+                Assert.Equal(CvaFile.EnumInstallCode.NEW_QUARATIX, plain.DetermineInstalledStatus(Devices, "30C5", "WT64", "", ""));
 
                 CvaFile bios = new CvaFile(log, tmp.File("sp2.cva", constBiosCva));
                 Assert.Equal(CvaFile.EnumInstallCode.UPDATE_NEEDED, bios.DetermineInstalledStatus(null, "30C5", "WT64", "F.10", "01/10/2011"));

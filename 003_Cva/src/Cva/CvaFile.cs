@@ -1022,11 +1022,10 @@ namespace Cva
                 if (!string.IsNullOrEmpty(strFilename) && !string.IsNullOrEmpty(strDirectory))
                 {
                     // Splits a directory such as "<WINSYSDIR>\sub" at '>'. Part 0 holds the
-                    // variable and part 1 holds the rest of the path. The Length > 0 tests are
-                    // always true, so a directory without '<' throws on index 1, and the catch
-                    // returns an empty name.
+                    // variable and part 1 holds the rest of the path. A directory without '>' is
+                    // used as a plain path.
                     string[] strDirectoryParts = strDirectory.Split('>');
-                    if (strDirectoryParts.Length > 0)
+                    if (strDirectoryParts.Length > 1)
                     {
                         string[] strBackDirectoryParts = strDirectoryParts[0].Split('<');
                         if (strBackDirectoryParts.Length > 0)

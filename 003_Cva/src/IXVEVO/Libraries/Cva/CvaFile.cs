@@ -1369,9 +1369,7 @@ namespace IXVEVO.Libraries.Cva
                     // Split on > - > may be inside the directory section - combined with <directory> - so if
                     // there is one we need to look for it only in the first couple of characters of strParts[1]
                     string[] strParts = strDirectory.Split(new char[] { '>' });
-                    // String.Split always returns at least one element, so this test is always
-                    // true and the else branch below is never reached.
-                    if (strParts.Length >= 1)
+                    if (strParts.Length > 1)
                     {
                         // Split on > because [1] will be "<directory" with garbage on the end
                         string[] strParts1 = strParts[0].Split(new char[] { '<' });
