@@ -976,6 +976,8 @@ namespace SoftwareDownloadManager
             catch (Exception e)
             {
                 m_logClass.LogException(String.Format("[{0:s}] - {1:s}", strRoutine, e.Message));
+                m_logClass.LogRoutineOut(strRoutine);
+                throw;
             }
 
             m_logClass.LogRoutineOut(strRoutine);
@@ -1009,6 +1011,8 @@ namespace SoftwareDownloadManager
                 drSettings["DownloadURL"] = m_strDownloadURL;
                 drSettings["DownloadUser"] = m_strDownloadUser;
                 drSettings["DownloadPass"] = Encrypt(m_strDownloadPass);
+                drSettings["EEPName"] = m_strEEPName;
+                drSettings["EEPPass"] = Encrypt(m_strEEPPass ?? "");
                 drSettings["LogonType"] = m_iLogonType;
                 drSettings["StructureOption"] = m_iStructureOption;
                 drSettings["ServerOption"] = m_iServerOption;

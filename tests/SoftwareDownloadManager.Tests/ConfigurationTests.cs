@@ -27,6 +27,8 @@ namespace SoftwareDownloadManager.Tests
                 cc.DownloadURL = tmp.Path;
                 cc.DownloadPass = "s3cret";
                 cc.DPBFormat = "zip";
+                cc.EEPName = "fleet";
+                cc.EEPPass = "eep";
                 cc.m_listOSFilter.Add("Windows 10 (64-bit)");
                 cc.m_listCategoryFilter.Add("Driver - Audio");
                 cc.m_listSelectedColumnNames.AddRange(new[] { cc.constName, cc.constVersion, cc.constSize });
@@ -42,6 +44,8 @@ namespace SoftwareDownloadManager.Tests
                 Assert.Equal(tmp.Path, ccOpen.DownloadURL);
                 Assert.Equal("s3cret", ccOpen.DownloadPass);
                 Assert.Equal("zip", ccOpen.DPBFormat);
+                Assert.Equal("fleet", ccOpen.EEPName);
+                Assert.Equal("eep", ccOpen.EEPPass);
                 Assert.Equal(new[] { "Windows 10 (64-bit)" }, ccOpen.m_listOSFilter);
                 Assert.Equal(new[] { "Driver - Audio" }, ccOpen.m_listCategoryFilter);
                 Assert.Equal(language.FullPath, ccOpen.GetFirstSelectedProduct());
@@ -67,6 +71,10 @@ namespace SoftwareDownloadManager.Tests
                 Assert.True(cc.Dirty);
                 Assert.Equal(@"C:\QuaraTixDownloadDirectory", cc.DownloadDirectory);
                 Assert.Equal(new[] { "English - International" }, cc.m_listLanguageFilter);
+
+                // A save that cannot be written leaves the changes unsaved
+                cc.SaveProductConfiguration(tmp.Combine("missing/fleet.sdm"));
+                Assert.True(cc.Dirty);
             }
         }
     }
