@@ -663,7 +663,7 @@ namespace IXVEVO.Libraries.Download
                 int i = 0;
                 // Lookups repeat until one returns at least one address or NumberOfRetries
                 // failures have occurred. A lookup that succeeds with an empty address list
-                // neither clears bInitial nor increments i, so the loop repeats the lookup.
+                // counts as a failure.
                 while (bInitial && (i < m_iNumberOfRetries))
                 {
                     try
@@ -687,6 +687,10 @@ namespace IXVEVO.Libraries.Download
                             {
                                 m_logClass.LogIpStatus(string.Format("  Secondary - {0:s}", trustedIp.ToString()));
                             }
+                        }
+                        if (bInitial)
+                        {
+                            i++;
                         }
                     }
                     catch (System.Exception exceptionObj)
