@@ -51,7 +51,7 @@ namespace SoftwareDownloadManager {
                   m_iCatalogDownloadTries++;
 
                   if ( !m_ucUpdateClass.ReplaceFtpWithHttp ) {
-                     m_ucUpdateClass.ReplaceFtpWithHttp = false;
+                     m_ucUpdateClass.ReplaceFtpWithHttp = true;
                   }
                   DownloadCatalogFromInternet();
                   return;
@@ -248,8 +248,8 @@ namespace SoftwareDownloadManager {
             }
             else if ( c.Error != null ) {
                if ( !m_ccCatalogClass.ReplaceFtpWithHttp ) {
-                  m_ccCatalogClass.ReplaceFtpWithHttp = false;
-                  m_ucUpdateClass.ReplaceFtpWithHttp = false;
+                  m_ccCatalogClass.ReplaceFtpWithHttp = true;
+                  m_ucUpdateClass.ReplaceFtpWithHttp = true;
                }
 
                #region FTP-HTTP Limitation Fail Safe
