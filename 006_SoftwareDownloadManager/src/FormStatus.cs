@@ -128,10 +128,17 @@ namespace SoftwareDownloadManager
                                     UseShellExecute = false,
                                 };
 
-                                Process.Start(si);
-                                // Set right after launch because the install result is never known
-                                // here.
-                                listViewItem.SubItems[(int)(eQuaratixDetails.QuaraTixStatus)].Text = "Unknown";
+                                try
+                                {
+                                    Process.Start(si);
+                                    // Set right after launch because the install result is never known
+                                    // here.
+                                    listViewItem.SubItems[(int)(eQuaratixDetails.QuaraTixStatus)].Text = "Unknown";
+                                }
+                                catch (Exception Ex)
+                                {
+                                    MessageBox.Show(this, Ex.Message, "Contoso");
+                                }
                             }
                             else
                             {
