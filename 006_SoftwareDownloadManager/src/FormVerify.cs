@@ -1602,12 +1602,15 @@ namespace SoftwareDownloadManager
         {
             foreach (TreeNode tn in treeView_Servers.Nodes)
             {
-                // Trim removes the trailing space that AddServerTreeNode leaves after an enabled
-                // address.
-                string strServerAddress = tn.Text.Trim();
+                // The address is read from the stored server row, because the node text may carry
+                // a suffix.
                 int iServer_Id = Convert.ToInt32(tn.Tag);
+                string strServerAddress;
 
-                m_lsswListServerStatusWorkers.AddWorker(iServer_Id, strServerAddress, m_strQuaraTixNumbers);
+                if (ssServerStatus.GetServerAddress(iServer_Id, out strServerAddress))
+                {
+                    m_lsswListServerStatusWorkers.AddWorker(iServer_Id, strServerAddress, m_strQuaraTixNumbers);
+                }
             }
         }
 
