@@ -346,6 +346,7 @@ namespace SoftwareDownloadManager
                                     // in the Download table. The new status reaches the file on
                                     // the next save.
                                     dview[iIndex]["Status"] = strStatus;
+                                    bFlag = true;
                             }
                     }
                     catch (Exception Exc)
@@ -355,7 +356,7 @@ namespace SoftwareDownloadManager
 
                     // End routine.
                     m_logClass.LogRoutineOut(strRoutine);
-                    // The result comes from bFlag, which this method never sets to true.
+                    // The result comes from bFlag, which is true only when the status was replaced.
                     return bFlag;
             }
         #endregion
