@@ -51,6 +51,7 @@ namespace SoftwareDownloadManager
             {
                 m_logClass = logClass;
             }
+            CreateSchemeDatabase();
             LoadSchemeFromFile(strSchemeFilename);
         }
         #endregion
