@@ -24,6 +24,9 @@ namespace SoftwareDownloadManager
         // filename to store servers
         private string m_strServersFilename = "";
 
+        // guards writes to the DataSet made from different threads
+        private readonly object m_objDataLock = new object();
+
         //===========================================================================
         /// METHOD: ServerStatus
         ///
@@ -788,12 +791,15 @@ namespace SoftwareDownloadManager
             bool bResult = false;
             try
             {
-                // create a new QuaraTixs DataTable row
-                DataRow dr = m_dsServerStatus.Tables["QuaraTixs"].NewRow();
-                dr["QuaraTixNumber"] = strQuaraTixNumber;
+                lock (m_objDataLock)
+                {
+                    // create a new QuaraTixs DataTable row
+                    DataRow dr = m_dsServerStatus.Tables["QuaraTixs"].NewRow();
+                    dr["QuaraTixNumber"] = strQuaraTixNumber;
 
-                // add the new row to the QuaraTixs DataTable
-                m_dsServerStatus.Tables["QuaraTixs"].Rows.Add(dr);
+                    // add the new row to the QuaraTixs DataTable
+                    m_dsServerStatus.Tables["QuaraTixs"].Rows.Add(dr);
+                }
 
                 bResult = true;
             }
@@ -959,13 +965,16 @@ namespace SoftwareDownloadManager
 
             try
             {
-                // add a link between the Server and QuaraTix
-                DataRow drLink = m_dsServerStatus.Tables["Link"].NewRow();
-                drLink["Servers_Id"] = iServers_Id;
-                drLink["QuaraTixs_Id"] = iQuaraTixs_Id;
-                drLink["Status"] = iStatus;
+                lock (m_objDataLock)
+                {
+                    // add a link between the Server and QuaraTix
+                    DataRow drLink = m_dsServerStatus.Tables["Link"].NewRow();
+                    drLink["Servers_Id"] = iServers_Id;
+                    drLink["QuaraTixs_Id"] = iQuaraTixs_Id;
+                    drLink["Status"] = iStatus;
 
-                m_dsServerStatus.Tables["Link"].Rows.Add(drLink);
+                    m_dsServerStatus.Tables["Link"].Rows.Add(drLink);
+                }
 
                 bResult = true;
             }
@@ -998,17 +1007,20 @@ namespace SoftwareDownloadManager
 
             try
             {
-                // update the link between the Server and QuaraTix
-                DataRow[] drs = m_dsServerStatus.Tables["Link"].Select(
-                    String.Format("Servers_Id = {0:d} And QuaraTixs_Id = {1:d}",
-                    iServers_Id, iQuaraTixs_Id));
-
-                // Thanks to the composite constraint there is at most one match; none means false.
-                if (drs.Length == 1)
+                lock (m_objDataLock)
                 {
-                    drs[0]["Status"] = iStatus;
+                    // update the link between the Server and QuaraTix
+                    DataRow[] drs = m_dsServerStatus.Tables["Link"].Select(
+                        String.Format("Servers_Id = {0:d} And QuaraTixs_Id = {1:d}",
+                        iServers_Id, iQuaraTixs_Id));
 
-                    bResult = true;
+                    // Thanks to the composite constraint there is at most one match; none means false.
+                    if (drs.Length == 1)
+                    {
+                        drs[0]["Status"] = iStatus;
+
+                        bResult = true;
+                    }
                 }
             }
             catch (Exception ex)
@@ -1165,13 +1177,16 @@ namespace SoftwareDownloadManager
             bool bResult = false;
             try
             {
-                DataRow[] drs = m_dsServerStatus.Tables["Link"].Select(
-                    String.Format("Servers_Id = {0:d}", iServers_Id), "Servers_Id ASC");
-                foreach (DataRow dr in drs)
+                lock (m_objDataLock)
                 {
-                    // Delete only marks an added row as removed, while an unchanged row stays in
-                    // the table as Deleted until AcceptChanges runs.
-                    dr.Delete();
+                    DataRow[] drs = m_dsServerStatus.Tables["Link"].Select(
+                        String.Format("Servers_Id = {0:d}", iServers_Id), "Servers_Id ASC");
+                    foreach (DataRow dr in drs)
+                    {
+                        // Delete only marks an added row as removed, while an unchanged row stays in
+                        // the table as Deleted until AcceptChanges runs.
+                        dr.Delete();
+                    }
                 }
 
                 bResult = true;
@@ -1200,7 +1215,10 @@ namespace SoftwareDownloadManager
             try
             {
                 // Returns false even on success, because bResult is never set.
-                m_dsServerStatus.Tables["Link"].Rows.Clear();
+                lock (m_objDataLock)
+                {
+                    m_dsServerStatus.Tables["Link"].Rows.Clear();
+                }
             }
             catch (Exception ex)
             {
