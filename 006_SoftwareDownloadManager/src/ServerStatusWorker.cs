@@ -34,6 +34,9 @@ namespace SoftwareDownloadManager
         //holds the generic server URL as broken down from the host name
         private string m_strGenericServerUrl = "";
 
+        // serializes the lookup and insert of QuaraTixs rows across workers
+        private static readonly object s_objQuaraTixsLock = new object();
+
         /// <summary>
         /// Instantiates and initializes the BackgroundWorker.
         /// </summary>
@@ -114,12 +117,14 @@ namespace SoftwareDownloadManager
                         // get/create a QuaraTix row in the QuaraTixs table
                         int iQuaraTixs_Id = -1;
                         // Runs on the worker thread and reads or inserts into the shared QuaraTixs
-                        // table; two workers may both miss a number, and the second insert then
-                        // fails the unique constraint and is logged.
-                        if (ParentList.m_ssServerStatus.GetQuaraTixs_Id(strQuaraTixNumber, out iQuaraTixs_Id))
+                        // table; the lookup and insert are done under a lock shared by all workers.
+                        bool bGotQuaraTixs_Id;
+                        lock (s_objQuaraTixsLock)
                         {
+                            bGotQuaraTixs_Id = ParentList.m_ssServerStatus.GetQuaraTixs_Id(strQuaraTixNumber, out iQuaraTixs_Id);
+
                             // QuaraTix row doesn't exist yet so insert a row for it in the QuaraTixs DataTable
-                            if (iQuaraTixs_Id < 1)
+                            if (bGotQuaraTixs_Id && iQuaraTixs_Id < 1)
                             {
                                 // insert the new row in the QuaraTixs DataTable
                                 if (ParentList.m_ssServerStatus.InsertQuaraTixsRecord(strQuaraTixNumber))
@@ -135,7 +140,10 @@ namespace SoftwareDownloadManager
                                     ParentList.m_logClass.LogError("InsertQuaraTixsRecord()");
                                 }
                             }
+                        }
 
+                        if (bGotQuaraTixs_Id)
+                        {
                             if (iQuaraTixs_Id > 0)
                             {
                                 //------------------------------------------------------------------
