@@ -44,7 +44,7 @@ namespace SoftwareDownloadManager
         {
             get
             {
-                return m_bSplashMode;
+                return !m_bSplashMode;
             }
             set
             {
