@@ -2033,7 +2033,7 @@ namespace SoftwareDownloadManager
                 int iIndex;
                 int iLength = 7;
 
-                iIndex = strTempProxyServer.IndexOf("http://");
+                iIndex = strTempProxyServer.IndexOf("http://", StringComparison.OrdinalIgnoreCase);
 
                 strTempProxyServer = strTempProxyServer.Remove(iIndex, iLength);
             }
@@ -2043,7 +2043,7 @@ namespace SoftwareDownloadManager
                 int iIndex;
                 int iLength = 6;
 
-                iIndex = strTempProxyServer.IndexOf("ftp://");
+                iIndex = strTempProxyServer.IndexOf("ftp://", StringComparison.OrdinalIgnoreCase);
 
                 strTempProxyServer = strTempProxyServer.Remove(iIndex, iLength);
             }

@@ -248,6 +248,11 @@ namespace SoftwareDownloadManager.Tests
                     Assert.False(categoryFilter.GetItemChecked(categoryFilter.Items.IndexOf("Driver - Audio")));
                     Assert.Equal(2m, Field<NumericUpDown>(form, "numericUpDown_downloadsimultanrious").Value);
 
+                    // A proxy typed with its scheme in capitals loses it, and FTP mirrors HTTP
+                    Field<CheckBox>(form, "checkBox_Advanced").Checked = true;
+                    Field<TextBox>(form, "textBox_HttpServer").Text = "HTTP://proxy.test";
+                    Assert.Equal("proxy.test", Field<TextBox>(form, "textBox_FtpServer").Text);
+
                     // The user's changes, then OK
                     downloadDirectory.Text = tmp.Combine("Elsewhere");
                     osFilter.SetItemChecked(osFilter.Items.IndexOf("Windows 11 (64-bit)"), true);
