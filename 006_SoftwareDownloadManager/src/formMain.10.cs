@@ -692,7 +692,7 @@ namespace SoftwareDownloadManager
                     // branch, so the build still starts from whatever candidates were found.
                     EndAnalyzeInBackground("");
                 }
-                else if (m_dpb.BuildCancel == true)
+                else if (m_dpb.AnalyzeCancel == true)
                 {
                     ShowAndLogWarningMessage(String.Format("Driver Pack Build cancelled by user"));
                     SetApplicationState(enumApplicationState.DriverPackAnalyzeCanceled);
