@@ -580,6 +580,7 @@ namespace SoftwareDownloadManager
 								m_logClass.LogIpStatus(string.Format("  Secondary - {0:s}", ipAddress.ToString()));
 							}
 						}
+						iRetry++;
 					}
 					catch (System.Exception ex)
 					{
