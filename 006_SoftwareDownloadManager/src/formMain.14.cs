@@ -773,6 +773,8 @@ namespace SoftwareDownloadManager
             int iIndexName = m_ccConfigurationClass.GetColumnIndex(listView_RemoteQuaraTixs, m_ccConfigurationClass.constName);
             int iIndexIsSupersede= m_ccConfigurationClass.GetColumnIndex(listView_RemoteQuaraTixs, m_ccConfigurationClass.constSupersede);
             int iIndexQuaraTixNumber = m_ccConfigurationClass.GetColumnIndex(listView_RemoteQuaraTixs, m_ccConfigurationClass.constQuaraTixNumber);
+            if (iIndexIsSupersede < 0 || iIndexQuaraTixNumber < 0)
+                return;
 
             //Get the QuaraTix files on the local disk
             foreach (string filepath in Directory.GetFiles(m_ccConfigurationClass.DownloadDirectory, "*.exe",SearchOption.AllDirectories))
