@@ -523,10 +523,14 @@ namespace SoftwareDownloadManager
                     this.Text = string.Format("{0:s}- {1:s}", constApplicationName, strFilename);
                     this.AddFilenameToMruList(saveFileDialog1.FileName);
                 }
+                else
+                {
+                    m_logClass.LogRoutineOut(methodName);
+                    return;
+                }
 
-                // The defaults are read and the file is saved a second time even if the dialog was
-                // cancelled. In that case saveFileDialog1.FileName is still the empty string set
-                // above.
+                // The defaults are read and the file is saved a second time only after a file name
+                // was chosen. A cancelled dialog returns above without reading the defaults.
                 DefaultsFile BDPDefault = new DefaultsFile((m_ascAppStateClass.AppDataDirectory + "\\DPBDefaults.ini"));
 
                 m_ccConfigurationClass.DPBName = BDPDefault.Name;
