@@ -68,10 +68,7 @@ namespace SoftwareDownloadManager
 
 						string strSubItem = lvsiDevice.Text.Trim().Replace(chComma, chSpace);
 
-						if (!String.IsNullOrEmpty(strSubItem))
-						{
-							strDeviceLine += strSubItem + chComma.ToString();
-						}
+						strDeviceLine += strSubItem + chComma.ToString();
 					}
 					strDeviceLine = strDeviceLine.Substring(0, strDeviceLine.Length - 1);
 					objStreamWriter_QuaraTixList.WriteLine(strDeviceLine);
@@ -93,10 +90,7 @@ namespace SoftwareDownloadManager
 
 						string strSubItem = lvsiDevice.Text.Trim().Replace(chComma, chSpace);
 
-						if (!String.IsNullOrEmpty(strSubItem))
-						{
-							strDeviceLine += strSubItem + chComma.ToString();
-						}
+						strDeviceLine += strSubItem + chComma.ToString();
 					}
 					strDeviceLine = strDeviceLine.Substring(0, strDeviceLine.Length - 1);
 					objStreamWriter_QuaraTixList.WriteLine(strDeviceLine);
@@ -853,7 +847,14 @@ namespace SoftwareDownloadManager
 						//
 						//try to initiate download with BITS
 						//
-						DownloadWithBITS(m_ucUpdateClass.CatalogUrl, m_ccCatalogClass.TempCatalogFilename, "NA");
+						if (!DownloadWithBITS(m_ucUpdateClass.CatalogUrl, m_ccCatalogClass.TempCatalogFilename, "NA"))
+						{
+							//
+							//if BITS fails, then fallback to fire-and-forget-and-handle-the-response-event pattern
+							//
+							m_ucUpdateClass.DownloadWithBITS = false;
+							DownloadThisFileAsync(m_ucUpdateClass.CatalogUrl, m_ccCatalogClass.TempCatalogFilename);
+						}
 					}
 					bResult = true;
 				}
