@@ -606,6 +606,7 @@ namespace SoftwareDownloadManager
                         // from the datarow matching the current QuaraTix ID
                         //
                         DataRow[] drRows = m_dtStructure.Select(string.Format("QuaratixId = '{0:s}'", strQuaraTixId.Trim().Replace("'", "''")), "QuaratixId ASC");
+                        bool bSourceIsTarget = false;
 
                         //
                         // Build the list with target directories for this QuaraTix
@@ -639,6 +640,7 @@ namespace SoftwareDownloadManager
                                                                                           strLanguage, 
                                                                                           strQuaraTixName);
                             string strTargetFilename = Path.Combine(strDownloadDirectory, GenerateQuaraTixFilenameFromID(strQuaraTixId, Path.GetExtension(strSourceFilename)));
+                            bSourceIsTarget |= (string.Compare(strSourceFilename, strTargetFilename, StringComparison.OrdinalIgnoreCase) == 0);
 
                             //
                             // Check if the Target name is not equal to the already downloaded local filename (avoid re-downloading the same file)
@@ -672,7 +674,7 @@ namespace SoftwareDownloadManager
                         // Delete the original file, as we already copied it to a "quaratix/<productname>" structure
                         // every time we only need the files in that folder
                         //
-                        if (bDeleteQuaraTixAfterCopy)
+                        if (bDeleteQuaraTixAfterCopy && !bSourceIsTarget)
                         {
                             // Deleting runs after the loop so every row has had its copy made from
                             // the source first.
