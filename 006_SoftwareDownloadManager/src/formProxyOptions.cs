@@ -698,7 +698,7 @@ namespace SoftwareDownloadManager
 
             if ((strFixedProxyServer.ToLower().Contains("http://")))
             {
-                int intFoundAt = strFixedProxyServer.IndexOf("http://");
+                int intFoundAt = strFixedProxyServer.IndexOf("http://", StringComparison.OrdinalIgnoreCase);
                 int intDelLength = 7;
 
                 strFixedProxyServer = strFixedProxyServer.Remove(intFoundAt, intDelLength);
@@ -706,7 +706,7 @@ namespace SoftwareDownloadManager
 
             if ((strFixedProxyServer.ToLower().Contains("ftp://")))
             {
-                int intFoundAt = strFixedProxyServer.IndexOf("ftp://");
+                int intFoundAt = strFixedProxyServer.IndexOf("ftp://", StringComparison.OrdinalIgnoreCase);
                 int intDelLength = 6;
 
                 strFixedProxyServer = strFixedProxyServer.Remove(intFoundAt, intDelLength);

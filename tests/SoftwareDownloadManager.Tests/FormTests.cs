@@ -306,6 +306,10 @@ namespace SoftwareDownloadManager.Tests
                     Assert.True(form.Visible);
                     Assert.Equal(DialogResult.None, form.DialogResult);
 
+                    // The scheme is dropped in any letter case while FTP mirrors HTTP
+                    httpServer.Text = "HTTP://proxy.test";
+                    Assert.Equal("proxy.test", Field<TextBox>(form, "textBox_FtpServer").Text);
+
                     // A typed "scheme://host:port" is split into server and port as the box is left
                     httpServer.Text = "http://proxy.test:3128";
                     form.GetType().GetMethod("textBox_HttpServer_Leave", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { httpServer, EventArgs.Empty });
