@@ -403,7 +403,7 @@ namespace SoftwareDownloadManager.Tests
         // folder of run; the exit code, once the run has ended by itself
         int RunProgram(ProgramRun run, params string[] astrSwitches)
         {
-            string strExe = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(m_server.ServerDirectory)), "006_SoftwareDownloadManager", "bin", "Debug", "net48", "SoftwareDownloadManager.exe");
+            string strExe = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(m_server.ServerDirectory)), "SoftwareDownloadManager", "bin", "Debug", "net48", "SoftwareDownloadManager.exe");
             ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + strExe + "\" " + string.Join(" ", astrSwitches.Select(s => "\"" + s + "\"")));
             psi.UseShellExecute = false;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
