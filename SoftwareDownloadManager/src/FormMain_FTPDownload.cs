@@ -736,7 +736,7 @@ namespace SoftwareDownloadManager {
 
                string strFileUrl = m_ccCatalogClass.GetQuaraTixUrlFromId( strBadQuaraTixId );
                if ( !string.IsNullOrEmpty( strFileUrl ) ) {
-                  strMessage = strMessage + string.Format( "\t{0:s}\n\t\t({1:s})\n", strFileUrl, m_listBadSoftPadsModels[i] );
+                  strMessage = strMessage + string.Format( "\t{0:s}\n\t\t({1:s})\n", strFileUrl, m_listBadQuaraTixsModels[i] );
                }
                else {
                   strMessage = strMessage + string.Format( "\t{0:s}\n", strBadQuaraTixId );

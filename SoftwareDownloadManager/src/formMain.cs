@@ -248,7 +248,7 @@ namespace SoftwareDownloadManager
         private List<string> m_listBadFiles = new List<string>();
         private List<string> m_listBadFilesModels = new List<string>();
         private List<string> m_listBadQuaraTixs = new List<string>();
-        private List<string> m_listBadSoftPadsModels = new List<string>();
+        private List<string> m_listBadQuaraTixsModels = new List<string>();
         private List<string> m_listFailedQuaraTixs = new List<string>();
         private List<string> m_listLocalQuaraTixs = new List<string>();
         private List<string> m_listQuaraTixsForDownloadOnly = new List<string>();

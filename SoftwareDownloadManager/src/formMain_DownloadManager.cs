@@ -201,7 +201,7 @@ namespace SoftwareDownloadManager
                               m_ucUpdateClass.DownloadWithBITS == false ||
                               m_scSettingsClass.ProxyOption == 2)
                             {
-                                DownloadThisQuaratixAsync(strSourceFilename, strNewTargetFilename, SeleteWebClient(strQuaraTixId));
+                                DownloadThisQuaratixAsync(strSourceFilename, strNewTargetFilename, SelectWebClient(strQuaraTixId));
                             }
                             else 
                                 SelectBits(strQuaraTixId).DownloadWithBITS(strSourceFilename, strNewTargetFilename, strQuaraTixId);

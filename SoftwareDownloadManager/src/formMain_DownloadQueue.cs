@@ -290,7 +290,7 @@ namespace SoftwareDownloadManager
                 m_iNumberOfQuaraTixsDownloaded = 0;
                 m_listFailedQuaraTixs.Clear();
                 m_listBadQuaraTixs.Clear();
-                m_listBadSoftPadsModels.Clear();
+                m_listBadQuaraTixsModels.Clear();
                 m_listBadFiles.Clear();
                 m_listBadFilesModels.Clear();
 

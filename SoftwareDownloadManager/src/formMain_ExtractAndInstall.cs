@@ -498,7 +498,7 @@ public partial class formMain : Form
                 m_listBadQuaraTixs.Add(strQuaraTixId);
                 // A placeholder model is added so the bad-models list stays in step with the
                 // bad-ids list, one entry for each id.
-                m_listBadSoftPadsModels.Add("N/A");               // PLACEHOLDER(s)
+                m_listBadQuaraTixsModels.Add("N/A");               // PLACEHOLDER(s)
             }
             else
             {

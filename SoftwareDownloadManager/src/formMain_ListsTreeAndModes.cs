@@ -1094,7 +1094,7 @@ namespace SoftwareDownloadManager
 
 					m_logClass.LogStatus(string.Format("QuaraTix [{0:s}] added to bad QuaraTix list", strQuaraTixId));
 					m_listBadQuaraTixs.Add(strQuaraTixId);
-					m_listBadSoftPadsModels.Add(strModels);
+					m_listBadQuaraTixsModels.Add(strModels);
 				}
 				else
 				{

@@ -14,9 +14,9 @@ namespace SoftwareDownloadManager {
         /// or an exception is caught, ret stays null and m_wcWebClient1 is returned instead. That
         /// client may still be busy, or null if it was never created.
         /// </summary>
-        private WebClient SeleteWebClient(string spid)
+        private WebClient SelectWebClient(string spid)
         {
-            string strRoutine = "SeleteWebClient()";
+            string strRoutine = "SelectWebClient()";
             m_logClass.LogRoutineIn(strRoutine);
             WebClient ret = null;
             try
@@ -320,7 +320,7 @@ namespace SoftwareDownloadManager {
 
         /// <summary>
         /// Starts an asynchronous download on the given client. Completion and progress arrive
-        /// later through the handlers attached in SeleteWebClient. If an exception is thrown before
+        /// later through the handlers attached in SelectWebClient. If an exception is thrown before
         /// DownloadFileAsync, it is only logged, so no completion event is raised for that file.
         /// </summary>
         private void DownloadThisQuaratixAsync(string strSourceFilename, string strTargetFilename, WebClient webclient)
