@@ -485,7 +485,7 @@ namespace SoftwareDownloadManager
                 {
                     if (!IsAnAdministrator())
                     {
-                        ShowAndLogMessage(MessageBoxStrings.constMessage_AdminRightsRequired, constHPCaption, 1);
+                        ShowAndLogMessage(MessageBoxStrings.constMessage_AdminRightsRequired, constHPCaption, (int)FormMessageBox.enumMessageType.Warning);
                     }
 
                     // Which computers the QuaraTixs are for, asked until the user says not to ask

@@ -204,11 +204,11 @@ namespace SoftwareDownloadManager
             {
                 if (m_ascAppStateClass.LaunchInstaller)
                 {
-                    int iNumberOfUnsupportedQuaraTixsChecked = GetNumberOfRemoteSSMQuaraTixsChecked();
+                    int iNumberOfSSMQuaraTixsChecked = GetNumberOfRemoteSSMQuaraTixsChecked();
                     int iNumberOfCheckedRemoteQuaraTixs = listView_RemoteQuaraTixs.CheckedItems.Count;
                     // A warning appears when fewer checked QuaraTixs are installable through SSM
                     // than the total checked for download.
-                    if (iNumberOfUnsupportedQuaraTixsChecked < iNumberOfCheckedRemoteQuaraTixs)
+                    if (iNumberOfSSMQuaraTixsChecked < iNumberOfCheckedRemoteQuaraTixs)
                     {
                         ShowAndLogMessage(MessageBoxStrings.constMessage_NotAllSelectedQuaraTixsWillInstall, constHPCaption, (int)FormMessageBox.enumMessageType.Information);
                     }

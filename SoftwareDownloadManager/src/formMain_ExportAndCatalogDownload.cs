@@ -128,21 +128,21 @@ namespace SoftwareDownloadManager
 			m_logClass.LogRoutineIn(strMethodName);
 			try
 			{
-				string strQuaraTixListFilename = Path.Combine(Path.GetTempPath(),
+				string strInstalledStatusFilename = Path.Combine(Path.GetTempPath(),
 					constInstalledStatusFilename);
 
 				//
 				//delete existing csv file if one exists
 				//
-				if (File.Exists(strQuaraTixListFilename))
+				if (File.Exists(strInstalledStatusFilename))
 				{
-					File.Delete(strQuaraTixListFilename);
+					File.Delete(strInstalledStatusFilename);
 				}
 
 				//
 				//create StreamWriter to new csv file and write out device list header
 				//
-				objStreamWriter_QuaraTixList = File.CreateText(strQuaraTixListFilename);
+				objStreamWriter_QuaraTixList = File.CreateText(strInstalledStatusFilename);
 				string strNewContents = "";
 				string strDeviceListHeader = "";
 
@@ -216,11 +216,11 @@ namespace SoftwareDownloadManager
 				m_logClass.LogStatus(String.Format("**  END  ** QuaraTix Installed Status"));
 				if (!String.IsNullOrEmpty(strFilename))
 				{
-					File.Copy(strQuaraTixListFilename, strFilename, true);
+					File.Copy(strInstalledStatusFilename, strFilename, true);
 				}
 				else
 				{
-					Process.Start(strQuaraTixListFilename);
+					Process.Start(strInstalledStatusFilename);
 				}
 			}
 			catch (Exception exc)
@@ -451,7 +451,7 @@ namespace SoftwareDownloadManager
 
 					if (m_ucUpdateClass.UpdateUrl.StartsWith("ftp") ||
 						!m_ucUpdateClass.DownloadWithBITS ||
-						m_scSettingsClass.ProxyOption == 2)
+						m_scSettingsClass.ProxyOption == (int)SettingsClass.EnumProxyOption.UseCustomProxy)
 					{
 						//
 						//initiate download with fire-and-forget-and-handle-the-response-event pattern
@@ -585,16 +585,15 @@ namespace SoftwareDownloadManager
 			if (tmpxcopy.FilePercentCompleted < 100)
 			{
 				#region xcopy was unsuccessful
-				ClassXcopy.XCopy tmpcpy = (ClassXcopy.XCopy)sender;
 				if (m_ascAppStateClass.CancelDownload)
 				{
 					m_logClass.LogWarning(String.Format("[{0:s}] - QuaraTix download was cancelled by user",
 							strMethodName));
 
-					string strDest = tmpcpy.FileDestination;
-					int slashi = strDest.LastIndexOf("sp");
-					string strTmp = strDest.Substring(slashi + 2, strDest.Length - slashi - 6);
-					CancelThisDownload(strTmp);
+					string strDest = tmpxcopy.FileDestination;
+					int iSpIndex = strDest.LastIndexOf("sp");
+					string strQuaraTixId = strDest.Substring(iSpIndex + 2, strDest.Length - iSpIndex - 6);
+					CancelThisDownload(strQuaraTixId);
 					ResetFailedQuaraTixs();
 					SetApplicationState(enumApplicationState.QuaraTixDownloadCanceled);
 					ResetDriverPackModeIfNecessary();
@@ -607,10 +606,10 @@ namespace SoftwareDownloadManager
 					m_logClass.LogError(String.Format("[{0:s}] - QuaraTix download was cancelled by server",
 							strMethodName));
 
-					string strDest = tmpcpy.FileDestination;
-					int slashi = strDest.LastIndexOf("sp");
-					string strTmp = strDest.Substring(slashi + 2, strDest.Length - slashi - 6);
-					PostponeThisDownload(strTmp, false);
+					string strDest = tmpxcopy.FileDestination;
+					int iSpIndex = strDest.LastIndexOf("sp");
+					string strQuaraTixId = strDest.Substring(iSpIndex + 2, strDest.Length - iSpIndex - 6);
+					PostponeThisDownload(strQuaraTixId, false);
 					GetNextQuaraTixAndDownload();
 				}
 				#endregion xcopy was unsuccessful
@@ -627,12 +626,12 @@ namespace SoftwareDownloadManager
 					m_iNumberOfQuaraTixsDownloading--;
 
 					string strDest = tmpxcopy.FileDestination;
-					int slashi = strDest.LastIndexOf("sp");
-					string strTmp = strDest.Substring(slashi + 2, strDest.Length - slashi - 6);
-					CopyQuaraTixIfNecessary(strTmp, strDest, true);
-					CompleteThisDownload(strTmp);
-					DownloadAdditionalQuaraTixFiles(strTmp);
-					PerformNextActionForThisQuaraTix(strTmp);
+					int iSpIndex = strDest.LastIndexOf("sp");
+					string strQuaraTixId = strDest.Substring(iSpIndex + 2, strDest.Length - iSpIndex - 6);
+					CopyQuaraTixIfNecessary(strQuaraTixId, strDest, true);
+					CompleteThisDownload(strQuaraTixId);
+					DownloadAdditionalQuaraTixFiles(strQuaraTixId);
+					PerformNextActionForThisQuaraTix(strQuaraTixId);
 					UpdateStatusDownloading(m_iNumberOfQuaraTixsDownloaded, m_iTotalQuaraTixsToDownload);
 
 					try
@@ -678,11 +677,11 @@ namespace SoftwareDownloadManager
 				m_iNumberOfQuaraTixsDownloading--;
 
 				string strDest = tmpcpy.FileDestination;
-				int slashi = strDest.LastIndexOf("sp");
-				string strTmp = strDest.Substring(slashi + 2, strDest.Length - slashi - 6);
-				CompleteThisDownload(strTmp);
-				DownloadAdditionalQuaraTixFiles(strTmp);
-				PerformNextActionForThisQuaraTix(strTmp);
+				int iSpIndex = strDest.LastIndexOf("sp");
+				string strQuaraTixId = strDest.Substring(iSpIndex + 2, strDest.Length - iSpIndex - 6);
+				CompleteThisDownload(strQuaraTixId);
+				DownloadAdditionalQuaraTixFiles(strQuaraTixId);
+				PerformNextActionForThisQuaraTix(strQuaraTixId);
 				UpdateStatusDownloading(m_iNumberOfQuaraTixsDownloaded, m_iTotalQuaraTixsToDownload);
 				try
 				{
@@ -834,7 +833,7 @@ namespace SoftwareDownloadManager
 
 					if (m_ucUpdateClass.UpdateUrl.StartsWith("ftp") ||
 						!m_ucUpdateClass.DownloadWithBITS ||
-						m_scSettingsClass.ProxyOption == 2)
+						m_scSettingsClass.ProxyOption == (int)SettingsClass.EnumProxyOption.UseCustomProxy)
 					{
 						//
 						//initiate download with fire-and-forget-and-handle-the-response-event pattern

@@ -336,9 +336,9 @@ namespace SoftwareDownloadManager
             m_logClass.LogRoutineIn(THIS_METHOD);
             try
             {
-                int iSoftpPaqNumberIndex;
+                int iQuaraTixNumberIndex;
                 // A list without a QuaraTix Number column does nothing at all.
-                if ((iSoftpPaqNumberIndex = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constQuaraTixNumber)) >= 0)
+                if ((iQuaraTixNumberIndex = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constQuaraTixNumber)) >= 0)
                 {
                     string strQuaratixId;
                     foreach (ListViewItem lvi in lv.SelectedItems)
@@ -348,11 +348,11 @@ namespace SoftwareDownloadManager
                         // this loop.
                         Application.DoEvents();
                         this.Update();
-                        strQuaratixId = lvi.SubItems[iSoftpPaqNumberIndex].Text;
+                        strQuaratixId = lvi.SubItems[iQuaraTixNumberIndex].Text;
                         if (!string.IsNullOrEmpty(strQuaratixId))
                         {
 
-                            strQuaratixId = lvi.SubItems[iSoftpPaqNumberIndex].Text;
+                            strQuaratixId = lvi.SubItems[iQuaraTixNumberIndex].Text;
                             string strReleaseNoteURLString = m_ccCatalogClass.GetQuaraTixReleaseNotesUrlFromId(strQuaratixId);
 
                             // The catalog can return the literal "none", in any letter case, to
@@ -392,15 +392,15 @@ namespace SoftwareDownloadManager
 			m_logClass.LogRoutineIn(THIS_METHOD);
 			try
 			{
-				int iSoftpPaqNumberIndex;
-				if ((iSoftpPaqNumberIndex = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constQuaraTixNumber)) >= 0)
+				int iQuaraTixNumberIndex;
+				if ((iQuaraTixNumberIndex = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constQuaraTixNumber)) >= 0)
 				{
 					string strQuaratixId;
 					foreach (ListViewItem lvi in lv.SelectedItems)
 					{
 						Application.DoEvents();
 						this.Update();
-						strQuaratixId = lvi.SubItems[iSoftpPaqNumberIndex].Text;
+						strQuaratixId = lvi.SubItems[iQuaraTixNumberIndex].Text;
 						if (!string.IsNullOrEmpty(strQuaratixId))
 						{
 							string strCVAFileURL = m_ccCatalogClass.GetQuaraTixCvaFileUrlFromId(strQuaratixId);
@@ -439,15 +439,15 @@ namespace SoftwareDownloadManager
 
 			try
 			{
-				int iSoftpPaqNumberIndex;
-				if ((iSoftpPaqNumberIndex = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constQuaraTixNumber)) >= 0)
+				int iQuaraTixNumberIndex;
+				if ((iQuaraTixNumberIndex = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constQuaraTixNumber)) >= 0)
 				{
 					string strQuaratixId;
 					foreach (ListViewItem lvi in lv.SelectedItems)
 					{
 						Application.DoEvents();
 						this.Update();
-						strQuaratixId = lvi.SubItems[iSoftpPaqNumberIndex].Text;
+						strQuaratixId = lvi.SubItems[iQuaraTixNumberIndex].Text;
 						if (!string.IsNullOrEmpty(strQuaratixId))
 						{
 							m_hscHiddenQuaraTixClass.AddQuaraTixToHiddenQuaraTixTable(strQuaratixId);
@@ -492,8 +492,8 @@ namespace SoftwareDownloadManager
 
 			try
 			{
-				int iSoftpPaqNumberIndex;
-				if ((iSoftpPaqNumberIndex = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constQuaraTixNumber)) >= 0)
+				int iQuaraTixNumberIndex;
+				if ((iQuaraTixNumberIndex = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constQuaraTixNumber)) >= 0)
 				{
 					int iStatusIndex;
 					if ((iStatusIndex = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constStatus)) >= 0)
@@ -505,7 +505,7 @@ namespace SoftwareDownloadManager
 							this.Update();
 							if (lvi.SubItems[iStatusIndex].Text.ToLower().Contains("hidden"))
 							{
-								strQuaratixId = lvi.SubItems[iSoftpPaqNumberIndex].Text;
+								strQuaratixId = lvi.SubItems[iQuaraTixNumberIndex].Text;
 								if (!string.IsNullOrEmpty(strQuaratixId))
 								{
 									m_hscHiddenQuaraTixClass.RemoveQuaraTixToHiddenQuaraTixTable(strQuaratixId);
@@ -548,15 +548,15 @@ namespace SoftwareDownloadManager
             {
                 if (lv.SelectedItems.Count == 1)
                 {
-                    int iSoftpPaqNumberIndex;
-                    if ((iSoftpPaqNumberIndex = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constQuaraTixNumber)) > 0)
+                    int iQuaraTixNumberIndex;
+                    if ((iQuaraTixNumberIndex = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constQuaraTixNumber)) > 0)
                     {
                         string strQuaratixId;
                         foreach (ListViewItem lvi in lv.SelectedItems)
                         {
                             Application.DoEvents();
                             this.Update();
-                            strQuaratixId = lvi.SubItems[iSoftpPaqNumberIndex].Text;
+                            strQuaratixId = lvi.SubItems[iQuaraTixNumberIndex].Text;
                             if (!string.IsNullOrEmpty(strQuaratixId))
                             {
                                 // State image 0 is the only state that allows an install. Rows
@@ -570,7 +570,7 @@ namespace SoftwareDownloadManager
                                     {
                                         // Only the first matching file is run, even if the mask
                                         // matches several files.
-                                        string strExeFile = astrFiles[0].ToString();
+                                        string strExeFile = astrFiles[0];
 
                                         if (!string.IsNullOrEmpty(strExeFile))
                                         {
@@ -803,12 +803,12 @@ namespace SoftwareDownloadManager
             List<string> sp_filenames = new List<string>();
             try
             {
-                int iSoftpPaqNumberIndex;
-                iSoftpPaqNumberIndex = m_ccConfigurationClass.GetColumnIndex(listView_LocalQuaraTixs, m_ccConfigurationClass.constQuaraTixNumber);
+                int iQuaraTixNumberIndex;
+                iQuaraTixNumberIndex = m_ccConfigurationClass.GetColumnIndex(listView_LocalQuaraTixs, m_ccConfigurationClass.constQuaraTixNumber);
                 {
                     foreach (var selecteditem in listView_LocalQuaraTixs.SelectedItems)
                     {
-                        string id = ((ListViewItem)selecteditem).SubItems[iSoftpPaqNumberIndex].Text;
+                        string id = ((ListViewItem)selecteditem).SubItems[iQuaraTixNumberIndex].Text;
 
                         // The "*" extension makes the mask match every file for this id, such as
                         // the executable and the CVA file.
@@ -836,7 +836,7 @@ namespace SoftwareDownloadManager
 			const string THIS_METHOD = "FillUpdateListViews()";
 
 			int iInstallableIndex;
-			int iSoftpPaqNumberIndex;
+			int iQuaraTixNumberIndex;
 
 			string strQuaratixId;
             string strName = "";
@@ -862,7 +862,7 @@ namespace SoftwareDownloadManager
 
 				if ((iInstallableIndex = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constInstallable)) >= 0)
 				{
-					if ((iSoftpPaqNumberIndex = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constQuaraTixNumber)) >= 0)
+					if ((iQuaraTixNumberIndex = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constQuaraTixNumber)) >= 0)
 					{
 						foreach (ListViewItem lvi in lv.Items)
 						{
@@ -872,7 +872,7 @@ namespace SoftwareDownloadManager
 							// "yes" counts.
 							if (lvi.SubItems[iInstallableIndex].Text.IndexOf("yes", StringComparison.OrdinalIgnoreCase) >= 0)
 							{
-								strQuaratixId = lvi.SubItems[iSoftpPaqNumberIndex].Text;
+								strQuaratixId = lvi.SubItems[iQuaraTixNumberIndex].Text;
 								m_ccCatalogClass.GetQuaraTixRecordFromId(strQuaratixId, out strName, out strVersion, out strPurpose, out strCategory, out lSize, out strFilename, out strFileType, out dtReleaseDate, out bCritical, out bRecommended, out strQuaratixType, out strFriendlyName);
 
 								// Packages whose catalog name contains the application's own name
@@ -888,12 +888,12 @@ namespace SoftwareDownloadManager
                                     {
                                         // When several CVA files match, the last one read decides
                                         // the status and is attached to the row.
-                                        foreach (string strName2 in astrCvaFiles)
+                                        foreach (string strCvaFilename in astrCvaFiles)
                                         {
                                             Application.DoEvents();
                                             this.Update();
                                             m_logClass.LogStatus(string.Format("Determine installation status for: [{0:s}] [{1:s}]", strQuaratixId, strName));
-                                            cfCvaFile = new CvaFile(m_logClass, strName2);
+                                            cfCvaFile = new CvaFile(m_logClass, strCvaFilename);
                                             eInstallCode = cfCvaFile.DetermineInstalledStatus(m_arrayDetectedDevices, m_strSystemID, m_strSSMOSName, m_strBIOSVersionShort, m_strBIOSReleaseDate);
                                         }
                                     }

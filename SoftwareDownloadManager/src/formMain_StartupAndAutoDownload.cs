@@ -30,7 +30,7 @@ namespace SoftwareDownloadManager
                 if (!m_ascAppStateClass.RunHidden)
                 {
                     Invoke(new ShowProgressUIDelegate(ShowProgressUI), new object[] { false });
-                    Invoke(new ShowAndLogMessageDelegate(ShowAndLogMessage), new object[] { MessageBoxStrings.constMessage_ToolUpgradeComplete, constHPCaption, 0 });
+                    Invoke(new ShowAndLogMessageDelegate(ShowAndLogMessage), new object[] { MessageBoxStrings.constMessage_ToolUpgradeComplete, constHPCaption, (int)FormMessageBox.enumMessageType.Information });
                     if (m_ascAppStateClass.EepModeEnabled)
                     {
                         ProcessStartInfo psiProcessStartInfo = new ProcessStartInfo();
@@ -46,7 +46,7 @@ namespace SoftwareDownloadManager
                         psiProcessStartInfo.CreateNoWindow = true;
                         psiProcessStartInfo.RedirectStandardInput = true;
                         psiProcessStartInfo.UseShellExecute = false;
-                        Process p1 = Process.Start(psiProcessStartInfo);
+                        Process.Start(psiProcessStartInfo);
 
                         m_logClass.LogStatus(String.Format("Tool extracted successfully to [{0:s}]", strTemporaryDirectory));
 
@@ -75,7 +75,7 @@ namespace SoftwareDownloadManager
                         }
                         else
                         {
-                            Invoke(new ShowAndLogMessageDelegate(ShowAndLogMessage), new object[] { "An unexpected error has occurred. SDM will now close.\nPlease download the new version of SDM from http://www.downloads.example/go/sdm and run the SDM installation manually.", constHPCaption, 2 });
+                            Invoke(new ShowAndLogMessageDelegate(ShowAndLogMessage), new object[] { "An unexpected error has occurred. SDM will now close.\nPlease download the new version of SDM from http://www.downloads.example/go/sdm and run the SDM installation manually.", constHPCaption, (int)FormMessageBox.enumMessageType.Error });
                             Process.Start(constExplorerFilename, m_strExtractToolFilename);
                         }
                     }
@@ -274,14 +274,14 @@ namespace SoftwareDownloadManager
                     else
                     {
                         Invoke(new ShowProgressUIDelegate(ShowProgressUI), new object[] { false });
-                        Invoke(new ShowAndLogMessageDelegate(ShowAndLogMessage), new object[] { String.Format("Error reading Catalog file: [{0:s}].  Review log file for specific error.", m_ccCatalogClass.OriginalCatalogFilename), constHPCaption, 2 });
+                        Invoke(new ShowAndLogMessageDelegate(ShowAndLogMessage), new object[] { String.Format("Error reading Catalog file: [{0:s}].  Review log file for specific error.", m_ccCatalogClass.OriginalCatalogFilename), constHPCaption, (int)FormMessageBox.enumMessageType.Error });
                         Invoke(new ShowProgressUIDelegate(ShowProgressUI), new object[] { true });
                     }
                 }
                 else
                 {
                     Invoke(new ShowProgressUIDelegate(ShowProgressUI), new object[] { false });
-                    Invoke(new ShowAndLogMessageDelegate(ShowAndLogMessage), new object[] { String.Format("Catalog file: [{0:s}] does not exist", m_ccCatalogClass.OriginalCatalogFilename), constHPCaption, 2 });
+                    Invoke(new ShowAndLogMessageDelegate(ShowAndLogMessage), new object[] { String.Format("Catalog file: [{0:s}] does not exist", m_ccCatalogClass.OriginalCatalogFilename), constHPCaption, (int)FormMessageBox.enumMessageType.Error });
                     Invoke(new ShowProgressUIDelegate(ShowProgressUI), new object[] { true });
                     bSuccess = true;
                 }
@@ -330,7 +330,7 @@ namespace SoftwareDownloadManager
                 else
                 {
                     ShowAndLogMessage(String.Format("Update file: [{0:s}] does not exist",
-                                            m_ucUpdateClass.UpdateFilename), constHPCaption, 2);
+                                            m_ucUpdateClass.UpdateFilename), constHPCaption, (int)FormMessageBox.enumMessageType.Error);
                 }
 
             }
@@ -541,19 +541,19 @@ namespace SoftwareDownloadManager
                         //if only downloading, we must have a valid download directory.
                         if (String.IsNullOrEmpty(m_ccConfigurationClass.DownloadDirectory))
                         {
-                            ShowAndLogMessage(MessageBoxStrings.constMessage_NoDownloadDirectory, constHPCaption, 1);
+                            ShowAndLogMessage(MessageBoxStrings.constMessage_NoDownloadDirectory, constHPCaption, (int)FormMessageBox.enumMessageType.Warning);
                             ShowConfigurationDialog("Download");
                             m_ccConfigurationClass.Loaded = true;
                         }
                         else if (m_ccConfigurationClass.m_listOSFilter.Count == 0)
                         {
-                            ShowAndLogMessage(MessageBoxStrings.constMessage_NoOSSelected, constHPCaption, 1);
+                            ShowAndLogMessage(MessageBoxStrings.constMessage_NoOSSelected, constHPCaption, (int)FormMessageBox.enumMessageType.Warning);
                             ShowConfigurationDialog("OS");
                             m_ccConfigurationClass.Loaded = true;
                         }
                         else if (m_ccConfigurationClass.m_listLanguageFilter.Count == 0)
                         {
-                            ShowAndLogMessage(MessageBoxStrings.constMessage_NoLanguageSelected, constHPCaption, 1);
+                            ShowAndLogMessage(MessageBoxStrings.constMessage_NoLanguageSelected, constHPCaption, (int)FormMessageBox.enumMessageType.Warning);
                             ShowConfigurationDialog("Language");
                             m_ccConfigurationClass.Loaded = true;
                         }
@@ -657,7 +657,7 @@ namespace SoftwareDownloadManager
                                             break;
                                     }
 
-                                    strOS = m_ccConfigurationClass.DPBOsBitness.ToString();
+                                    strOS = m_ccConfigurationClass.DPBOsBitness;
 
                                     m_dpb.OutputDirectory = m_ccConfigurationClass.DPBOutputDirectory;
                                 }
@@ -687,7 +687,7 @@ namespace SoftwareDownloadManager
                                             break;
                                     }
 
-                                    strOS = df.OsBitness.ToString();
+                                    strOS = df.OsBitness;
 
                                     m_dpb.OutputDirectory = df.OutputDirectory;
                                 }

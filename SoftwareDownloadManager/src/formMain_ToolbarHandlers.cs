@@ -131,7 +131,7 @@ namespace SoftwareDownloadManager
                 else
                 {
                   ShowAndLogMessage(MessageBoxStrings.constMessage_SelectProduct,
-                      constHPCaption, 1);
+                      constHPCaption, (int)FormMessageBox.enumMessageType.Warning);
                 }
             }
             catch (Exception ex)
@@ -545,7 +545,7 @@ namespace SoftwareDownloadManager
             String sMethodName = "toolStripButton_FindHardwareId_Click()";
             String findThis = toolStripTextBox_HardwareId.Text;
   
-            int COLUMN_NUM;
+            int iQuaraTixNumberIndex;
             try
             {
                 this.UseWaitCursor = true;
@@ -557,7 +557,7 @@ namespace SoftwareDownloadManager
                 // The column index comes from the remote list and is used for the local list and
                 // the combined list as well. All three are assumed to share the same column
                 // layout.
-                COLUMN_NUM = m_ccConfigurationClass.GetColumnIndex(listView_RemoteQuaraTixs, m_ccConfigurationClass.constQuaraTixNumber);
+                iQuaraTixNumberIndex = m_ccConfigurationClass.GetColumnIndex(listView_RemoteQuaraTixs, m_ccConfigurationClass.constQuaraTixNumber);
                 
                 FormFindModel frmFindModel = null;
                                 
@@ -565,30 +565,30 @@ namespace SoftwareDownloadManager
                 if (m_ascAppStateClass.AppMode != AppStateClass.eAppMode.DriverPackMode)
                 {
                     
-                    frmFindModel = new FormFindModel(m_ccCatalogClass, m_logClass, listView_RemoteQuaraTixs, COLUMN_NUM, findThis);
+                    frmFindModel = new FormFindModel(m_ccCatalogClass, m_logClass, listView_RemoteQuaraTixs, iQuaraTixNumberIndex, findThis);
                 }
             
                 else
                 {
                 
-                    // Create a temp Listview3 to concat listview1 and listview2 to perform searches
+                    // Create a temp listViewCombined to concat listview1 and listview2 to perform searches
                     // over the concattenated list.
-                    ListView listView3 = new ListView();
+                    ListView listViewCombined = new ListView();
 
                     // Capture the SSMC-installable updates
                     foreach (ListViewItem lvi in listView_RemoteQuaraTixs.Items)
                     {
-                        listView3.Items.Add((ListViewItem)lvi.Clone());
+                        listViewCombined.Items.Add((ListViewItem)lvi.Clone());
                     }
 
                     // Capture the Driver Pack updates
                     foreach (ListViewItem lvi in listView_LocalQuaraTixs.Items)
                     {
-                        listView3.Items.Add((ListViewItem)lvi.Clone());
+                        listViewCombined.Items.Add((ListViewItem)lvi.Clone());
                     }
                     
 
-                    frmFindModel = new FormFindModel(m_ccCatalogClass, m_logClass, listView3, COLUMN_NUM, findThis);
+                    frmFindModel = new FormFindModel(m_ccCatalogClass, m_logClass, listViewCombined, iQuaraTixNumberIndex, findThis);
                 }
                 if(frmFindModel.ShowDialog() == DialogResult.OK)
                 {
@@ -609,7 +609,7 @@ namespace SoftwareDownloadManager
                                 // Each path from the dialog must contain a space. The text before
                                 // the first space is matched by containment against the QuaraTix
                                 // number column.
-                                if (lvi.SubItems[COLUMN_NUM].Text.Contains(path.Substring(0, path.IndexOf(" "))))
+                                if (lvi.SubItems[iQuaraTixNumberIndex].Text.Contains(path.Substring(0, path.IndexOf(" "))))
                                 {
                                     lvi.Checked = true;
                                 }
@@ -618,7 +618,7 @@ namespace SoftwareDownloadManager
                             // Process the UNselected items to ensure <unchecked>
                             foreach (string path in unselectedPaths)
                             {
-                                if (lvi.SubItems[COLUMN_NUM].Text.Contains(path.Substring(0, path.IndexOf(" "))))
+                                if (lvi.SubItems[iQuaraTixNumberIndex].Text.Contains(path.Substring(0, path.IndexOf(" "))))
                                 {
                                     lvi.Checked = false;
                                 }
@@ -635,7 +635,7 @@ namespace SoftwareDownloadManager
                                 // Process the listItems that are SELECTED by user
                                 foreach (string path in selectedPaths)
                                 {
-                                    if (lvi.SubItems[COLUMN_NUM].Text.Contains(path.Substring(0, path.IndexOf(" "))))
+                                    if (lvi.SubItems[iQuaraTixNumberIndex].Text.Contains(path.Substring(0, path.IndexOf(" "))))
                                     {
                                         lvi.Checked = true;
                                     }
@@ -644,7 +644,7 @@ namespace SoftwareDownloadManager
                                 // Process the UNselected items to ensure <unchecked>
                                 foreach (string path in unselectedPaths)
                                 {
-                                    if (lvi.SubItems[COLUMN_NUM].Text.Contains(path.Substring(0, path.IndexOf(" "))))
+                                    if (lvi.SubItems[iQuaraTixNumberIndex].Text.Contains(path.Substring(0, path.IndexOf(" "))))
                                     {
                                         lvi.Checked = false;
                                     }
@@ -790,7 +790,6 @@ namespace SoftwareDownloadManager
                 else
                 {
                     _pool_download.Close();
-                    _pool_download = null;
                     _pool_download = new Semaphore(0, 1);
                 }// end if..else
 
@@ -807,7 +806,7 @@ namespace SoftwareDownloadManager
 
                 // Downloads are allowed only when initialization finished with code 0. Any other
                 // value only shows a message.
-                if (m_ascAppStateClass.InitializationCode == 0)
+                if (m_ascAppStateClass.InitializationCode == AppStateClass.eInitializationCode.Success)
                 {
                     // Clear the cancel download flag.
 
@@ -823,13 +822,13 @@ namespace SoftwareDownloadManager
                         if (this.toolStripComboBox_DownloadAction.SelectedIndex == 1)
                         {
                             string strMsg = "";
-                            long sizeInBytes = GetNextQuaraTixSizeFromListView(out strMsg);
+                            long lSizeInKB = GetNextQuaraTixSizeFromListView(out strMsg);
 
                             // 4194304 KB = 4096 MB = 4 GB
-                            if (sizeInBytes > 4194304)
+                            if (lSizeInKB > 4194304)
                             {
                                 strMsg = string.Format(MessageBoxStrings.constMessage_CABOver4GB,
-                                    ConvertToByteString(sizeInBytes * 1024));
+                                    ConvertToByteString(lSizeInKB * 1024));
                                 MessageBox.Show(strMsg, constApplicationName,
                                     MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
@@ -951,7 +950,7 @@ namespace SoftwareDownloadManager
                 else
                 {
                     ShowAndLogMessage(MessageBoxStrings.constMessage_DownloadNotAllowed,
-                        constHPCaption, 1);
+                        constHPCaption, (int)FormMessageBox.enumMessageType.Warning);
                 }
             }
             catch (Exception ex)
@@ -1085,7 +1084,7 @@ namespace SoftwareDownloadManager
                 this.toolStripButton_UpdateCVAFiles.Enabled = true;
 
                 ShowAndLogMessage(MessageBoxStrings.constMessage_CVAFileUpdateCompleted,
-                      constHPCaption, 0);
+                      constHPCaption, (int)FormMessageBox.enumMessageType.Information);
             }
             catch (Exception ex)
             {
@@ -1128,7 +1127,7 @@ namespace SoftwareDownloadManager
                 {
                     Process.Start(constExplorerFilename, m_ascAppStateClass.DpbUnpackDirectory);
                 }
-                else if (m_ccConfigurationClass.UnpackStructureOption == 0)
+                else if (m_ccConfigurationClass.UnpackStructureOption == (int)enumDestinationStructureOption.UnpackQuaraTixIntoDownloadSubdirectory)
                 {
                     Process.Start(constExplorerFilename,
                         m_ccConfigurationClass.DownloadDirectory);
@@ -1307,15 +1306,15 @@ namespace SoftwareDownloadManager
                     // server. Any other value leaves the job's proxy settings untouched.
                     switch (proxyOption)
                     {
-                        case 0:
+                        case (int)SettingsClass.EnumProxyOption.NoProxy:
                             pUsage = SolutionsFrameworkService.HPDIA.Bits.BG_JOB_PROXY_USAGE.BG_JOB_PROXY_USAGE_NO_PROXY;
                             downloadJob.SetProxySettings(pUsage, null, null);
                             break;
-                        case 1:
+                        case (int)SettingsClass.EnumProxyOption.UseIEProxySetting:
                             pUsage = SolutionsFrameworkService.HPDIA.Bits.BG_JOB_PROXY_USAGE.BG_JOB_PROXY_USAGE_PRECONFIG;
                             downloadJob.SetProxySettings(pUsage, null, null);
                             break;
-                        case 2:
+                        case (int)SettingsClass.EnumProxyOption.UseCustomProxy:
                             pUsage = SolutionsFrameworkService.HPDIA.Bits.BG_JOB_PROXY_USAGE.BG_JOB_PROXY_USAGE_OVERRIDE;
                             string proxySetting = "http=" + "http://";
                             proxySetting += m_scSettingsClass.HttpProxyServer;
