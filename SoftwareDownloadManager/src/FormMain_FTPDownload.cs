@@ -29,13 +29,12 @@ namespace SoftwareDownloadManager {
                System.IO.File.Delete( m_ccCatalogClass.TempCatalogFilename );
                Invoke( new SetApplicationStateDelegate( SetApplicationState ), formMain.enumApplicationState.CatalogDownloadCanceled );
 
-               bool bBoolResult = PromptMessage( MessageBoxStrings.constPrompt_CatalogDownloadProblem, constHPCaption );
-               if ( bBoolResult ) {
+               if ( PromptMessage( MessageBoxStrings.constPrompt_CatalogDownloadProblem, constHPCaption ) ) {
                   DownloadCatalogFromInternet();
                }
                else {
                   Invoke( new ShowProgressUIDelegate( ShowProgressUI ), false );
-                  Invoke( new ShowAndLogMessageDelegate( ShowAndLogMessage ), MessageBoxStrings.constMessage_CatalogDownloadProblemContinueWarning, constHPCaption, 2 );
+                  Invoke( new ShowAndLogMessageDelegate( ShowAndLogMessage ), MessageBoxStrings.constMessage_CatalogDownloadProblemContinueWarning, constHPCaption, ( int )FormMessageBox.enumMessageType.Error );
                   Invoke( new ShowProgressUIDelegate( ShowProgressUI ), true );
                   m_ascAppStateClass.NewerCatalogFound = false;
                   ContinueCatalogRead( false );
@@ -66,7 +65,7 @@ namespace SoftwareDownloadManager {
                      else {
                         Invoke( new SetApplicationStateDelegate( SetApplicationState ), formMain.enumApplicationState.CatalogDownloadError );
                         Invoke( new ShowProgressUIDelegate( ShowProgressUI ), false );
-                        Invoke( new ShowAndLogMessageDelegate( ShowAndLogMessage ), MessageBoxStrings.constMessage_CatalogDownloadProblemContinueWarning, constHPCaption, 2 );
+                        Invoke( new ShowAndLogMessageDelegate( ShowAndLogMessage ), MessageBoxStrings.constMessage_CatalogDownloadProblemContinueWarning, constHPCaption, ( int )FormMessageBox.enumMessageType.Error );
                         Invoke( new ShowProgressUIDelegate( ShowProgressUI ), true );
                         m_ascAppStateClass.NewerCatalogFound = false;
                         ContinueCatalogRead( false );
@@ -75,7 +74,7 @@ namespace SoftwareDownloadManager {
                   else {
                      Invoke( new SetApplicationStateDelegate( SetApplicationState ), formMain.enumApplicationState.CatalogDownloadError );
                      Invoke( new ShowProgressUIDelegate( ShowProgressUI ), false );
-                     Invoke( new ShowAndLogMessageDelegate( ShowAndLogMessage ), MessageBoxStrings.constMessage_CatalogDownloadProblemContinueWarning, constHPCaption, 2 );
+                     Invoke( new ShowAndLogMessageDelegate( ShowAndLogMessage ), MessageBoxStrings.constMessage_CatalogDownloadProblemContinueWarning, constHPCaption, ( int )FormMessageBox.enumMessageType.Error );
                      Invoke( new ShowProgressUIDelegate( ShowProgressUI ), true );
                      m_ascAppStateClass.NewerCatalogFound = false;
                      ContinueCatalogRead( false );
@@ -144,13 +143,12 @@ namespace SoftwareDownloadManager {
                System.IO.File.Delete( m_strTempToolFilename );
                Invoke( new SetApplicationStateDelegate( SetApplicationState ), formMain.enumApplicationState.ToolDownloadCanceled );
 
-               bool bBoolResult = PromptMessage( MessageBoxStrings.constPrompt_ToolDownloadProblem, constHPCaption );
-               if ( bBoolResult ) {
+               if ( PromptMessage( MessageBoxStrings.constPrompt_ToolDownloadProblem, constHPCaption ) ) {
                   DownloadToolFromInternet();
                }
                else {
                   Invoke( new ShowProgressUIDelegate( ShowProgressUI ), false );
-                  Invoke( new ShowAndLogMessageDelegate( ShowAndLogMessage ), MessageBoxStrings.constMessage_ToolDownloadProblemContinueWarning, constHPCaption, 2 );
+                  Invoke( new ShowAndLogMessageDelegate( ShowAndLogMessage ), MessageBoxStrings.constMessage_ToolDownloadProblemContinueWarning, constHPCaption, ( int )FormMessageBox.enumMessageType.Error );
                   Invoke( new ShowProgressUIDelegate( ShowProgressUI ), true );
                   m_ascAppStateClass.NewerCatalogFound = false;
                   ContinueCatalogDownload( false );
@@ -169,13 +167,12 @@ namespace SoftwareDownloadManager {
                   }
                   else {
                      Invoke( new SetApplicationStateDelegate( SetApplicationState ), formMain.enumApplicationState.ToolDownloadError );
-                     bool bBoolResult = PromptMessage( MessageBoxStrings.constPrompt_ToolDownloadProblem, constHPCaption );
-                     if ( bBoolResult ) {
+                     if ( PromptMessage( MessageBoxStrings.constPrompt_ToolDownloadProblem, constHPCaption ) ) {
                         DownloadToolFromInternet();
                      }
                      else {
                         Invoke( new ShowProgressUIDelegate( ShowProgressUI ), false );
-                        Invoke( new ShowAndLogMessageDelegate( ShowAndLogMessage ), MessageBoxStrings.constMessage_ToolDownloadProblemContinueWarning, constHPCaption, 2 );
+                        Invoke( new ShowAndLogMessageDelegate( ShowAndLogMessage ), MessageBoxStrings.constMessage_ToolDownloadProblemContinueWarning, constHPCaption, ( int )FormMessageBox.enumMessageType.Error );
                         Invoke( new ShowProgressUIDelegate( ShowProgressUI ), true );
                         m_ascAppStateClass.NewerCatalogFound = false;
                         ContinueCatalogDownload( false );
@@ -184,13 +181,12 @@ namespace SoftwareDownloadManager {
                }
                else {
                   Invoke( new SetApplicationStateDelegate( SetApplicationState ), formMain.enumApplicationState.ToolDownloadError );
-                  bool bBoolResult = PromptMessage( MessageBoxStrings.constPrompt_ToolDownloadProblem, constHPCaption );
-                  if ( bBoolResult ) {
+                  if ( PromptMessage( MessageBoxStrings.constPrompt_ToolDownloadProblem, constHPCaption ) ) {
                      DownloadToolFromInternet();
                   }
                   else {
                      Invoke( new ShowProgressUIDelegate( ShowProgressUI ), false );
-                     Invoke( new ShowAndLogMessageDelegate( ShowAndLogMessage ), MessageBoxStrings.constMessage_ToolDownloadProblemContinueWarning, constHPCaption, 2 );
+                     Invoke( new ShowAndLogMessageDelegate( ShowAndLogMessage ), MessageBoxStrings.constMessage_ToolDownloadProblemContinueWarning, constHPCaption, ( int )FormMessageBox.enumMessageType.Error );
                      Invoke( new ShowProgressUIDelegate( ShowProgressUI ), true );
                      m_ascAppStateClass.NewerCatalogFound = false;
                      ContinueCatalogDownload( false );
@@ -489,17 +485,17 @@ namespace SoftwareDownloadManager {
          string strRoutine = "AddHistoryRecord()";
 
          int iHistoryId;
-         string strAvailable;
-         string strLanguage;
-         string strProductLine;
-         string strProductFamily;
+         string strName;
          string strVersion;
+         string strPurpose;
          string strCategory;
-         string strQuaraTixUrl;
+         string strSupportedLanguages;
+         string strUrl;
+         string strSupportedOS;
          long lSize;
          DateTime dtReleaseDate;
-         bool bCvaAvailable;
-         bool bInstallable;
+         bool bSSMCompliant;
+         bool bDPBCompliant;
          string strMd5 = "";
          string strSupportedModels = "";
 
@@ -512,7 +508,7 @@ namespace SoftwareDownloadManager {
          m_logClass.LogRoutineIn( strRoutine );
 
          try {
-            if ( m_ccCatalogClass.GetQuaraTixRecordFromId( strQuaraTixId, out strAvailable, out strLanguage, out strProductLine, out strProductFamily, out lSize, out strQuaraTixUrl, out strVersion, out dtReleaseDate, out bCvaAvailable, out bInstallable, out strCategory, out strMd5 ) ) {
+            if ( m_ccCatalogClass.GetQuaraTixRecordFromId( strQuaraTixId, out strName, out strVersion, out strPurpose, out strCategory, out lSize, out strSupportedOS, out strSupportedLanguages, out dtReleaseDate, out bSSMCompliant, out bDPBCompliant, out strUrl, out strMd5 ) ) {
                #region Method 1: Get the Supported Models from ListView Item
                if ( ( iSupportedModelsColumnIndex = m_ccConfigurationClass.GetColumnIndex( listView_LocalQuaraTixs, m_ccConfigurationClass.constSupportedModels ) ) >= 0 ) {
                   // FindItemWithText throws on an empty list, as it is in a list-file run
@@ -522,7 +518,7 @@ namespace SoftwareDownloadManager {
                }
                #endregion
 
-               if ( m_hcHistoryClass.AddDownloadTableRecord( strQuaraTixId, strAvailable, strLanguage, strProductLine, strProductFamily, lSize, strVersion, strQuaraTixUrl, strSupportedModels, dtReleaseDate, strCategory, m_strTargetFilename, strStatus, out iHistoryId ) ) {
+               if ( m_hcHistoryClass.AddDownloadTableRecord( strQuaraTixId, strName, strVersion, strPurpose, strCategory, lSize, strSupportedLanguages, strSupportedOS, strSupportedModels, dtReleaseDate, strUrl, m_strTargetFilename, strStatus, out iHistoryId ) ) {
                   bSuccessful = true;
                }
             }
@@ -566,7 +562,7 @@ namespace SoftwareDownloadManager {
                SendEmailToSupport( iEmailType );
 
                // Display thank you dialog
-               ShowAndLogMessage( MessageBoxStrings.constMessage_ThankYouForFeedback, constHPCaption, ( int )MessageBoxButtons.OK );
+               ShowAndLogMessage( MessageBoxStrings.constMessage_ThankYouForFeedback, constHPCaption, ( int )FormMessageBox.enumMessageType.Information );
             }
          }
          catch ( Exception exc ) {
@@ -606,7 +602,7 @@ namespace SoftwareDownloadManager {
                case 0:
                   PrepareVersionEmail( out strSubject, out strMessage );
                   break;
-               case 1:
+               case ( int )AppStateClass.EmailType.ContactHP:
                   PrepareFeedbackEmail( out strSubject, out strMessage );
                   break;
                case 2:

@@ -324,13 +324,13 @@ namespace SoftwareDownloadManager
                 ListView lv = sender as ListView;
                 StringBuilder data = new StringBuilder();
 
-                foreach (ListViewItem i in lv.SelectedItems)
+                foreach (ListViewItem lvi in lv.SelectedItems)
                 {
                     string ItemData = "";
-                    for (int j = 0; j < i.SubItems.Count; j++)
+                    for (int j = 0; j < lvi.SubItems.Count; j++)
                     {
                         ItemData += "\"";
-                        ItemData += i.SubItems[j].Text;
+                        ItemData += lvi.SubItems[j].Text;
                         ItemData += "\",";
                     }
                     data.AppendLine(ItemData);

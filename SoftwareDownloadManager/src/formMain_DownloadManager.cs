@@ -199,7 +199,7 @@ namespace SoftwareDownloadManager
                             // a manual proxy (ProxyOption 2). Every other case goes through BITS.
                             if (strSourceFilename.StartsWith("ftp") ||
                               m_ucUpdateClass.DownloadWithBITS == false ||
-                              m_scSettingsClass.ProxyOption == 2)
+                              m_scSettingsClass.ProxyOption == (int)SettingsClass.EnumProxyOption.UseCustomProxy)
                             {
                                 DownloadThisQuaratixAsync(strSourceFilename, strNewTargetFilename, SelectWebClient(strQuaraTixId));
                             }
@@ -541,13 +541,13 @@ namespace SoftwareDownloadManager
                 // value leaves the download class's proxy as it was.
                 switch (m_scSettingsClass.ProxyOption)
                 {
-                    case 0:
+                    case (int)SettingsClass.EnumProxyOption.NoProxy:
                         m_dcDownloadClass.ProxyOption = DownloadClass.eProxyOption.Direct;
                         break;
-                    case 1:
+                    case (int)SettingsClass.EnumProxyOption.UseIEProxySetting:
                         m_dcDownloadClass.ProxyOption = DownloadClass.eProxyOption.SystemDefault;
                         break;
-                    case 2:
+                    case (int)SettingsClass.EnumProxyOption.UseCustomProxy:
                         m_dcDownloadClass.ProxyOption = DownloadClass.eProxyOption.ManualProxy;
                         m_dcDownloadClass.ProxyServer = m_scSettingsClass.HttpProxyServer;
                         m_dcDownloadClass.ProxyPort = m_scSettingsClass.HttpProxyPort;
@@ -762,7 +762,7 @@ namespace SoftwareDownloadManager
                 {
                     switch (m_ccConfigurationClass.UnpackStructureOption)
                     {
-                        case 0:
+                        case (int)enumDestinationStructureOption.UnpackQuaraTixIntoDownloadSubdirectory:
                             string strThisUnpackDirectory = Path.GetFileNameWithoutExtension(strQuaraTixFilename);
                             strUnPackDirectory = Path.Combine(Path.GetDirectoryName(strQuaraTixFilename), strThisUnpackDirectory);
                             break;
@@ -1064,15 +1064,15 @@ namespace SoftwareDownloadManager
                                         //
                                         switch (m_scSettingsClass.ProxyOption)
                                         {
-                                            case 0:
+                                            case (int)SettingsClass.EnumProxyOption.NoProxy:
                                                 m_wcWebClient.Proxy = null;
                                                 m_logClass.LogStatus(string.Format("Proxy is set to null"));
                                                 break;
-                                            case 1:
+                                            case (int)SettingsClass.EnumProxyOption.UseIEProxySetting:
                                                 m_wcWebClient.Proxy = System.Net.WebRequest.DefaultWebProxy;
                                                 m_logClass.LogStatus(string.Format("Proxy is set to DefaultWebProxy"));
                                                 break;
-                                            case 2:
+                                            case (int)SettingsClass.EnumProxyOption.UseCustomProxy:
                                                 m_wcWebClient.Proxy = GetWebProxy(false);
                                                 break;
                                         }
@@ -1266,7 +1266,7 @@ namespace SoftwareDownloadManager
             //
             // Retrieve and back-up the current status text and then switch to the right state
             //
-            string strOldButtonDownloadCvaOriginalText = "";
+            string strPreviousStatusMessage = "";
             // The user's flag is saved here and restored at the end. Forcing it true makes every
             // CVA download again.
             bool bSaveFreshCvaOption = m_ascAppStateClass.DownloadCvaFiles;
@@ -1283,7 +1283,7 @@ namespace SoftwareDownloadManager
                 //
                 if (!m_ascAppStateClass.DownloadInProgress)
                 {
-                    strOldButtonDownloadCvaOriginalText = UpdateStatusMessage(true, MessageBoxStrings.constState_CvaDownloading);
+                    strPreviousStatusMessage = UpdateStatusMessage(true, MessageBoxStrings.constState_CvaDownloading);
 
                     //
                     // Show the Dialog
@@ -1298,9 +1298,9 @@ namespace SoftwareDownloadManager
                     //
                     // Restore the status
                     //
-                    if (strOldButtonDownloadCvaOriginalText != "")
+                    if (strPreviousStatusMessage != "")
                     {
-                        UpdateStatusMessage(false, strOldButtonDownloadCvaOriginalText);
+                        UpdateStatusMessage(false, strPreviousStatusMessage);
                     }
 
                     //
@@ -1317,9 +1317,9 @@ namespace SoftwareDownloadManager
             //
             // State should be set back anyway, so no check on the end status
             //
-            if (strOldButtonDownloadCvaOriginalText != "")
+            if (strPreviousStatusMessage != "")
             {
-                UpdateStatusMessage(false, strOldButtonDownloadCvaOriginalText);
+                UpdateStatusMessage(false, strPreviousStatusMessage);
             }
 
             m_ascAppStateClass.DownloadCvaFiles = bSaveFreshCvaOption;

@@ -1006,7 +1006,7 @@ namespace SoftwareDownloadManager
         {
             // WideParameter is read as the bar value. The bar maximum is set to 100 before this
             // handler is attached.
-            toolStripProgressBar1.Value = ((System.IntPtr)e.WideParameter).ToInt32();
+            toolStripProgressBar1.Value = e.WideParameter.ToInt32();
             Application.DoEvents();
         }
 

@@ -396,7 +396,6 @@ public partial class formMain : Form
             else
             {
                 _pool_download.Close();
-                _pool_download = null;
                 _pool_download = new Semaphore(0, 1);
             }
 
@@ -1209,7 +1208,7 @@ public partial class formMain : Form
             }
             else
             {
-                ShowAndLogMessage(MessageBoxStrings.constMessage_NoQuaraTixsToInstall, constHPCaption, 1);
+                ShowAndLogMessage(MessageBoxStrings.constMessage_NoQuaraTixsToInstall, constHPCaption, (int)FormMessageBox.enumMessageType.Warning);
             }
         }
         catch (Exception ex)

@@ -38,13 +38,13 @@ namespace SoftwareDownloadManager
             string              strQuaraTixPriority          = "";
             string              strQuaraTixCategory          = "";
             long                lBytes                      = 0;
-            string              strSize                     = "";
-            string              strAbsoluteFilenameFromFTP  = "";
-            string              strOperatingSystem          = "";
+            string              strSupportedOS              = "";
+            string              strSupportedLanguages       = "";
+            string              strMd5                      = "";
             DateTime            dtReleaseDate               = DateTime.Now;
-            bool                bDateReleased               = false;
-            bool                bRebootRequired             = false;
-            string              strCategory                 = "";
+            bool                bDPBCompliant               = false;
+            bool                bSSMCompliant               = false;
+            string              strUrl                      = "";
 
             // Install Status from CVA File
             bool                bSystemMustBeRebooted       = false;
@@ -87,9 +87,9 @@ namespace SoftwareDownloadManager
 
                     m_ccCatalogClass.GetQuaraTixRecordFromId(strQuaraTixId, 
                         out strQuaraTixName, out strQuaraTixVersion, out strQuaraTixPriority, out strQuaraTixCategory,
-                        out lBytes, out strSize, 
-                        out strAbsoluteFilenameFromFTP, out dtReleaseDate,
-                        out bRebootRequired, out bDateReleased, out strCategory, out strOperatingSystem);
+                        out lBytes, out strSupportedOS, 
+                        out strSupportedLanguages, out dtReleaseDate,
+                        out bSSMCompliant, out bDPBCompliant, out strUrl, out strMd5);
 
                     // Determine if this QuaraTix is installed or not.
                     CvaFile.EnumInstallCode eCode = CvaFile.EnumInstallCode.IC_Unknown;
@@ -143,7 +143,7 @@ namespace SoftwareDownloadManager
                 }
                 else
                 {
-                    ShowAndLogMessage(MessageBoxStrings.constMessage_NoUpdatedQuaraTixs, constHPCaption, 0);
+                    ShowAndLogMessage(MessageBoxStrings.constMessage_NoUpdatedQuaraTixs, constHPCaption, (int)FormMessageBox.enumMessageType.Information);
                 }
             }
             catch (Exception exc)
@@ -490,7 +490,7 @@ namespace SoftwareDownloadManager
                 else
                 {
                     ShowAndLogMessage(MessageBoxStrings.constMessage_NoInstallWhileDownloading,
-                        constHPCaption, 1);
+                        constHPCaption, (int)FormMessageBox.enumMessageType.Warning);
                 }
 
                 swFile.Flush();
@@ -519,7 +519,7 @@ namespace SoftwareDownloadManager
         {
             string strRoutineName = "ExportDeviceComparison()";
 
-            int iQuaraTixId = 0;
+            int iQuaraTixColumnIndex = 0;
             string strQuaraTixNumber = "";
 
             // QuaraTix Info from Catalog
@@ -528,36 +528,36 @@ namespace SoftwareDownloadManager
             string strQuaraTixPriority = "";
             string strQuaraTixCategory = "";
             long lBytes = 0;
-            string strSize = "";
-            string strAbsoluteFilenameFromFTP = "";
-            string strOperatingSystem = "";
+            string strSupportedOS = "";
+            string strSupportedLanguages = "";
+            string strMd5 = "";
             DateTime dtReleaseDate = DateTime.Now;
-            bool bDateReleased = false;
-            bool bRebootRequired = false;
-            string strCategory = "";
+            bool bDPBCompliant = false;
+            bool bSSMCompliant = false;
+            string strUrl = "";
 
             m_logClass.LogRoutineIn(strRoutineName);
 
             try
             {
-                iQuaraTixId = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constQuaraTixNumber);
+                iQuaraTixColumnIndex = m_ccConfigurationClass.GetColumnIndex(lv, m_ccConfigurationClass.constQuaraTixNumber);
                 // The QuaraTix number is read from its column, located by name. If the list view
                 // has no such column, nothing is written for that list.
-                if (iQuaraTixId >= 0)
+                if (iQuaraTixColumnIndex >= 0)
                 {
                     foreach (ListViewItem lvi in lv.Items)
                     {
                         Application.DoEvents();
                         this.Update();
 
-                        strQuaraTixNumber = lvi.SubItems[iQuaraTixId].Text;
+                        strQuaraTixNumber = lvi.SubItems[iQuaraTixColumnIndex].Text;
 
                         // Gather info about the QuaraTix for future processing
                         m_ccCatalogClass.GetQuaraTixRecordFromId(strQuaraTixNumber,
                             out strQuaraTixName, out strQuaraTixVersion, out strQuaraTixPriority, out strQuaraTixCategory,
-                            out lBytes, out strSize,
-                            out strAbsoluteFilenameFromFTP, out dtReleaseDate,
-                            out bRebootRequired, out bDateReleased, out strCategory, out strOperatingSystem);
+                            out lBytes, out strSupportedOS,
+                            out strSupportedLanguages, out dtReleaseDate,
+                            out bSSMCompliant, out bDPBCompliant, out strUrl, out strMd5);
 
                         swFile.WriteLine(string.Format("QuaraTix: [{0:s}]", strQuaraTixNumber));
 

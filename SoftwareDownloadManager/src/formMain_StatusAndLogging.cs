@@ -92,17 +92,17 @@ namespace SoftwareDownloadManager
 
 		public void ShowAndLogErrorMessage(string strMessage)
 		{
-			ShowAndLogMessage(strMessage, constHPCaption, 2);
+			ShowAndLogMessage(strMessage, constHPCaption, (int)FormMessageBox.enumMessageType.Error);
 		}
 
 		public void ShowAndLogWarningMessage(string strMessage)
 		{
-			ShowAndLogMessage(strMessage, constHPCaption, 1);
+			ShowAndLogMessage(strMessage, constHPCaption, (int)FormMessageBox.enumMessageType.Warning);
 		}
 
 		public void ShowAndLogStatusMessage(string strMessage)
 		{
-			ShowAndLogMessage(strMessage, constHPCaption, 0);
+			ShowAndLogMessage(strMessage, constHPCaption, (int)FormMessageBox.enumMessageType.Information);
 		}
 
 		bool PromptMessage(string strMessage, string strCaption)
@@ -140,13 +140,13 @@ namespace SoftwareDownloadManager
 				MessageBoxIcon mbiMessageBoxIcon;
 				switch (iMessageType)
 				{
-					case 0:
+					case (int)FormMessageBox.enumMessageType.Information:
 						mbiMessageBoxIcon = MessageBoxIcon.Asterisk;
 						break;
-					case 1:
+					case (int)FormMessageBox.enumMessageType.Warning:
 						mbiMessageBoxIcon = MessageBoxIcon.Exclamation;
 						break;
-					case 2:
+					case (int)FormMessageBox.enumMessageType.Error:
 						mbiMessageBoxIcon = MessageBoxIcon.Hand;
 						break;
 					default:
@@ -179,7 +179,7 @@ namespace SoftwareDownloadManager
 
 		private void ShowAndLogMessage(string strMessage, string strCaption, MessageBoxIcon mbiMessageBoxIcon)
 		{
-			ShowAndLogMessage(strMessage, strCaption, (mbiMessageBoxIcon == MessageBoxIcon.Error) ? 2 : ((mbiMessageBoxIcon == MessageBoxIcon.Warning) ? 1 : 0));
+			ShowAndLogMessage(strMessage, strCaption, (mbiMessageBoxIcon == MessageBoxIcon.Error) ? (int)FormMessageBox.enumMessageType.Error : ((mbiMessageBoxIcon == MessageBoxIcon.Warning) ? (int)FormMessageBox.enumMessageType.Warning : (int)FormMessageBox.enumMessageType.Information));
 		}
 
 		private void LogMessage(string strMessage)
@@ -896,11 +896,11 @@ namespace SoftwareDownloadManager
 
 		}
 
-		private void PerformLogFileCompression(bool bDeleteSSMLogFiles, out string strGZipFilename)
+		private void PerformLogFileCompression(bool bDeleteSSMLogFiles, out string strZipFilename)
 		{
 			string strRoutineName = "PerformLogFileCompression()";
 
-			strGZipFilename = "";
+			strZipFilename = "";
 
 			try
 			{
@@ -950,9 +950,9 @@ namespace SoftwareDownloadManager
 					}
 				}
 
-				strGZipFilename = m_strLogAttachmentFilename + ".zip";
+				strZipFilename = m_strLogAttachmentFilename + ".zip";
 
-				CompressFolderToZipFile(strGZipFilename, "", strSubDirectory);
+				CompressFolderToZipFile(strZipFilename, "", strSubDirectory);
 
 				ClearDirectory(strSubDirectoryName);
 				Directory.Delete(strSubDirectoryName);

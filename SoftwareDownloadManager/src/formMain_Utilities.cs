@@ -51,14 +51,14 @@ namespace SoftwareDownloadManager
                     string[] strVariables = cfCvaFile.GetDirectoryVariables();
                     string[] strVariableValues = cfCvaFile.GetDirectoryVariableValues();
 
-                    string strFilenames = "";
+                    string strText = "";
                     // The values array is indexed in step with the names array, so both must have
                     // the same length and order.
                     for (int iCnt = 0; iCnt < strVariables.Length; iCnt++)
-                        strFilenames += string.Format("Var: [{0:s}] - Dir: [{1:s}]\n", strVariables[iCnt], strVariableValues[iCnt]);
+                        strText += string.Format("Var: [{0:s}] - Dir: [{1:s}]\n", strVariables[iCnt], strVariableValues[iCnt]);
 
                     string strFilebase = string.Format("Debug_DirectoryVariables_{0:s}", Path.GetFileName(strCvaFilename));
-                    SaveAndDisplayFile(strFilebase, strFilenames);
+                    SaveAndDisplayFile(strFilebase, strText);
                 }
             }
             catch (Exception exc)
@@ -579,7 +579,7 @@ namespace SoftwareDownloadManager
 
             try
             {
-                ShowAndLogMessage(MessageBoxStrings.constMessage_NotImplemented, constHPCaption, 2);
+                ShowAndLogMessage(MessageBoxStrings.constMessage_NotImplemented, constHPCaption, (int)FormMessageBox.enumMessageType.Error);
             }
             catch (Exception exc)
             {
@@ -1058,11 +1058,11 @@ namespace SoftwareDownloadManager
 
                             // The message is shown on a separate thread so that the handler can
                             // return without waiting for the user to close it.
-                            Thread thdGetPackInfo = new Thread(new ThreadStart(delegate
+                            Thread thdShowMessage = new Thread(new ThreadStart(delegate
                             {
                                 MessageThread(strMessage);
                             }));
-                            thdGetPackInfo.Start();
+                            thdShowMessage.Start();
                         }
                     }
                 }

@@ -31,7 +31,6 @@ namespace SoftwareDownloadManager {
                         m_wcWebClient1.DownloadFileCompleted -= new AsyncCompletedEventHandler(FtpDownloadComplete);
                         m_wcWebClient1.DownloadProgressChanged -= new DownloadProgressChangedEventHandler(FtpDownloadProgressChanged);
                         m_wcWebClient1.Dispose();
-                        m_wcWebClient1 = null;
                         // A fresh instance per download gives each transfer its own hash code.
                         // FtpDownloadComplete uses that hash to tell which QuaraTix finished.
                         m_wcWebClient1 = new WebClient();
@@ -77,7 +76,6 @@ namespace SoftwareDownloadManager {
                                 m_wcWebClient2.DownloadFileCompleted -= new AsyncCompletedEventHandler(FtpDownloadComplete);
                                 m_wcWebClient2.DownloadProgressChanged -= new DownloadProgressChangedEventHandler(FtpDownloadProgressChanged);
                                 m_wcWebClient2.Dispose();
-                                m_wcWebClient2 = null;
                                 m_wcWebClient2 = new WebClient();
                                 for (int i = 0; i < m_dpb.ListHash.Count; i++)
                                 {
@@ -107,7 +105,6 @@ namespace SoftwareDownloadManager {
                                         m_wcWebClient3.DownloadFileCompleted -= new AsyncCompletedEventHandler(FtpDownloadComplete);
                                         m_wcWebClient3.DownloadProgressChanged -= new DownloadProgressChangedEventHandler(FtpDownloadProgressChanged);
                                         m_wcWebClient3.Dispose();
-                                        m_wcWebClient3 = null;
                                         m_wcWebClient3 = new WebClient();
                                         for (int i = 0; i < m_dpb.ListHash.Count; i++)
                                         {
@@ -137,7 +134,6 @@ namespace SoftwareDownloadManager {
                                                 m_wcWebClient4.DownloadFileCompleted -= new AsyncCompletedEventHandler(FtpDownloadComplete);
                                                 m_wcWebClient4.DownloadProgressChanged -= new DownloadProgressChangedEventHandler(FtpDownloadProgressChanged);
                                                 m_wcWebClient4.Dispose();
-                                                m_wcWebClient4 = null;
                                                 m_wcWebClient4 = new WebClient();
                                                 for (int i = 0; i < m_dpb.ListHash.Count; i++)
                                                 {
@@ -167,7 +163,6 @@ namespace SoftwareDownloadManager {
                                                         m_wcWebClient5.DownloadFileCompleted -= new AsyncCompletedEventHandler(FtpDownloadComplete);
                                                         m_wcWebClient5.DownloadProgressChanged -= new DownloadProgressChangedEventHandler(FtpDownloadProgressChanged);
                                                         m_wcWebClient5.Dispose();
-                                                        m_wcWebClient5 = null;
                                                         m_wcWebClient5 = new WebClient();
                                                         for (int i = 0; i < m_dpb.ListHash.Count; i++)
                                                         {
@@ -350,15 +345,15 @@ namespace SoftwareDownloadManager {
                 // is.
                 switch (m_scSettingsClass.ProxyOption)
                 {
-                    case 0:
+                    case (int)SettingsClass.EnumProxyOption.NoProxy:
                         webclient.Proxy = null;
                         m_logClass.LogStatus(string.Format("Proxy is set to null"));
                         break;
-                    case 1:
+                    case (int)SettingsClass.EnumProxyOption.UseIEProxySetting:
                         webclient.Proxy = HttpWebRequest.DefaultWebProxy;
                         m_logClass.LogStatus(string.Format("Proxy is set to DefaultWebProxy"));
                         break;
-                    case 2:
+                    case (int)SettingsClass.EnumProxyOption.UseCustomProxy:
                         webclient.Proxy = GetWebProxy(false);
                         break;
                 }
@@ -392,15 +387,15 @@ namespace SoftwareDownloadManager {
 
                 LogServerIPAddresses();
                 switch( m_scSettingsClass.ProxyOption ) {
-                    case 0:
+                    case (int)SettingsClass.EnumProxyOption.NoProxy:
                         m_wcWebClient.Proxy = null;
                         m_logClass.LogStatus(string.Format("Proxy is set to null"));
                         break;
-                    case 1:
+                    case (int)SettingsClass.EnumProxyOption.UseIEProxySetting:
                         m_wcWebClient.Proxy = HttpWebRequest.DefaultWebProxy;
                         m_logClass.LogStatus(string.Format("Proxy is set to DefaultWebProxy"));
                         break;
-                    case 2:
+                    case (int)SettingsClass.EnumProxyOption.UseCustomProxy:
                         m_wcWebClient.Proxy = GetWebProxy(false);
                         break;
                 }
@@ -598,7 +593,7 @@ namespace SoftwareDownloadManager {
                     // The progress UI is hidden while the message box is shown and brought back
                     // afterwards.
                     this.Invoke(new ShowProgressUIDelegate(ShowProgressUI), new object[] { false });
-                    this.Invoke(new ShowAndLogMessageDelegate(ShowAndLogMessage), new object[] { MessageBoxStrings.constMessage_UpdateDownloadProblem, constHPCaption, 2 });
+                    this.Invoke(new ShowAndLogMessageDelegate(ShowAndLogMessage), new object[] { MessageBoxStrings.constMessage_UpdateDownloadProblem, constHPCaption, (int)FormMessageBox.enumMessageType.Error });
                     this.Invoke(new ShowProgressUIDelegate(ShowProgressUI), new object[] { true });
                     // Clearing NewerCatalogFound makes ContinueCatalogRead work from the catalog
                     // already present, not the update.
@@ -644,7 +639,7 @@ namespace SoftwareDownloadManager {
                             // kick out
                             this.Invoke(new SetApplicationStateDelegate(SetApplicationState), new object[] { enumApplicationState.UpdateDownloadError });
                             this.Invoke(new ShowProgressUIDelegate(ShowProgressUI), new object[] { false });
-                            this.Invoke(new ShowAndLogMessageDelegate(ShowAndLogMessage), new object[] { MessageBoxStrings.constMessage_UpdateDownloadProblem, constHPCaption, 2 });
+                            this.Invoke(new ShowAndLogMessageDelegate(ShowAndLogMessage), new object[] { MessageBoxStrings.constMessage_UpdateDownloadProblem, constHPCaption, (int)FormMessageBox.enumMessageType.Error });
                             this.Invoke(new ShowProgressUIDelegate(ShowProgressUI), new object[] { true });
                             m_ascAppStateClass.NewerCatalogFound = false;
                             ContinueCatalogRead(false);
