@@ -87,7 +87,7 @@ namespace SoftwareDownloadManager
         /// <summary>
         /// The default selection is All, unlike the download action below, which defaults to None.
         /// </summary>
-        eAutoDownloadSelection m_bAutoDownloadSelection = eAutoDownloadSelection.All;
+        eAutoDownloadSelection m_eAutoDownloadSelection = eAutoDownloadSelection.All;
         bool m_bRunMinimized;
         bool m_bRunHidden;
         bool m_bAutoReport;
@@ -177,8 +177,8 @@ namespace SoftwareDownloadManager
 
         public eAutoDownloadSelection AutoDownloadSelection
         {
-            get { return m_bAutoDownloadSelection; }
-            set { m_bAutoDownloadSelection = value; }
+            get { return m_eAutoDownloadSelection; }
+            set { m_eAutoDownloadSelection = value; }
         }
 
         public bool RunMinimized

@@ -59,13 +59,13 @@ namespace SoftwareDownloadManager
                 // 0 means no proxy, 1 the system proxy settings and 2 the proxy server of the settings
                 switch (m_scSettingsClass.ProxyOption)
                 {
-                    case 0:
+                    case (int)SettingsClass.EnumProxyOption.NoProxy:
                         m_downloadJob.SetProxySettings(BG_JOB_PROXY_USAGE.BG_JOB_PROXY_USAGE_NO_PROXY, null, null);
                         break;
-                    case 1:
+                    case (int)SettingsClass.EnumProxyOption.UseIEProxySetting:
                         m_downloadJob.SetProxySettings(BG_JOB_PROXY_USAGE.BG_JOB_PROXY_USAGE_PRECONFIG, null, null);
                         break;
-                    case 2:
+                    case (int)SettingsClass.EnumProxyOption.UseCustomProxy:
                         string proxySetting = "http=http://" + m_scSettingsClass.HttpProxyServer + ":" + m_scSettingsClass.HttpProxyPort;
                         m_downloadJob.SetProxySettings(BG_JOB_PROXY_USAGE.BG_JOB_PROXY_USAGE_OVERRIDE, proxySetting, null);
                         if (m_scSettingsClass.ProxyLoginRequired == true)

@@ -300,7 +300,7 @@ namespace SoftwareDownloadManager
             m_strDPBFormat = "cab";
             m_strDPBOsBitness = "wt32";
             m_strDPBOutputDirectory = "C:\\Temp";
-            m_iUnpackStructureOption = 0;
+            m_iUnpackStructureOption = (int)formMain.enumDestinationStructureOption.UnpackQuaraTixIntoDownloadSubdirectory;
 
             m_decMaxDownloadNum = 1;
 
@@ -643,7 +643,7 @@ namespace SoftwareDownloadManager
                 }
 
                 m_strUnpackDirectory = m_strDownloadDirectory;
-                m_iUnpackStructureOption = 0;
+                m_iUnpackStructureOption = (int)formMain.enumDestinationStructureOption.UnpackQuaraTixIntoDownloadSubdirectory;
 
                 object object_UnpackDirectory = m_dsConfiguration.Tables["Settings"].Rows[0]["UnpackDirectory"];
                 if (object_UnpackDirectory != null)
@@ -664,7 +664,7 @@ namespace SoftwareDownloadManager
                     }
                     else
                     {
-                        m_iUnpackStructureOption = 0;
+                        m_iUnpackStructureOption = (int)formMain.enumDestinationStructureOption.UnpackQuaraTixIntoDownloadSubdirectory;
                     }
                 }
 
@@ -819,7 +819,7 @@ namespace SoftwareDownloadManager
                 {
                     if (object_DPBName.ToString() != "")
                     {
-                        m_strDPBName = Convert.ToString(object_DPBName.ToString());
+                        m_strDPBName = object_DPBName.ToString();
                     }
                     else
                     {
@@ -832,7 +832,7 @@ namespace SoftwareDownloadManager
                 {
                     if (object_DPBAuthor.ToString() != "")
                     {
-                        m_strDPBAuthor = Convert.ToString(object_DPBAuthor.ToString());
+                        m_strDPBAuthor = object_DPBAuthor.ToString();
                     }
                     else
                     {
@@ -845,7 +845,7 @@ namespace SoftwareDownloadManager
                 {
                     if (object_DPBFormat.ToString() != "")
                     {
-                        m_strDPBFormat = Convert.ToString(object_DPBFormat.ToString());
+                        m_strDPBFormat = object_DPBFormat.ToString();
                     }
                     else
                     {
@@ -858,7 +858,7 @@ namespace SoftwareDownloadManager
                 {
                     if (object_DPBOsBitness.ToString() != "")
                     {
-                        m_strDPBOsBitness = Convert.ToString(object_DPBOsBitness.ToString());
+                        m_strDPBOsBitness = object_DPBOsBitness.ToString();
                     }
                     else
                     {
@@ -871,7 +871,7 @@ namespace SoftwareDownloadManager
                 {
                     if (object_DPBOutputDirectory.ToString() != "")
                     {
-                        m_strDPBOutputDirectory = Convert.ToString(object_DPBOutputDirectory.ToString());
+                        m_strDPBOutputDirectory = object_DPBOutputDirectory.ToString();
                     }
                     else
                     {
@@ -884,7 +884,7 @@ namespace SoftwareDownloadManager
                 {
                     if (object_EEPName.ToString() != "")
                     {
-                        m_strEEPName = Convert.ToString(object_EEPName.ToString());
+                        m_strEEPName = object_EEPName.ToString();
                     }
                     else
                     {
@@ -897,7 +897,7 @@ namespace SoftwareDownloadManager
                 {
                     if (object_EEPPass.ToString() != "")
                     {
-                        m_strEEPPass = Decrypt(Convert.ToString(object_EEPPass.ToString()));
+                        m_strEEPPass = Decrypt(object_EEPPass.ToString());
                     }
                     else
                     {
@@ -1187,7 +1187,7 @@ namespace SoftwareDownloadManager
             m_logClass.LogRoutineOut(strRoutine);
         }
         
-        public void TransferToConfigurationForm(formConfiguration formConfiguration, string iSelectedNode)
+        public void TransferToConfigurationForm(formConfiguration formConfiguration, string strSelectedNode)
         {
             string strRoutine = "TransferToConfigurationForm()";
 

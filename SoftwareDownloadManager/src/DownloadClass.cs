@@ -581,7 +581,7 @@ namespace IXVEVO.Libraries.Download
                     {
                         m_logClass.LogStatus(string.Format("Target: [{0:s}]", strTargetFilename));
 
-                        Uri targetUri = new Uri(strSourceFilename);
+                        Uri sourceUri = new Uri(strSourceFilename);
                         WebClient ftpClient = new WebClient();
                         if (m_bUseCredentials)
                         {
@@ -617,7 +617,7 @@ namespace IXVEVO.Libraries.Download
 
                         // Blocks until the whole file is written; any failure is caught below,
                         // logged and kept in ExceptionMessage, and false is returned.
-                        ftpClient.DownloadFile(targetUri, strTargetFilename);
+                        ftpClient.DownloadFile(sourceUri, strTargetFilename);
                         bReturn = true;
                     }
                     else
@@ -741,7 +741,6 @@ namespace IXVEVO.Libraries.Download
                     if ((iSlashIndex = m_strProxyUserName.IndexOf(@"\")) >= 0)
                     {
                         domainName = m_strProxyUserName.Substring(0, iSlashIndex);
-                        int length = m_strProxyUserName.Length - (iSlashIndex + 1);
                         userName = m_strProxyUserName.Substring(iSlashIndex + 1, (m_strProxyUserName.Length) - (iSlashIndex + 1));
                     }
 
@@ -790,7 +789,7 @@ namespace IXVEVO.Libraries.Download
             string strProc = "SleepForSeconds()";
 
             DateTime dtStart = DateTime.Now;
-            TimeSpan tsStart = new TimeSpan(0, 0, iSeconds);
+            TimeSpan tsWait = new TimeSpan(0, 0, iSeconds);
             m_logClass.LogRoutineIn(strProc);
             try
             {
@@ -804,7 +803,7 @@ namespace IXVEVO.Libraries.Download
                     // Waits in one-second steps, pumping Windows messages each time so the form
                     // stays responsive; the total wait can exceed iSeconds by up to about one
                     // second.
-                    if (dt < dtStart.Add(tsStart))
+                    if (dt < dtStart.Add(tsWait))
                     {
                         Kernel32Dll.Sleep(1000);
                     }

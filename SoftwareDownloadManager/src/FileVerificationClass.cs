@@ -82,11 +82,11 @@ namespace SoftwareDownloadManager
 
                     bool bFound = FileIsInDirectoryList(strUrlFile, ref strDirectoryList);
 
-                    iStatus = (bFound) ? 3 : 1;
+                    iStatus = (bFound) ? (int)QuaraTixStatus.Status.Exists : (int)QuaraTixStatus.Status.NotExists;
                 }
                 else
                 {
-                    iStatus = 4;
+                    iStatus = (int)QuaraTixStatus.Status.NotHave;
                 }
             }
             catch (Exception exc)
@@ -153,15 +153,15 @@ namespace SoftwareDownloadManager
                 int iCvaStatus = -1;
                 int iReleaseNotesStatus = -1;
 
-                if ((iQuaraTixStatus = VerifyQuaraTixExistence(strServerAddress, strQuaraTixNumber, false, ref strDirectoryList)) <= 1)
+                if ((iQuaraTixStatus = VerifyQuaraTixExistence(strServerAddress, strQuaraTixNumber, false, ref strDirectoryList)) <= (int)QuaraTixStatus.Status.NotExists)
                 {
                     iQuaraTixStatus = VerifyQuaraTixExistence(strServerAddress, strQuaraTixNumber, true, ref strDirectoryListFailSafe);
                 }
-                if ((iCvaStatus = VerifyCvaExistence(strServerAddress, strQuaraTixNumber, false, ref strDirectoryList)) <= 1)
+                if ((iCvaStatus = VerifyCvaExistence(strServerAddress, strQuaraTixNumber, false, ref strDirectoryList)) <= (int)QuaraTixStatus.Status.NotExists)
                 {
                     iCvaStatus = VerifyCvaExistence(strServerAddress, strQuaraTixNumber, true, ref strDirectoryListFailSafe);
                 }
-                if ((iReleaseNotesStatus = VerifyReleaseNotesExistence(strServerAddress, strQuaraTixNumber, false, ref strDirectoryList)) <= 1)
+                if ((iReleaseNotesStatus = VerifyReleaseNotesExistence(strServerAddress, strQuaraTixNumber, false, ref strDirectoryList)) <= (int)QuaraTixStatus.Status.NotExists)
                 {
                     iReleaseNotesStatus = VerifyReleaseNotesExistence(strServerAddress, strQuaraTixNumber, true, ref strDirectoryListFailSafe);
                 }
@@ -207,17 +207,17 @@ namespace SoftwareDownloadManager
                     if( bFailSafe)
                     {
                         // failsafe url ok
-                        iStatus = (bFound) ? 2 : 1;
+                        iStatus = (bFound) ? (int)QuaraTixStatus.Status.FailSafe : (int)QuaraTixStatus.Status.NotExists;
                     }
                     else
                     {
                         // normal url ok
-                        iStatus = (bFound) ? 3 : 1;
+                        iStatus = (bFound) ? (int)QuaraTixStatus.Status.Exists : (int)QuaraTixStatus.Status.NotExists;
                     }
                 }
                 else
                 {
-                    iStatus = 4;
+                    iStatus = (int)QuaraTixStatus.Status.NotHave;
                 }
             }
             catch (Exception exc)
@@ -248,17 +248,17 @@ namespace SoftwareDownloadManager
                     if( bFailSafe)
                     {
                         // failsafe url ok
-                        iStatus = (bFound) ? 2 : 1;
+                        iStatus = (bFound) ? (int)QuaraTixStatus.Status.FailSafe : (int)QuaraTixStatus.Status.NotExists;
                     }
                     else
                     {
                         // normal url ok
-                        iStatus = (bFound) ? 3 : 1;
+                        iStatus = (bFound) ? (int)QuaraTixStatus.Status.Exists : (int)QuaraTixStatus.Status.NotExists;
                     }
                 }
                 else
                 {
-                    iStatus = 4;
+                    iStatus = (int)QuaraTixStatus.Status.NotHave;
                 }
             }
             catch (Exception exc)
@@ -289,17 +289,17 @@ namespace SoftwareDownloadManager
                     if( bFailSafe)
                     {
                         // failsafe url ok
-                        iStatus = (bFound) ? 2 : 1;
+                        iStatus = (bFound) ? (int)QuaraTixStatus.Status.FailSafe : (int)QuaraTixStatus.Status.NotExists;
                     }
                     else
                     {
                         // normal url ok
-                        iStatus = (bFound) ? 3 : 1;
+                        iStatus = (bFound) ? (int)QuaraTixStatus.Status.Exists : (int)QuaraTixStatus.Status.NotExists;
                     }
                 }
                 else
                 {
-                    iStatus = 4;
+                    iStatus = (int)QuaraTixStatus.Status.NotHave;
                 }
             }
             catch (Exception exc)

@@ -330,8 +330,7 @@ namespace SoftwareDownloadManager
                 ListIds.Add(Convert.ToInt32(tn.Tag));
             }
 
-            int[] iServersIds = ListIds.ToArray();
-            backgroundWorker3.RunWorkerAsync(iServersIds);
+            backgroundWorker3.RunWorkerAsync(ListIds.ToArray());
         }
 
         private void toolStripButton_ClearAllServers_Click(object sender, EventArgs e)
@@ -968,7 +967,7 @@ namespace SoftwareDownloadManager
             TurnVerifyAllQuaraTixsUIOn(true);
             TurnProgressUIOn(true);
 
-            List<string> ListList = new List<string>();
+            List<string> listDirectoryListings = new List<string>();
 
             string Url       = "ftp://ftp.vendor.example/pub/caps-quaratix";
             foreach (TreeNode tn in treeView_Servers.Nodes)
@@ -982,7 +981,7 @@ namespace SoftwareDownloadManager
                 {
                     string newUrl = m_fvcFileVerificationClass.ReplaceRootInUrl(Url, strAddress);
                     string strList = m_fvcFileVerificationClass.GetDirectoryList(newUrl);
-                    ListList.Add(strList);
+                    listDirectoryListings.Add(strList);
                 }
             }
 
@@ -993,7 +992,7 @@ namespace SoftwareDownloadManager
             {
                 File.Delete(strFilename);
             }
-            string[] strLists = ListList.ToArray();
+            string[] strLists = listDirectoryListings.ToArray();
                
             swFile = File.CreateText(strFilename);
            
@@ -1114,7 +1113,7 @@ namespace SoftwareDownloadManager
                 TreeNode tn = new TreeNode();
                 tn.Text = string.Format("{0:s} {1:s}", strAddress, bDisabled ? " (disabled)" : "");
                 tn.Tag = strId;
-                tn.StateImageIndex = 0;
+                tn.StateImageIndex = constServerState_None;
                 treeView_Servers.Nodes.Add(tn);
             }
             catch (Exception ex)
@@ -1235,7 +1234,7 @@ namespace SoftwareDownloadManager
                             // too.
                             ListViewItem lvi = new ListViewItem(string.Format("sp{0:s}", strQuaraTix));
                             lvi.Tag = iQuaraTixs_Id;
-                            lvi.StateImageIndex = 0;
+                            lvi.StateImageIndex = constQuaraTixsStatus_Unknown;
 
                             QuaraTixStatus spsQuaraTixStatus = new QuaraTixStatus();
 
@@ -1616,12 +1615,12 @@ namespace SoftwareDownloadManager
 
         /// <summary>
         /// Verifies the selected list items against one server and shows each result on its row.
-        /// The counter i is passed by ref so that a caller looping over several servers keeps one
-        /// running count. The progress total is the number of selected items times iServerCount.
-        /// For example, with 5 items and 4 servers there are 20 steps, and the 3rd item on the 2nd
-        /// server shows 8/20, which is 40%.
+        /// The counter iProcessed is passed by ref so that a caller looping over several servers
+        /// keeps one running count. The progress total is the number of selected items times
+        /// iServerCount. For example, with 5 items and 4 servers there are 20 steps, and the 3rd
+        /// item on the 2nd server shows 8/20, which is 40%.
         /// </summary>
-        private void ProcessSelectedQuaraTixsForThisServer(int iServerCount, string strServerAddress, int iServers_Id, ref int i)
+        private void ProcessSelectedQuaraTixsForThisServer(int iServerCount, string strServerAddress, int iServers_Id, ref int iProcessed)
         {
             string strFunction = "ProcessSelectedQuaraTixsForThisServer()";
 
@@ -1652,8 +1651,8 @@ namespace SoftwareDownloadManager
                         SetListViewItemStatus(lvi, iStatus);
                     }
 
-                    toolStripProgressBar1.Value = (int)((((double)++i) / ((double)(listView_QuaraTixs.SelectedItems.Count * iServerCount))) * 100);
-                    toolStripStatusLabel_QuaraTix.Text = string.Format("Verifying Server: [{0:s}] QuaraTix: [{1:s}] [{2:d}/{3:d}]... Please Wait...", strServerAddress, strQuaraTix, i, listView_QuaraTixs.SelectedItems.Count * iServerCount);
+                    toolStripProgressBar1.Value = (int)((((double)++iProcessed) / ((double)(listView_QuaraTixs.SelectedItems.Count * iServerCount))) * 100);
+                    toolStripStatusLabel_QuaraTix.Text = string.Format("Verifying Server: [{0:s}] QuaraTix: [{1:s}] [{2:d}/{3:d}]... Please Wait...", strServerAddress, strQuaraTix, iProcessed, listView_QuaraTixs.SelectedItems.Count * iServerCount);
                 }
             }
             catch (Exception ex)
@@ -2478,9 +2477,8 @@ namespace SoftwareDownloadManager
                                     // The two directory-list strings are passed by ref, so
                                     // whatever the callee stores in them carries over to the next
                                     // call in the same worker run.
-                                    int iVerified = m_fvcFileVerificationClass.VerifyQuaraTixFilesExistence(ba.strServerAddress, strQuaraTixNumber, ref strDirectoryList, ref strDirectoryListFailSafe);
+                                    int iStatus = m_fvcFileVerificationClass.VerifyQuaraTixFilesExistence(ba.strServerAddress, strQuaraTixNumber, ref strDirectoryList, ref strDirectoryListFailSafe);
 
-                                    int iStatus = iVerified;
                                     // Only a result of 1 or more is stored. A result of 0 leaves
                                     // no link record, so the QuaraTix counts as unverified and is
                                     // checked again on the next run.

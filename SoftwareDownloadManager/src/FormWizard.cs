@@ -111,7 +111,7 @@ namespace SoftwareDownloadManager
 
             if (fm != null)
             {
-                m_frmmain = (formMain)fm;
+                m_frmmain = fm;
             }
 
             if (ccConfigurationClass != null)
@@ -774,7 +774,7 @@ namespace SoftwareDownloadManager
                     }
                     else
                     {
-                        int iNb = (int)comboBox_OS.Items.Count;
+                        int iNb = comboBox_OS.Items.Count;
                         for (int i = 0; i < iNb; i++)
                         {
                             strOSBaseSelected = m_ccCatalogClass.GetOSBaseFromOSName(comboBox_OS.Items[i].ToString());
@@ -1006,25 +1006,25 @@ namespace SoftwareDownloadManager
 
         private void button2_Click(object sender, EventArgs e)
         {
-            MoveLiboxItem(listBox1, listBox_Models, true);
+            MoveListBoxItem(listBox1, listBox_Models, true);
         }
 
         private void button5_Click(object sender, EventArgs e)
         {
-            MoveLiboxItem(listBox_Models, listBox1, true);
+            MoveListBoxItem(listBox_Models, listBox1, true);
         }
 
         private void button4_Click(object sender, EventArgs e)
         {
-            MoveLiboxItem(listBox1, listBox_Models, false);
+            MoveListBoxItem(listBox1, listBox_Models, false);
         }
 
         private void button3_Click(object sender, EventArgs e)
         {
-            MoveLiboxItem(listBox_Models, listBox1, false);
+            MoveListBoxItem(listBox_Models, listBox1, false);
         }
 
-        private void MoveLiboxItem(ListBox lbsource, ListBox lbtarget, bool bmoveall)
+        private void MoveListBoxItem(ListBox lbsource, ListBox lbtarget, bool bmoveall)
         {
             if (lbsource.SelectedItems.Count > 0 | bmoveall)
             {

@@ -58,8 +58,8 @@ namespace SoftwareDownloadManager
         public static string ConvertUintToDecimalString(long iNumber)
         {
             long iTemp;
-            int iTemp2;
-            long iTemp3;
+            int iDigitCount;
+            long iDigit;
             string strReturn = "";
 
             try
@@ -67,18 +67,18 @@ namespace SoftwareDownloadManager
                 iTemp = iNumber;
                 if (iTemp != 0)
                 {
-                    iTemp2 = 0;
+                    iDigitCount = 0;
                     while (iTemp != 0)
                     {
-                        iTemp2++;
+                        iDigitCount++;
 
-                        iTemp3 = iTemp % 10;
+                        iDigit = iTemp % 10;
                         iTemp = iTemp / 10;
 
-                        strReturn = string.Format("{0:d}{1:s}", iTemp3, strReturn);
+                        strReturn = string.Format("{0:d}{1:s}", iDigit, strReturn);
                         // A comma is added only while more digits remain, so "123" gets no leading
                         // comma.
-                        if (iTemp != 0 && iTemp2 % 3 == 0)
+                        if (iTemp != 0 && iDigitCount % 3 == 0)
                         {
                             strReturn = string.Format(",{0:s}", strReturn);
                         }

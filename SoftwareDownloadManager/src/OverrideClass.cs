@@ -934,7 +934,7 @@ namespace SoftwareDownloadManager
 
             // Starts at 0, so an empty string leaves it at 0. The check at the end then maps that
             // to -1.
-            int iInt = 0;
+            int iValue = 0;
             string digits = @"0123456789ABCDEF";
 
             try
@@ -944,22 +944,22 @@ namespace SoftwareDownloadManager
                     // Upper-casing lets "a" to "f" match the digit table.
                     char x = char.ToUpperInvariant(strHexNumber[i]);
                     int d = digits.IndexOf(x);
-                    iInt = iInt * 16 + d;
+                    iValue = iValue * 16 + d;
                 }
 
             }
             catch (Exception ex)
             {
                 m_logClass.LogException(string.Format("[{0:s}] - {1:s}", strMethodName, ex.Message));
-                iInt = -1;
+                iValue = -1;
             }
             // Zero is never a usable LCID here. Like empty input, it becomes -1 so callers fall
             // back to the detected value.
-            if (iInt == 0)
+            if (iValue == 0)
             {
-                iInt = -1;
+                iValue = -1;
             }
-            return iInt;
+            return iValue;
         }
         #endregion
     }

@@ -586,9 +586,7 @@ namespace SoftwareDownloadManager
         public DataRow[] GetServers()
         {
             // An empty filter selects every current row, sorted by address.
-            DataRow[] drs = m_dsServerStatus.Tables["Servers"].Select("", "Address ASC");
-
-            return drs;
+            return m_dsServerStatus.Tables["Servers"].Select("", "Address ASC");
         }
 
         public int GetServersCount()
@@ -849,9 +847,7 @@ namespace SoftwareDownloadManager
         //===========================================================================
         public DataRow[] GetQuaraTixs()
         {
-            DataRow[] drs = m_dsServerStatus.Tables["QuaraTixs"].Select("", "QuaraTixNumber ASC");
-
-            return drs;
+            return m_dsServerStatus.Tables["QuaraTixs"].Select("", "QuaraTixNumber ASC");
         }
         #endregion  // ==================== end QuaraTixs table
 
@@ -877,8 +873,8 @@ namespace SoftwareDownloadManager
                 dtLink.Columns.Add(dcServers_Id);
 
                 // QuaraTixs Id
-                DataColumn ccQuaraTixs_Id = new DataColumn("QuaraTixs_Id", Type.GetType("System.Int32"));
-                dtLink.Columns.Add(ccQuaraTixs_Id);
+                DataColumn dcQuaraTixs_Id = new DataColumn("QuaraTixs_Id", Type.GetType("System.Int32"));
+                dtLink.Columns.Add(dcQuaraTixs_Id);
 
                 // QuaraTix status
                 DataColumn dcStatus = new DataColumn("Status", Type.GetType("System.Int32"));

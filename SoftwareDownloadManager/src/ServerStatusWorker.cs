@@ -93,8 +93,8 @@ namespace SoftwareDownloadManager
 
             ParentList.m_logClass.LogRoutineIn(strFunctionName);
 
-            string strErrMsg = "";
-            string strStatusMsg = "";
+            string strDirectoryList = "";
+            string strDirectoryListFailSafe = "";
             try
             {
                 BackgroundWorkerArgument bwa = (BackgroundWorkerArgument)(we.Argument);
@@ -152,7 +152,7 @@ namespace SoftwareDownloadManager
 
                                 int iStatus =
                                     m_fvcFileVerificationClass.VerifyQuaraTixFilesExistence(
-                                    bwa.strServerAddress, strQuaraTixNumber, ref strErrMsg, ref strStatusMsg);
+                                    bwa.strServerAddress, strQuaraTixNumber, ref strDirectoryList, ref strDirectoryListFailSafe);
 
                                 // Create work object with necessary data
                                 BKWProgressState bwps =

@@ -771,7 +771,7 @@ namespace SoftwareDownloadManager
                     iProxyOption = Convert.ToInt32(m_dsSettings.Tables["ProxySettings"].Rows[0]["ProxyOption"]);
                 }
                 catch (Exception) { }
-                if ((0 <= iProxyOption) && (iProxyOption <= 2))
+                if (((int)EnumProxyOption.NoProxy <= iProxyOption) && (iProxyOption <= (int)EnumProxyOption.UseCustomProxy))
                 {
                     m_iProxyOption = iProxyOption;
                 }

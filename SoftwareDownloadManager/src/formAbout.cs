@@ -276,17 +276,17 @@ namespace SoftwareDownloadManager
                     int y0 = 357;
                     int iWide = 0;
                     int iHigh = 16;
-                    Rectangle r1;
-                    Rectangle r2;
+                    Rectangle rectSource;
+                    Rectangle rectDest;
                     foreach(Char vChar in strValue)
                     {
                         // Copy it from the picture to the source
                         iWide = (vChar == '.') ? 120 : ((vChar - '0') * 12);
-                        r1 = new Rectangle(iWide, 0, (vChar == '.') ? 8 :  13, iHigh);
+                        rectSource = new Rectangle(iWide, 0, (vChar == '.') ? 8 :  13, iHigh);
                         // Now paste it onto SSM_Picture at x0, y0 scaled the right size
                         iWide = (vChar == '.') ? 8 : 13;
-                        r2 = new Rectangle(x0, y0, iWide, iHigh);
-                        g.DrawImage(pictureBox_Digits.Image, r2, r1, GraphicsUnit.Pixel);
+                        rectDest = new Rectangle(x0, y0, iWide, iHigh);
+                        g.DrawImage(pictureBox_Digits.Image, rectDest, rectSource, GraphicsUnit.Pixel);
                         // Adjust the Left side of destination to reflect the size of the one just drawn.
                         x0 += iWide - 1;
                     }

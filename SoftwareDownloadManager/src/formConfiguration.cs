@@ -388,7 +388,7 @@ namespace SoftwareDownloadManager
 
                 if (radioButton_UnpackLegacy.Checked == true)
                 {
-                    iOption = 0;
+                    iOption = (int)formMain.enumDestinationStructureOption.UnpackQuaraTixIntoDownloadSubdirectory;
                 }
                 else if (radioButton_UnpackQuaraTixID.Checked == true)
                 {
@@ -406,7 +406,7 @@ namespace SoftwareDownloadManager
             {
                 switch (value)
                 {
-                    case 0:
+                    case (int)formMain.enumDestinationStructureOption.UnpackQuaraTixIntoDownloadSubdirectory:
                         {
                             radioButton_UnpackLegacy.Checked = true;
                             break;
@@ -514,20 +514,20 @@ namespace SoftwareDownloadManager
         {
             get
             {
-                List<string> cate_selected = new List<string>();
+                List<string> listUncheckedCategories = new List<string>();
                 for (int i = 0; i < this.checkedListBox_CategoryFilter.Items.Count; i++)
                 {
                     if (!this.checkedListBox_CategoryFilter.CheckedItems.Contains(this.checkedListBox_CategoryFilter.Items[i]))
                     {
-                        cate_selected.Add(this.checkedListBox_CategoryFilter.Items[i].ToString());
+                        listUncheckedCategories.Add(this.checkedListBox_CategoryFilter.Items[i].ToString());
                     }
                 }
 
                 string strFilter = "";
 
-                foreach (string strLanguage in cate_selected)
+                foreach (string strCategory in listUncheckedCategories)
                 {
-                    strFilter += strLanguage + "#";
+                    strFilter += strCategory + "#";
                 }
 
                 return (strFilter);
@@ -740,19 +740,19 @@ namespace SoftwareDownloadManager
             {
                 // Starting at 1 means that with nothing checked this reports the default proxy,
                 // never -1.
-                int iOption = 1;
+                int iOption = (int)SettingsClass.EnumProxyOption.UseIEProxySetting;
 
                 if (radioButton_NoProxy.Checked == true)
                 {
-                    iOption = 0;
+                    iOption = (int)SettingsClass.EnumProxyOption.NoProxy;
                 }
                 else if (radioButton_DefaultProxy.Checked == true)
                 {
-                    iOption = 1;
+                    iOption = (int)SettingsClass.EnumProxyOption.UseIEProxySetting;
                 }
                 else if (radioButton_CustomProxy.Checked == true)
                 {
-                    iOption = 2;
+                    iOption = (int)SettingsClass.EnumProxyOption.UseCustomProxy;
                 }
 
                 return (iOption);
@@ -762,19 +762,19 @@ namespace SoftwareDownloadManager
             {
                 switch (value)
                 {
-                    case 0:
+                    case (int)SettingsClass.EnumProxyOption.NoProxy:
                         {
                             radioButton_NoProxy.Checked = true;
                             break;
                         }
 
-                    case 1:
+                    case (int)SettingsClass.EnumProxyOption.UseIEProxySetting:
                         {
                             radioButton_DefaultProxy.Checked = true;
                             break;
                         }
 
-                    case 2:
+                    case (int)SettingsClass.EnumProxyOption.UseCustomProxy:
                         {
                             radioButton_CustomProxy.Checked = true;
                             break;
@@ -2139,7 +2139,7 @@ namespace SoftwareDownloadManager
                     downloadobj.Password = textBox_Password.Text;
                 }
 
-                if (downloadobj.FtpFileExistsWithRetries(textBox_URL.Text.ToString() + "/" + "ProductCatalogUpdate.xml"))
+                if (downloadobj.FtpFileExistsWithRetries(textBox_URL.Text + "/" + "ProductCatalogUpdate.xml"))
                 {
                     MessageBox.Show("Successful");
                     RefreshCode = 2;
@@ -2158,8 +2158,8 @@ namespace SoftwareDownloadManager
 
             try
             {
-                var checkbox = (RadioButton)sender;
-                if (checkbox.Checked)
+                var radioButton = (RadioButton)sender;
+                if (radioButton.Checked)
                 {
                     // File share moves the URL box and check button into the outer group. They are
                     // moved back here before the user group is hidden, so they are hidden along
@@ -2185,8 +2185,8 @@ namespace SoftwareDownloadManager
 
             try
             {
-                var checkbox = (RadioButton)sender;
-                if (checkbox.Checked)
+                var radioButton = (RadioButton)sender;
+                if (radioButton.Checked)
                 {
                     this.textBox_URL.Parent = this.groupBox_UserServer;
                     this.button_CheckServer.Parent = this.groupBox_UserServer;
@@ -2272,8 +2272,8 @@ namespace SoftwareDownloadManager
 
             try
             {
-                var checkbox = (RadioButton)sender;
-                if (checkbox.Checked)
+                var radioButton = (RadioButton)sender;
+                if (radioButton.Checked)
                 {
                     // The URL box and button are lifted out of the user group so they stay visible
                     // while that group is hidden. They take its Top so they appear where it was.
@@ -2597,15 +2597,15 @@ namespace SoftwareDownloadManager
             // The path is stored before switching to the legacy layout. The visible box then shows
             // the download directory while the hidden one keeps this path.
             UnpackDirectory = @"C:\QuaraTixDownloadDirectory";
-            UnpackStructureOption = 0;
+            UnpackStructureOption = (int)formMain.enumDestinationStructureOption.UnpackQuaraTixIntoDownloadSubdirectory;
         }
 
         private void button_factoryDefaultColumn_Click(object sender, EventArgs e)
         {
-            List<string> temp = new List<string>();
+            List<string> listPreviousColumns = new List<string>();
             foreach (string item in listBox_SelectedColumns.Items)
             {
-                temp.Add(item);
+                listPreviousColumns.Add(item);
             }
             // The available list is rebuilt from three fixed names, so other columns added through
             // AddToAvailableColumnName are dropped.
@@ -2627,16 +2627,16 @@ namespace SoftwareDownloadManager
 
             // OK is enabled only when the new list differs from the old one in count, or in any
             // name at the same position.
-            if (temp.Count != listBox_SelectedColumns.Items.Count)
+            if (listPreviousColumns.Count != listBox_SelectedColumns.Items.Count)
             {
                 button_OK.Enabled = true;
             }
             else
             {
 
-                for (int compare = 0; compare < temp.Count; compare++)
+                for (int i = 0; i < listPreviousColumns.Count; i++)
                 {
-                    if (temp[compare].CompareTo(listBox_SelectedColumns.Items[compare].ToString()) != 0)
+                    if (listPreviousColumns[i].CompareTo(listBox_SelectedColumns.Items[i].ToString()) != 0)
                     {
                         button_OK.Enabled = true;
                     }
@@ -2663,7 +2663,7 @@ namespace SoftwareDownloadManager
         {
             // 1 selects the default proxy. The server and port go into fields that stay disabled
             // unless custom proxy is chosen.
-            ProxyOption = 1;
+            ProxyOption = (int)SettingsClass.EnumProxyOption.UseIEProxySetting;
 
             HttpProxyServer = "proxy.fabrikam.example";
             HttpProxyPort = "8080";

@@ -27,19 +27,19 @@ namespace SoftwareDownloadManager
             {
                 // This falls back to 1, the default proxy, when no radio button is checked. The
                 // values are 0 for none, 1 for default, and 2 for custom.
-                int nProxyOption = 1;
+                int nProxyOption = (int)SettingsClass.EnumProxyOption.UseIEProxySetting;
 
                 if (radioButton_NoProxy.Checked)
                 {
-                    nProxyOption = 0;
+                    nProxyOption = (int)SettingsClass.EnumProxyOption.NoProxy;
                 }
                 else if (radioButton_DefaultProxy.Checked)
                 {
-                    nProxyOption = 1;
+                    nProxyOption = (int)SettingsClass.EnumProxyOption.UseIEProxySetting;
                 }
                 else if (radioButton_CustomProxy.Checked)
                 {
-                    nProxyOption = 2;
+                    nProxyOption = (int)SettingsClass.EnumProxyOption.UseCustomProxy;
                 }
 
                 return nProxyOption;
@@ -49,15 +49,15 @@ namespace SoftwareDownloadManager
             {
                 switch (value)
                 {
-                    case 0:
+                    case (int)SettingsClass.EnumProxyOption.NoProxy:
                         this.radioButton_NoProxy.Checked = true;
                         break;
 
-                    case 1:
+                    case (int)SettingsClass.EnumProxyOption.UseIEProxySetting:
                         this.radioButton_DefaultProxy.Checked = true;
                         break;
 
-                    case 2:
+                    case (int)SettingsClass.EnumProxyOption.UseCustomProxy:
                         this.radioButton_CustomProxy.Checked = true;
                         break;
 
@@ -557,8 +557,6 @@ namespace SoftwareDownloadManager
         {
             string strFunctionName = "InitializeFormControls()";
             
-            EventArgs myEventArg = new EventArgs();
-			
             try
             {
                 // This is set before ToggleProxyOption because that method reads it to decide
