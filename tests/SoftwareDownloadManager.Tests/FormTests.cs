@@ -336,7 +336,7 @@ namespace SoftwareDownloadManager.Tests
 
                 SettingsClass scRead = new SettingsClass(tmp.Path, log);
                 scRead.ReadSettingsFromSettingsFile();
-                Assert.Equal(2, scRead.ProxyOption);
+                Assert.Equal((int)SettingsClass.EnumProxyOption.UseCustomProxy, scRead.ProxyOption);
                 Assert.Equal("proxy.test", scRead.HttpProxyServer);
                 Assert.Equal("3128", scRead.HttpProxyPort);
                 Assert.Equal("proxy.test", scRead.FtpProxyServer);

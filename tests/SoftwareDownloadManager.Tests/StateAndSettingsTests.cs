@@ -33,7 +33,7 @@ namespace SoftwareDownloadManager.Tests
                 SettingsClass scRead = new SettingsClass(tmp.Path, new LogClass());
                 scRead.CopySettingsFileIfNecessary();
                 scRead.ReadSettingsFromSettingsFile();
-                Assert.Equal(2, scRead.ProxyOption);
+                Assert.Equal((int)SettingsClass.EnumProxyOption.UseCustomProxy, scRead.ProxyOption);
                 Assert.Equal("proxy.localhost", scRead.HttpProxyServer);
                 Assert.Equal("8080", scRead.HttpProxyPort);
                 Assert.True(scRead.ProxyLoginRequired);
@@ -61,7 +61,7 @@ namespace SoftwareDownloadManager.Tests
                 Assert.True(File.Exists(sc.Filename));
                 Assert.False(File.Exists(sc.ProxyFilename));
                 Assert.Equal("3128", sc.HttpProxyPort);
-                Assert.Equal(1, sc.ProxyOption);
+                Assert.Equal((int)SettingsClass.EnumProxyOption.UseIEProxySetting, sc.ProxyOption);
                 Assert.Equal(10, sc.NumberOfLogFilesToKeep);
             }
         }

@@ -527,9 +527,9 @@ namespace IXVEVO.Libraries.Cva
                 // Uses the enum's integer value as an offset from ErrorGeneral (-6). For example,
                 // NotInstalled (2) maps to index 8. The string table must stay in the same order
                 // as the enum.
-                int intStringsLength = Convert.ToInt32(eCode);
+                int intCode = Convert.ToInt32(eCode);
                 int intErrorGeneral = Convert.ToInt32(EnumInstallCode.ErrorGeneral);
-                int intCodeOffset = intStringsLength - intErrorGeneral;
+                int intCodeOffset = intCode - intErrorGeneral;
 
                 if (intCodeOffset >= 0 && intCodeOffset < strInstallCodeStrings.Length)
                 {
@@ -1115,7 +1115,7 @@ namespace IXVEVO.Libraries.Cva
                     int iQueryYear = Convert.ToInt32(strQuerySplit[2]);
                     // Month and day sit in the minor and build slots, and revision is fixed at 0.
                     // The date ordering is therefore year, then month, then day.
-                    EnumInstallCode enumDetailInfoTotalCodeBiosVersion = CompareCvaAndFileVersions(
+                    EnumInstallCode enumDetailInfoCodeBiosDate = CompareCvaAndFileVersions(
                                         iCvaReleaseDate, // release date is major
                                         iCvaMonth, // Month is minor version part
                                         iCvaDay, // Day is Build Version Part
@@ -1147,9 +1147,9 @@ namespace IXVEVO.Libraries.Cva
                     }
 
                     // Make sure both statuses show the same status - this is an important check!
-                    if (enumDetailInfoTotalCodeBiosVersion == enumDetailInfoCodeBiosStrings)
+                    if (enumDetailInfoCodeBiosDate == enumDetailInfoCodeBiosStrings)
                     {
-                        enumLineInstallCode = enumDetailInfoTotalCodeBiosVersion;
+                        enumLineInstallCode = enumDetailInfoCodeBiosDate;
                     }
                     else
                     {
@@ -1372,11 +1372,11 @@ namespace IXVEVO.Libraries.Cva
                     if (strParts.Length > 1)
                     {
                         // Split on > because [1] will be "<directory" with garbage on the end
-                        string[] strParts1 = strParts[0].Split(new char[] { '<' });
-                        if (strParts1.Length >= 1)
+                        string[] strVariableParts = strParts[0].Split(new char[] { '<' });
+                        if (strVariableParts.Length >= 1)
                         {
                             // Grab recombine the <directory> variable
-                            string strDirectoryVariable = "<" + strParts1[1] + ">";
+                            string strDirectoryVariable = "<" + strVariableParts[1] + ">";
                             // Figure out the actual directory
                             string strFullDirectory = ExpandDirectoryVariable(strDirectoryVariable);
 
@@ -1712,11 +1712,11 @@ namespace IXVEVO.Libraries.Cva
         private int ConvertStringToInt(string strNumber)
         {
             const string strThisRoutine = "ConvertStringToInt()";
-            int iHexNumber = -1;
+            int iNumber = -1;
 
             try
             {
-                iHexNumber = Convert.ToInt32(strNumber, 10);
+                iNumber = Convert.ToInt32(strNumber, 10);
             }
             catch (Exception ex)
             {
@@ -1724,7 +1724,7 @@ namespace IXVEVO.Libraries.Cva
                 m_logClass.LogException(string.Format("Offending number: [{0:s}]", strNumber));
             }
 
-            return iHexNumber;
+            return iNumber;
         }
 
         public string[] GetDpbPaths(string strKeyOsArchitecture)

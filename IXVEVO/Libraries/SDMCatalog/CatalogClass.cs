@@ -285,7 +285,7 @@ namespace IXVEVO.Libraries.SDMCatalog
 
 			string strVer = "";
 			string strSchVer = "";
-			string strTolVer = "";
+			string strToolVer = "";
 
 			try
 			{
@@ -308,9 +308,9 @@ namespace IXVEVO.Libraries.SDMCatalog
 							strSchVer = strSchVer.Substring(0, strSchVer.IndexOf('"'));
 							m_strSchemaVersion = strSchVer;
 
-							strTolVer = strInput.Substring(strInput.IndexOf(@"ToolVersion="""));
-							strTolVer = strTolVer.Substring(strTolVer.IndexOf(@"""") + 1);
-							strTolVer = strTolVer.Substring(0, strTolVer.IndexOf('"'));
+							strToolVer = strInput.Substring(strInput.IndexOf(@"ToolVersion="""));
+							strToolVer = strToolVer.Substring(strToolVer.IndexOf(@"""") + 1);
+							strToolVer = strToolVer.Substring(0, strToolVer.IndexOf('"'));
 
 							bFoundVersion = true;
 						}
@@ -1277,24 +1277,24 @@ namespace IXVEVO.Libraries.SDMCatalog
 
 			try
 			{
-				DataView dvModel = new DataView(m_dsProducts.Tables["ProductFamily"],
+				DataView dvFamily = new DataView(m_dsProducts.Tables["ProductFamily"],
 											"",
 											"Name",
 											DataViewRowState.CurrentRows);
 
-				int iModel;
-				if ((iModel = dvModel.Find(strProductFamilyName)) >= 0)
+				int iFamily;
+				if ((iFamily = dvFamily.Find(strProductFamilyName)) >= 0)
 				{
-					strProductLineId = dvModel[iModel]["ProductLine_Id"].ToString();
+					strProductLineId = dvFamily[iFamily]["ProductLine_Id"].ToString();
 
-					DataView dvFamily = new DataView(m_dsProducts.Tables["ProductLine"],
+					DataView dvLine = new DataView(m_dsProducts.Tables["ProductLine"],
 											"",
 											"ProductLine_Id",
 											DataViewRowState.CurrentRows);
-					int iFamily;
-					if ((iFamily = dvFamily.Find(strProductLineId)) >= 0)
+					int iLine;
+					if ((iLine = dvLine.Find(strProductLineId)) >= 0)
 					{
-						strProductLine = dvFamily[iFamily][bReturnId ? "ProductLine_Id" : "Name"].ToString();
+						strProductLine = dvLine[iLine][bReturnId ? "ProductLine_Id" : "Name"].ToString();
 					}
 				}
 			}
@@ -1424,18 +1424,18 @@ namespace IXVEVO.Libraries.SDMCatalog
 		public string GetOSIdFromOSMSName(string strMSOSName, string strProductModelId)
 		{
 			string strRoutineName = "GetOSIdFromOSMSName()";
-			string strName = "";
+			string strOperatingSystemId = "";
 			string strId = "";
 
 			try
 			{
-				strName = GetOSNameFromOSMSName(strMSOSName, strProductModelId, true);
+				strOperatingSystemId = GetOSNameFromOSMSName(strMSOSName, strProductModelId, true);
 				if (m_bIsSplitCatalog)
 				{
 					DataView dv = m_mdcModelDetailsCollection.GetOSDataViewForProductModelId(strProductModelId);
 
 					int iIdx;
-					if ((iIdx = dv.Find(strName)) >= 0)
+					if ((iIdx = dv.Find(strOperatingSystemId)) >= 0)
 					{
 						strId = dv[iIdx]["OS_Id"].ToString();
 					}
@@ -1448,7 +1448,7 @@ namespace IXVEVO.Libraries.SDMCatalog
 												DataViewRowState.CurrentRows);
 
 					int iIdx;
-					if ((iIdx = dv.Find(strName)) >= 0)
+					if ((iIdx = dv.Find(strOperatingSystemId)) >= 0)
 					{
 						strId = dv[iIdx]["OS_Id"].ToString();
 					}
@@ -1506,18 +1506,18 @@ namespace IXVEVO.Libraries.SDMCatalog
 		public string GetLangIdFromLCID(string strLCID, string strOSId, string strProductModelId)
 		{
 			string strRoutineName = "GetLangIdFromLCID()";
-			string strName = "";
+			string strLanguageId = "";
 			string strId = "";
 
 			try
 			{
-				strName = GetLangNameFromLCID(strLCID, true);
+				strLanguageId = GetLangNameFromLCID(strLCID, true);
 				if (m_bIsSplitCatalog)
 				{
 					DataView dv = m_mdcModelDetailsCollection.GetLangDataViewForProductModelId(strProductModelId, strOSId);
 
 					int iIdx;
-					if ((iIdx = dv.Find(strName)) >= 0)
+					if ((iIdx = dv.Find(strLanguageId)) >= 0)
 					{
 						strId = dv[iIdx]["Lang_Id"].ToString();
 					}
@@ -1532,7 +1532,7 @@ namespace IXVEVO.Libraries.SDMCatalog
 												DataViewRowState.CurrentRows);
 
 					int iIdx;
-					if ((iIdx = dv.Find(strName)) >= 0)
+					if ((iIdx = dv.Find(strLanguageId)) >= 0)
 					{
 						strId = dv[iIdx]["Lang_Id"].ToString();
 					}

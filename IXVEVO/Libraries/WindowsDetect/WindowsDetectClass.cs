@@ -1251,15 +1251,12 @@ namespace IXVEVO.Libraries.WindowsDetect
             // The handle of the current process is what IsWow64Process inspects, so the answer
             // describes this process, not the machine alone.
             System.Diagnostics.Process p = System.Diagnostics.Process.GetCurrentProcess();
-            IntPtr handle = p.Handle;
             bool isWow64 = false;
 
             // IsWow64Process reports true only for a 32-bit process under the 64-bit emulation
             // layer; a false return from the call itself is turned into a Win32Exception, which
             // carries the last Win32 error code.
-            bool success = Kernel32Dll.IsWow64Process(handle, ref isWow64);
-
-            if (!success)
+            if (!Kernel32Dll.IsWow64Process(p.Handle, ref isWow64))
                 throw new System.ComponentModel.Win32Exception();
 
             return isWow64;
