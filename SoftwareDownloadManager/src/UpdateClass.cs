@@ -75,9 +75,22 @@ namespace SoftwareDownloadManager
             get { return m_strTempUpdateFilename; }
         }
 
+        // The switches to HTTP or HTTPS apply to the catalog as CatalogClass applies them to the
+        // QuaraTixs
         public string CatalogUrl
         {
-            get { return m_strCatalogUrl; }
+            get
+            {
+                if (m_bReplaceFtpWithHttp)
+                {
+                    return m_strCatalogUrl.Replace("ftp://", "http://");
+                }
+                if (m_bReplaceFtpWithHttps)
+                {
+                    return m_strCatalogUrl.Replace("ftp://", "https://");
+                }
+                return m_strCatalogUrl;
+            }
             set { m_strCatalogUrl = value; }
         }
 
