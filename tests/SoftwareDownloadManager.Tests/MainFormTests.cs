@@ -18,6 +18,10 @@ namespace SoftwareDownloadManager.Tests
     [Collection("Server")]
     public class MainFormTests
     {
+        readonly ServerFixture m_server;
+
+        public MainFormTests(ServerFixture server) { m_server = server; }
+
         [Fact]
         public void StartDownloadsTheCatalogAndShowsItsProductLines()
         {
@@ -27,8 +31,26 @@ namespace SoftwareDownloadManager.Tests
                     run.Call(() => run.Tree.Nodes.Cast<TreeNode>().Select(tn => tn.Text).ToArray()));
                 Assert.True(File.Exists(Path.Combine(run.DataDirectory, "ProductCatalog", "ModelCatalog.xml")));
             }
-        }
 
+            // A catalog that the FTP server refuses (a logon it does not know) is fetched again
+            // over HTTP (the update file is the one that the program's Override.ini names)
+            string strUpdate = m_server.Served("pub/ProductCatalogUpdate_Ftp.xml");
+            File.WriteAllText(strUpdate, File.ReadAllText(m_server.Served("pub/ProductCatalogUpdate.xml"))
+                .Replace("http://localhost/pub/ProductCatalog.zip", "ftp://nouser@localhost/pub/ProductCatalog.zip")
+                .Replace("DownloadWithBITS=\"true\"", "DownloadWithBITS=\"false\""));
+            try
+            {
+                using (ProgramRun run = new ProgramRun(strData => File.WriteAllText(Path.Combine(strData, "Override.ini"),
+                    "[Catalog]\nUpdateFilename=ProductCatalogUpdate_Ftp.xml\n")))
+                {
+                    Assert.Equal(new[] { "Sample Notebooks", "Sample Desktops" }, Ui.ProductLines(run));
+                }
+            }
+            finally
+            {
+                File.Delete(strUpdate);
+            }
+        }
     }
 
     // formMain on a thread of its own with its message loop, on a fresh data folder (the user's own
