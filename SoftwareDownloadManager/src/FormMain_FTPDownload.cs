@@ -239,6 +239,14 @@ namespace SoftwareDownloadManager {
                   m_logClass.LogError( string.Format( "[{0:s}] - QuaraTix download was cancelled by server", strRoutine ) );
 
                   PostponeThisDownload( quaratixid, false );
+                  m_iNumberOfQuaraTixsDownloaded++;
+                  m_iNumberOfQuaraTixsDownloading--;
+                  try {
+                     _pool_download.Release( 1 );  // release the next
+                  }
+                  catch ( Exception exc ) {
+                     m_logClass.LogException( string.Format( "[{0:s}] - {1:s}", strRoutine, exc.Message ) );
+                  }
                   GetNextQuaraTixAndDownload();
                }
             }

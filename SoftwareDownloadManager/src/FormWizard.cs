@@ -41,33 +41,33 @@ namespace SoftwareDownloadManager
             get
             {
                 DpbClass.eOsBitness eResult = DpbClass.eOsBitness.unknown;
-                switch (comboBox_OS.SelectedIndex)
+                switch (m_ccCatalogClass.GetOSBaseFromOSName(comboBox_OS.Text))
                 {
-                    case 0:
+                    case "":
                         eResult = DpbClass.eOsBitness.unknown;
                         break;
-                    case 1:
+                    case "w732":
                         eResult = DpbClass.eOsBitness.w732;
                         break;
-                    case 2:
+                    case "w764":
                         eResult = DpbClass.eOsBitness.w764;
                         break;
-                    case 3:
+                    case "w832":
                         eResult = DpbClass.eOsBitness.w832;
                         break;
-                    case 4:
+                    case "w864":
                         eResult = DpbClass.eOsBitness.w864;
                         break;
-                    case 5:
+                    case "w8132":
                         eResult = DpbClass.eOsBitness.w8132;
                         break;
-                    case 6:
+                    case "w8164":
                         eResult = DpbClass.eOsBitness.w8164;
                         break;
-                    case 7:
+                    case "wt32":
                         eResult = DpbClass.eOsBitness.wt32;
                         break;
-                    case 8:
+                    case "wt64":
                         eResult = DpbClass.eOsBitness.wt64;
                         break;
                     default:
@@ -352,30 +352,30 @@ namespace SoftwareDownloadManager
 
                     defaults.Format = comboBox_FormatAvailable.SelectedItem.ToString();
 
-                    switch (comboBox_OS.SelectedIndex)
+                    switch (DriverPackOsBitness)
                     {
-                        case 1:
+                        case DpbClass.eOsBitness.w732:
                             defaults.OsBitness = "w732";
                             break;
-                        case 2:
+                        case DpbClass.eOsBitness.w764:
                             defaults.OsBitness = "w764";
                             break;
-                        case 3:
+                        case DpbClass.eOsBitness.w832:
                             defaults.OsBitness = "w832";
                             break;
-                        case 4:
+                        case DpbClass.eOsBitness.w864:
                             defaults.OsBitness = "w864";
                             break;
-                        case 5:
+                        case DpbClass.eOsBitness.w8132:
                             defaults.OsBitness = "w8132";
                             break;
-                        case 6:
+                        case DpbClass.eOsBitness.w8164:
                             defaults.OsBitness = "w8164";
                             break;
-                        case 7:
+                        case DpbClass.eOsBitness.wt32:
                             defaults.OsBitness = "wt32";
                             break;
-                        case 8:
+                        case DpbClass.eOsBitness.wt64:
                             defaults.OsBitness = "wt64";
                             break;
                     }

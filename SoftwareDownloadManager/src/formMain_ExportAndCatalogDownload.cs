@@ -610,6 +610,18 @@ namespace SoftwareDownloadManager
 					int iSpIndex = strDest.LastIndexOf("sp");
 					string strQuaraTixId = strDest.Substring(iSpIndex + 2, strDest.Length - iSpIndex - 6);
 					PostponeThisDownload(strQuaraTixId, false);
+					m_iNumberOfQuaraTixsDownloaded++;
+					m_iNumberOfQuaraTixsDownloading--;
+					try
+					{
+						_pool_download.Release(1);
+					}
+					catch (Exception exc)
+					{
+						m_logClass.LogException(String.Format("[{0:s}] - {1:s}",
+						strMethodName,
+						exc.Message));
+					}
 					GetNextQuaraTixAndDownload();
 				}
 				#endregion xcopy was unsuccessful

@@ -129,6 +129,22 @@ namespace SoftwareDownloadManager.Tests
                 Assert.False(File.Exists(Path.Combine(strDownloads, "sp90000.exe")));
                 Assert.False(File.Exists(Path.Combine(Path.GetTempPath(), "sp90000.tmp")));
                 Assert.False(run.Call(() => Item(run, "toolStripButton_CancelDownload").Enabled));
+
+                // Over HTTP (Ctrl+Shift+G) BITS takes the download; BITS itself cancels the job: the
+                // QuaraTix fails, and the run ends and offers to retry it
+                ModesAndDriverPackTests.PostKey(run, Keys.G | Keys.Shift | Keys.Control);
+                Assert.Equal("ReplaceFtpWithHttp: [On]", ModesAndDriverPackTests.CloseMessage(run));
+                run.Call(() => { Check(run, "90001"); Item(run, "toolStripButton_Download").PerformClick(); return 0; });
+                WaitFor(() => run.Call(() =>
+                {
+                    BitsClass bits = FormTests.Field<System.Collections.Generic.List<BitsClass>>(run.Form, "m_BITSInstances")
+                        .FirstOrDefault(bc => FormTests.Field<object>(bc, "m_downloadJob2") != null);
+                    bits?.CancelJob();
+                    return bits != null;
+                }), "the BITS job");
+                Assert.Contains("try again", Ui.CloseMessage(run, "No"));
+                WaitFor(() => File.Exists(Path.Combine(strDownloads, "QuaratixReport.csv")), "the run's report");
+                Assert.False(File.Exists(Path.Combine(strDownloads, "sp90001.exe")));
             }
         }
 

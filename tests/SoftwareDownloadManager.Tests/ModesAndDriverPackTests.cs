@@ -349,6 +349,10 @@ namespace SoftwareDownloadManager.Tests
                     // and the window is out of its downloading state
                     Assert.False(run.Call(() => Field<AppStateClass>(run, "m_ascAppStateClass").DownloadInProgress || Field<ToolStripItem>(run, "toolStripButton_CancelDownload").Enabled));
                 }
+                // The bitness is the chosen OS's (the catalog's first, Windows 10 64-bit): the build
+                // folder and the wizard's defaults, which a saved .bdp takes over, name it
+                Assert.EndsWith("wt64", run.Call(() => Field<IXVEVO.Libraries.DriverPackBuilder.DpbClass>(run, "m_dpb").Level2));
+                Assert.Equal("wt64", new DefaultsFile(Path.Combine(run.DataDirectory, "DPBDefaults.ini")).OsBitness);
 
                 // The zip holds the drivers of the DPB-compliant QuaraTixs of the model with the
                 // readme, the CSV and the manifest; the cab, iso and wim are images of their formats
